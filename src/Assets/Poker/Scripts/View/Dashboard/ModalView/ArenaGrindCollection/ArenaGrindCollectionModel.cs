@@ -1,0 +1,4 @@
+public class ArenaGrindCollectionModel : Model
+{
+	public ObservableField<int> Level = new ObservableField<int>();
+}

@@ -1,0 +1,7 @@
+public enum ErrorCode
+{
+    INTERNAL_ERROR = 1000,
+    CONNECTION_FAILED = 1001,
+    INVALID_DATA = 1002,
+    USER_CANCELED = 1003
+}

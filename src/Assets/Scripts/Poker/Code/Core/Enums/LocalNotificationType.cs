@@ -1,0 +1,7 @@
+public enum LocalNotificationType
+{
+    BONUS,
+    JACKPOT_ARENA,
+    MISSION,
+    TOURNAMENT
+}

@@ -1,0 +1,9 @@
+public enum LoginType
+{
+    None = 0,
+    GarvoTia,
+    Facebook,
+    Google,
+    Guest,
+    VKontakte
+}

@@ -1,0 +1,6 @@
+public enum BettingType
+{
+    NO_LIMIT,
+    POT_LIMIT,
+    LIMIT
+}

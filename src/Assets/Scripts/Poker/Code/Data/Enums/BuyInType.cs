@@ -1,0 +1,5 @@
+public enum BuyInType
+{
+    BUY_IN,
+    REBUY
+}

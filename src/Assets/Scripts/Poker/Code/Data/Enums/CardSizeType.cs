@@ -1,0 +1,5 @@
+public enum CardSizeType
+{
+    FULL,
+    MINI
+}

@@ -1,0 +1,7 @@
+public enum CardsActionType
+{
+    SHOW,
+    MUCK,
+    DEAL,
+    NOSHOW
+}

@@ -1,0 +1,6 @@
+public enum CashGrindItemType
+{
+    CARD = 1,
+    RING,
+    TROPHY
+}

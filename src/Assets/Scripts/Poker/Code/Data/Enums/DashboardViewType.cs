@@ -1,0 +1,7 @@
+public enum DashboardViewType
+{
+    NONE,
+    DASHBOARD,
+    GAME,
+    SHOP
+}

@@ -1,0 +1,6 @@
+public enum HandStrengthMeterStateType
+{
+    DISABLED = 0,
+    ACTIVE,
+    NOT_ACTIVE
+}

@@ -1,0 +1,6 @@
+public enum IAPStatus
+{
+    READY,
+    NOT_AVAILABLE,
+    INITIALIZING
+}

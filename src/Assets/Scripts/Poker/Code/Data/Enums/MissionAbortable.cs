@@ -1,0 +1,6 @@
+public enum MissionAbortable
+{
+    allow,
+    disallow_kindly,
+    disallow_force
+}

@@ -1,0 +1,10 @@
+public enum PokerAnswerCategory
+{
+    NONE,
+    START,
+    BLINDS,
+    DRAW,
+    BIDDING,
+    SHOWCARDS,
+    GAME
+}

@@ -1,0 +1,6 @@
+public enum PromotionLayout
+{
+    CENTERED,
+    RIGHT_ALIGNED,
+    LEFT_ALIGNED
+}

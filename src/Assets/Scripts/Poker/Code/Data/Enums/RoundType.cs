@@ -1,0 +1,8 @@
+public enum RoundType
+{
+    PREFLOP,
+    FLOP,
+    TURN,
+    RIVER,
+    SHOWDOWN
+}

@@ -1,0 +1,5 @@
+public enum ScrollAnchorType
+{
+    TOP,
+    BOTTOM
+}

@@ -1,0 +1,6 @@
+public enum ScrollDirection
+{
+    HORIZONTAL,
+    VERTICAL,
+    BOTH
+}

@@ -1,0 +1,9 @@
+public enum SpecialButtonActions
+{
+    PROGRESSIVE_BONUS,
+    CONNECT_PROFILE,
+    FIRST_TIME_OFFER,
+    FIRST_TIME_SUB_OFFER,
+    GRINDER_CASE,
+    SHOP
+}

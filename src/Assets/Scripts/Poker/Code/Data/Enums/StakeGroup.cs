@@ -1,0 +1,7 @@
+public enum StakeGroup
+{
+    MICRO, 
+    LOW, 
+    MEDIUM, 
+    HIGH
+}

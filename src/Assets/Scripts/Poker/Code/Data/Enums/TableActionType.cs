@@ -1,0 +1,4 @@
+public enum TableActionType
+{
+    TIMEOUT_SITOUT
+}

@@ -1,0 +1,7 @@
+public enum TablePlayerActionSourceType
+{
+    GAME,
+    DIALOG,
+    LIST,
+    CONFIG
+}

@@ -1,0 +1,7 @@
+public enum TournamentModeType
+{
+    NONE,
+    SITANDGO,
+    EVENT,
+    SPECIAL
+}

@@ -1,0 +1,12 @@
+public enum TournamentPlayerStatus
+{
+    NONE,
+    PENDING,
+    ACCEPTED,
+    REJECTED,
+    RESERVE,
+    PLAYING,
+    BUSTED,
+    FINISHED,
+    PAIDBACK
+}

@@ -1,0 +1,10 @@
+public enum TournamentType
+{
+    NONE = 0,
+    SWISS,
+    KNOCKOUT,
+    ROUNDROBIN,
+    FREEZEOUT,
+    REBUYS,
+    SHOOTOUT
+}

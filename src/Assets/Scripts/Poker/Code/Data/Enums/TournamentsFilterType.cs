@@ -1,0 +1,6 @@
+public enum TournamentsFilterType
+{
+    NONE,
+    SIT_AND_GO,
+    EVENTS
+}

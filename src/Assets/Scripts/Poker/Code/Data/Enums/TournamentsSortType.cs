@@ -1,0 +1,6 @@
+public enum TournamentsSortType
+{
+    NAME,
+    BUYIN,
+    TOURNAMENT_START
+}

@@ -1,0 +1,4 @@
+public enum WinPartType
+{
+    FULL = 0
+}

@@ -1,0 +1,6 @@
+public enum WindowPriority
+{
+    LOW,
+    NORMAL,
+    HIGH
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public interface INewsItemView
+{
+    #region INewsItemView
+
+    Transform GetTransform();
+
+    #endregion
+}

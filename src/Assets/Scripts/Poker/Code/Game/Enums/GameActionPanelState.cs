@@ -1,0 +1,9 @@
+public enum GameActionPanelState
+{
+    HIDDEN = -1,
+    FOLD,
+    POSTFLOP,
+    PREFLOP,
+    AUTO,
+    DRAW
+}

@@ -1,0 +1,6 @@
+public enum GameMode
+{
+    CASH,
+    TOURNAMENT,
+    JACKPOT_ARENA
+}

@@ -1,0 +1,23 @@
+public enum PokerPlayerActionType
+{
+    CHECK_FOLD,
+    FOLD,
+    CHECK,
+    CHECK_CALL_ANY,
+    CALL,
+    CALL_ANY,
+    RAISE,
+    RAISE_ANY,
+    BET_POT,
+    BRING_IN,
+    COMPLETE,
+    RAISE_DOUBLE,
+    JOIN_QUERY_YES,
+    JOIN_QUERY_NO,
+    DRAW,
+    ALLIN,
+    RAISE_BET,
+    RAISE_RAISE,
+    RAISE_RERAISE,
+    RAISE_CAP
+}

@@ -1,0 +1,6 @@
+public enum CursorStyle
+{
+    DEFUALT,
+    POINTER,
+    TEXT
+}

@@ -1,0 +1,8 @@
+public enum Direction
+{
+    NONE,
+    UP,
+    DOWN,
+    LEFT,
+    RIGHT
+}

@@ -1,0 +1,10 @@
+public struct LoginData
+{
+    #region Variables
+
+    public string Login;
+
+    public string HashedPassword;
+
+    #endregion
+}

@@ -1,0 +1,8 @@
+public enum SettingButtonState
+{
+    ON,
+    OFF,
+    BUTTON_OFF,
+    SUSPENDED,
+    DISABLED
+}

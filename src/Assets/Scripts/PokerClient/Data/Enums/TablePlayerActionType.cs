@@ -1,0 +1,24 @@
+public enum TablePlayerActionType
+{
+    QUICK_START,
+    CANCEL_QUICK_START,
+    SIT_DOWN,
+    STAND_UP,
+    SIT_OUT,
+    IM_BACK,
+    TAKE_SEAT,
+    ADD_MONEY,
+    REBUY,
+    REBUY_DOUBLE,
+    ADDON,
+    REBUY_PLUS_ADDON,
+    JOIN_WAITING_LIST,
+    LEAVE_WAITING_LIST,
+    FAST_NOW,
+    TRANSFER = 20,
+    BOOT,
+    INVITE,
+    HAND_STRENGTH_METER = 27,
+    STAND_UP_NEXT_HAND,
+    SIT_OUT_NEXT_HAND
+}

@@ -1,0 +1,4 @@
+public class TutorialWindowModel : Model
+{
+    public Tutorial Tutorial;
+}

@@ -1,0 +1,4 @@
+public class CashGrindCollectionModel : Model
+{
+    public ObservableField<int> Level = new ObservableField<int>();
+}

@@ -1,0 +1,4 @@
+public class InfiniteListItemController<TModel> : Controller<TModel>
+                            where TModel : Model
+{
+}

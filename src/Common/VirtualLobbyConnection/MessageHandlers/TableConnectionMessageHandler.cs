@@ -1,0 +1,9 @@
+public class TableConnectionMessageHandler : MessageHandler
+{
+	protected GameTableLogic GameTableLogic => (_connection as TableConnection).GameTableLogic;
+
+	public TableConnectionMessageHandler(TableConnection tableConnection)
+		: base(tableConnection)
+	{
+	}
+}

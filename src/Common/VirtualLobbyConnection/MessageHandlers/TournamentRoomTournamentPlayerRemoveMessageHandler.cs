@@ -1,0 +1,19 @@
+using System.IO;
+
+internal class TournamentRoomTournamentPlayerRemoveMessageHandler : TournamentRoomConnectionMessageHandler
+{
+	public TournamentRoomTournamentPlayerRemoveMessageHandler(TournamentRoomConnection connection)
+		: base(connection)
+	{
+	}
+
+	protected override void HandleInternal(BinaryReader reader)
+	{
+		base.HandleInternal(reader);
+		int num = reader.ReadInt32();
+		if (num == Singleton<PlayerManager>.Instance.OurPlayerID.Value)
+		{
+			Singleton<TournamentsManager>.Instance.RemoveHeroTournamentState(RoomNumber);
+		}
+	}
+}

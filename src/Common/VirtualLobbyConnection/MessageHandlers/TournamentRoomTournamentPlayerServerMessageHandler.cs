@@ -1,0 +1,21 @@
+using System.IO;
+
+internal class TournamentRoomTournamentPlayerServerMessageHandler : TournamentRoomConnectionMessageHandler
+{
+	public TournamentRoomTournamentPlayerServerMessageHandler(TournamentRoomConnection connection)
+		: base(connection)
+	{
+	}
+
+	protected override void HandleInternal(BinaryReader reader)
+	{
+		base.HandleInternal(reader);
+		int num = reader.ReadInt32();
+		TournamentPlayer tournamentPlayer = new TournamentPlayer();
+		tournamentPlayer.DeserializeServer(reader);
+		if (num == Singleton<PlayerManager>.Instance.OurPlayerID.Value)
+		{
+			Singleton<TournamentsManager>.Instance.UpdateFromTournamentPlayerServer(RoomNumber, tournamentPlayer);
+		}
+	}
+}

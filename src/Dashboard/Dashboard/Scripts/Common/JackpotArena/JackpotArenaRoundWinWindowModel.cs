@@ -1,0 +1,13 @@
+using Dashboard.ServiceModel;
+using JackpotArena;
+
+internal class JackpotArenaRoundWinWindowModel : Model
+{
+    public long Prize;
+    
+    public TournamentPrizeType TicketType;
+    
+    public string TableGID;
+
+    public int TemplateId;
+}

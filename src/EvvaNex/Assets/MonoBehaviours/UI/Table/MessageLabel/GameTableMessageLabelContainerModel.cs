@@ -1,0 +1,6 @@
+public class GameTableMessageLabelContainerModel: Model
+{
+	public ObservableField<string> MessageText = new ObservableField<string>(string.Empty);
+	public float DisplayTime;
+	public bool ShowTimeout;
+}

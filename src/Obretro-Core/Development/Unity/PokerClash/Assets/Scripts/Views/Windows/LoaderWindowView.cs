@@ -1,0 +1,3 @@
+public class LoaderWindowView : BaseWindowView<Model, EmptyController<Model>>
+{
+}

@@ -1,0 +1,4 @@
+public class PlayerSlotController<TModel> : Controller<TModel> where TModel : Model
+{
+
+}

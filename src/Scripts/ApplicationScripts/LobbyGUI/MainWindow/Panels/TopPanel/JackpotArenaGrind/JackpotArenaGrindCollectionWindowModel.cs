@@ -1,0 +1,4 @@
+public class JackpotArenaGrindCollectionWindowModel : Model
+{
+    public int ActiveMilestone;
+}

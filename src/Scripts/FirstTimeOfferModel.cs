@@ -1,0 +1,7 @@
+using UnityEngine;
+public class FirstTimeOfferModel : Model
+{
+	public FirstTimeOfferData FirstTimeOfferData;
+	public IAPItemDetails ShopItemDetails;
+	public VipBundle VipBundle;
+}

@@ -1,0 +1,4 @@
+public class CloseTableWindowModel : Model
+{
+    public string TableGID;
+}

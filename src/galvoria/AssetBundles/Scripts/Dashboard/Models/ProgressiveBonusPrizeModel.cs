@@ -1,0 +1,6 @@
+using System;
+public class ProgressiveBonusPrizeModel
+{
+    public int Value;
+    public ProgressiveBonusPrizeModelType Type;
+}

@@ -1,0 +1,4 @@
+public class EmptyController<TModel> : Controller<TModel> where TModel : Model
+{
+
+}

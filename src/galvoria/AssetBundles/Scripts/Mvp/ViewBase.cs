@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base Class for MVP Views.
+/// </summary>
+public class ViewBase : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using Unity.Tasks;
+using UnityEngine;
+
+public class PlayerContentListModel : Model
+{
+	public ObservableList<Buddy> BuddiesList;
+	public int SelectedPlayerID;
+}
