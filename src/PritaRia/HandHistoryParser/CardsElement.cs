@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 
-public enum CardsActionType { MUCK, SHOW, DEAL, NOSHOW };
 
 public class CardsElement : HandHistoryElement
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Xml.Linq;
 
-public enum GameType { POKER_TEXAS, POKER_OMAHA };
-public enum BettingType { NO_LIMIT, POT_LIMIT, LIMIT };
 
 public class HandHistory : ObservableList<HandHistoryElement>
 {

@@ -1,7 +1,5 @@
 using System.Xml.Linq;
 
-public enum HandHistoryElementType
-{ ROUND, ACTIVE, GAME_ACTION, WIN, CARDS, INFO, SETUP, TABLE_ACTION };
 
 public class HandHistoryElement
 {

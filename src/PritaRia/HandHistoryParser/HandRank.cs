@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-public enum HandRankType
-{ HIGH_CARD, ONE_PAIR, TWO_PAIR, THREE_OF_KIND, STRAIGHT, FLUSH, FULL_HOUSE, FOUR_OF_KIND, STRAIGHT_FLUSH, ROYAL_FLUSH }
 
 public class HandRank
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 
-public enum InfoActionType { RAKE, RAKE_RAKE_HSM, CANCEL_HAND, NO_LOW_HAND };
 
 public class InfoElement : HandHistoryElement
 {

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Linq;
 using System.Collections.Generic;
 
-public enum RoundType { SHOWDOWN, PREFLOP, FLOP, TURN, RIVER };
 
 public class RoundElement : HandHistoryElement
 {

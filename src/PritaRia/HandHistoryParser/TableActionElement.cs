@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 
-public enum TableActionType { TIMEOUT_SITOUT };
 
 public class TableActionElement : HandHistoryElement
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 
-public enum WinPartType { FULL };
 public class WinElement : HandHistoryElement
 {
     public int Seat;

@@ -1,4 +1,3 @@
-using com.garvotia.peggleus;
 using UnityEngine;
 using System.Collections;
 using System;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.Purchasing.MiniJSON;
 using UnityEngine.EventSystems;
 using System;
 using System.IO.Compression;

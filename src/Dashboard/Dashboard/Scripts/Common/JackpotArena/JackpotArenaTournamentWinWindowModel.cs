@@ -1,5 +1,3 @@
-using Dashboard.ServiceModel;
-using JackpotArena;
 
 internal class JackpotArenaTournamentWinWindowModel : Model
 {

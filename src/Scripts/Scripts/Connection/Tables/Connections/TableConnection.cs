@@ -1,11 +1,5 @@
 using System.Collections.Generic;
 using Messages;
-using OMGLobby.Analytics;
-using OMGLobby.Messages;
-using OMGLobby.NetworkProtocol;
-using OMGLobby.Player;
-using OMGLobby.Timers;
-using OMGLobby.Types;
 using UnityEngine;
 
 public class TableConnection : Connection

@@ -1,5 +1,4 @@
 using Messages;
-using OMGLobby.Timers;
 using System.Collections.Generic;
 
 public class TournamentRoomConnection : Connection

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using Messages;
-using OMGLobby.Messages;
-using OMGLobby.NetworkProtocol;
-using OMGLobby.Timers;
 using UnityEngine;
 
 public class VirtualLobbyConnection : Connection

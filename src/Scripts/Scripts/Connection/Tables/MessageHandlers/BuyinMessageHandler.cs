@@ -1,5 +1,4 @@
 using System.IO;
-using OMGLobby.Window;
 using UnityEngine;
 
 public class BuyinMessageHandler : TableConnectionMessageHandler

@@ -1,5 +1,4 @@
 using Messages;
-using OMGLobby.Analytics;
 using System.IO;
 
 internal class FriendAddInvitationMessageHandler : MessageHandler

@@ -1,4 +1,3 @@
-using CardGames;
 using UnityEngine;
 
 public class GameTableDealerButtonContainerView : View<GameTableDealerButtonContainerModel, EmptyController<GameTableDealerButtonContainerModel>>

@@ -1,4 +1,3 @@
-using CardGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using GESpriteLoader;
 using UnityEngine;
 using UnityEngine.UI;
 

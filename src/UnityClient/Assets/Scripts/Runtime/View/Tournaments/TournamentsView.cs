@@ -1,4 +1,3 @@
-using Constants;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Unity.Tasks;
 using UnityEngine;
 
 public class PlayerContentListModel : Model

@@ -1,0 +1,172 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a billing stand-in. It knows the products the
+// client adds and answers every purchase unpaid (PaymentDeclined). Only a test's own call to
+// UnityPurchasing.PayNextPurchaseForTest makes one purchase pay, with a receipt of the "fake" store.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType { Consumable, NonConsumable, Subscription }
+
+    public enum PurchaseProcessingResult { Complete, Pending }
+
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+
+    public class ProductDefinition
+    {
+        internal ProductDefinition(string id, ProductType type)
+        {
+            this.id = id;
+            this.type = type;
+        }
+
+        public string id { get; }
+        public ProductType type { get; }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; internal set; } = "";
+        public string localizedTitle { get; internal set; } = "";
+        public string localizedDescription { get; internal set; } = "";
+        public decimal localizedPrice { get; internal set; }
+        public string isoCurrencyCode { get; internal set; } = "USD";
+    }
+
+    public class Product
+    {
+        internal Product(ProductDefinition definition) => this.definition = definition;
+
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; } = new ProductMetadata();
+        public bool availableToPurchase => true;
+        public string receipt { get; internal set; }
+        public bool hasReceipt => !string.IsNullOrEmpty(receipt);
+    }
+
+    public class ProductCollection
+    {
+        private readonly List<Product> _products;
+
+        internal ProductCollection(List<Product> products) => _products = products;
+
+        public Product WithID(string id) => _products.FirstOrDefault(p => p.definition.id == id);
+
+        public Product[] all => _products.ToArray();
+    }
+
+    public class PurchaseEventArgs
+    {
+        internal PurchaseEventArgs(Product product) => purchasedProduct = product;
+
+        public Product purchasedProduct { get; }
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(string productId, string payload);
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IStoreExtension { }
+
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public interface IAppleExtensions : IStoreExtension
+    {
+        void RestoreTransactions(Action<bool> callback);
+        void RegisterPurchaseDeferredListener(Action<Product> callback);
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+    }
+
+    public class StandardPurchasingModule
+    {
+        public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
+
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            Products.Add(new ProductDefinition(id, type));
+            return this;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        private static int _paidPurchasesForTest;
+
+        /// <summary>For tests only: the next purchase is paid instead of declined.</summary>
+        public static void PayNextPurchaseForTest() => _paidPurchasesForTest++;
+
+        internal static bool TakePaidPurchase()
+        {
+            if (_paidPurchasesForTest == 0) return false;
+            _paidPurchasesForTest--;
+            return true;
+        }
+
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            var store = new StandInStore(listener, builder.Products.Select(d => new Product(d)).ToList());
+            EngineLoop.RunOnMainThread(() => listener.OnInitialized(store, store));
+        }
+    }
+
+    internal class StandInStore : IStoreController, IExtensionProvider
+    {
+        private readonly IStoreListener _listener;
+        private readonly HashSet<Product> _pending = new HashSet<Product>();
+        private int _transactions;
+
+        public StandInStore(IStoreListener listener, List<Product> products)
+        {
+            _listener = listener;
+            products.ForEach(p => p.metadata.localizedTitle = p.definition.id);
+            this.products = new ProductCollection(products);
+        }
+
+        public ProductCollection products { get; }
+
+        public void InitiatePurchase(string productId, string payload)
+        {
+            var product = products.WithID(productId);
+            EngineLoop.RunOnMainThread(() =>
+            {
+                if (product == null) return;
+                if (_pending.Contains(product)) _listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
+                else if (!UnityPurchasing.TakePaidPurchase()) _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                else
+                {
+                    _pending.Add(product);
+                    product.receipt = JsonConvert.SerializeObject(new { Store = "fake", TransactionID = "T" + ++_transactions, Payload = payload ?? "" });
+                    if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete) _pending.Remove(product);
+                }
+            });
+        }
+
+        public void ConfirmPendingPurchase(Product product) => _pending.Remove(product);
+
+        public T GetExtension<T>() where T : IStoreExtension => default;
+    }
+}

@@ -1,0 +1,28 @@
+using VCLocalization;
+using Xunit;
+
+public class LoginRulesTests
+{
+    [Theory]
+    [InlineData("player@poker.example", true)]
+    [InlineData("first.last+tag@sub.poker.example", true)]
+    [InlineData("no-at-sign.example", false)]
+    [InlineData("two..dots@poker.example", false)]
+    [InlineData("", false)]
+    public void RegistrationEmailCheck(string email, bool valid)
+    {
+        Assert.Equal(valid, new RegexUtilities().IsValidEmail(email));
+    }
+
+    [Fact]
+    public void TranslationSkipsCommentsKeepsFirstKeyAndUnescapesNewlines()
+    {
+        var translation = new Translation();
+        translation.Parse("# comment=ignored\nIDS_A=first\\nline\nIDS_A=second\nno separator\nIDS_B=x=y");
+
+        Assert.Equal("first\nline", translation.GetTranslation("IDS_A"));
+        Assert.Equal("x=y", translation.GetTranslation("IDS_B"));
+        Assert.Equal("# comment", translation.GetTranslation("# comment"));
+        Assert.Equal("IDS_MISSING", translation.GetTranslation("IDS_MISSING"));
+    }
+}
