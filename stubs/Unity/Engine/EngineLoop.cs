@@ -153,7 +153,7 @@ namespace UnityEngine
         private static void ProcessDestroys()
         {
             var due = _destroyQueue.Where(d => d.due <= Time.time).ToList();
-            foreach (var d in due) _destroyQueue.Remove(d);
+            _destroyQueue.RemoveAll(d => due.Any(x => ReferenceEquals(x.obj, d.obj) && x.due == d.due));
             foreach (var d in due) DestroyNow(d.obj);
         }
 
@@ -187,7 +187,7 @@ namespace UnityEngine
                 _invokes.RemoveAll(i => ReferenceEquals(i.Target, b));
             }
             c._destroyed = true;
-            if (!(c is Transform)) c.gameObject?.Components.Remove(c);
+            if (!(c is Transform)) c.gameObject?.Components.RemoveAll(x => ReferenceEquals(x, c));
         }
 
         /// <summary>Destroys every scene object that was not kept with DontDestroyOnLoad (a scene change).</summary>

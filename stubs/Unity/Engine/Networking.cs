@@ -136,7 +136,7 @@ namespace UnityEngine.SceneManagement
     /// <summary>Ends the scene's objects and builds the named scene again through SceneLoader (the host's layout table).</summary>
     public static class SceneManager
     {
-        public static Action<string> SceneLoader { get; set; }
+        public static Action<string> SceneLoader { get; set; } = SceneLayout.LoadScene;
 
         private static string _active = "";
 

@@ -117,7 +117,7 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> SceneObjects() => _all.Where(g => !g._destroyed && !g.IsTemplate).ToList();
 
-        internal static void Forget(GameObject go) => _all.Remove(go);
+        internal static void Forget(GameObject go) => _all.RemoveAll(g => ReferenceEquals(g, go));
 
         internal bool IsTemplate => transform.root.gameObject._isTemplate;
 
@@ -163,7 +163,7 @@ namespace UnityEngine
             if (live && !IsTemplate) EngineLoop.ComponentAdded(comp);
         }
 
-        internal int IndexOf(Component comp) => Components.IndexOf(comp);
+        internal int IndexOf(Component comp) => Components.FindIndex(c => ReferenceEquals(c, comp));
 
         internal Component GetComponentAt(int i) => Components[i];
 

@@ -52,12 +52,12 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => _children[index];
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
+        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.FindIndex(c => ReferenceEquals(c, this));
 
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
-            _parent._children.Remove(this);
+            _parent._children.RemoveAll(c => ReferenceEquals(c, this));
             _parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
             EngineLoop.Send(_parent, "OnTransformChildrenChanged");
         }
@@ -84,7 +84,7 @@ namespace UnityEngine
 
         internal void SetParentSilently(Transform parent)
         {
-            _parent?._children.Remove(this);
+            _parent?._children.RemoveAll(c => ReferenceEquals(c, this));
             _parent = parent;
             parent?._children.Add(this);
         }

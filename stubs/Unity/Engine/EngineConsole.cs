@@ -1,0 +1,107 @@
+// Stand-in for the screen and the player's input (not a Unity API): nothing is drawn, so the screen
+// is printed as text and the player's touches are commands, one a line:
+//   show               the active objects with their texts, input fields, toggles and interactable buttons
+//   click PATH         a click on the object (Button, Toggle or any pointer-click handler)
+//   type PATH TEXT     types TEXT into the input field and ends editing
+//   wait SECONDS       lets the frames run
+//   quit
+// PATH is object names from the root down, joined by '/'; a unique tail of it is enough.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class EngineConsole
+    {
+        /// <summary>Runs one command; returns seconds to let the frames run (wait), or -1 for quit.</summary>
+        public static float Execute(string line, TextWriter output)
+        {
+            var parts = (line ?? "").Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return 0f;
+            switch (parts[0])
+            {
+                case "show":
+                    Show(output);
+                    return 0f;
+                case "wait":
+                    return parts.Length > 1 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1f;
+                case "quit":
+                    return -1f;
+                case "click" when parts.Length > 1:
+                    Click(Find(string.Join(" ", parts.Skip(1)), output), output);
+                    return 0f;
+                case "type" when parts.Length > 2:
+                    var field = Find(parts[1], output)?.GetComponent<InputField>();
+                    if (field == null) output.WriteLine("no input field at " + parts[1]);
+                    else field.Type(parts[2]);
+                    return 0f;
+                default:
+                    output.WriteLine("commands: show | click PATH | type PATH TEXT | wait SECONDS | quit");
+                    return 0f;
+            }
+        }
+
+        public static void Show(TextWriter output)
+        {
+            foreach (var root in GameObject.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
+                Print(root, 0, output);
+            output.WriteLine("--");
+            output.Flush();
+        }
+
+        private static bool Print(GameObject go, int indent, TextWriter output)
+        {
+            string label = Describe(go);
+            var below = new StringWriter();
+            foreach (Transform child in go.transform)
+                if (child.gameObject.activeInHierarchy) Print(child.gameObject, indent + 1, below);
+            string sub = below.ToString();
+            if (label == null && sub.Length == 0) return false;
+            output.WriteLine(new string(' ', indent * 2) + go.name + (label != null ? "  " + label : ""));
+            output.Write(sub);
+            return true;
+        }
+
+        private static string Describe(GameObject go)
+        {
+            var shown = new List<string>();
+            var input = go.GetComponent<InputField>();
+            if (input != null && input.enabled) shown.Add("[input: \"" + input.text + "\"" + (input.interactable ? "" : " disabled") + "]");
+            var toggle = go.GetComponent<Toggle>();
+            if (toggle != null && toggle.enabled) shown.Add(toggle.isOn ? "[x]" : "[ ]");
+            var button = go.GetComponent<Button>();
+            if (button != null && button.enabled && button.IsInteractable()) shown.Add("[button]");
+            foreach (var text in go.GetComponents<Text>())
+                if (text.enabled && !string.IsNullOrEmpty(text.text)) shown.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
+            return shown.Count == 0 ? null : string.Join(" ", shown);
+        }
+
+        private static string PathOf(GameObject go) => go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+
+        /// <summary>The active object whose path ends with the given names; the first in screen order when several do.</summary>
+        public static GameObject Find(string path, TextWriter output = null)
+        {
+            var tail = "/" + path.Trim('/');
+            var found = GameObject.SceneObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith(tail)).ToList();
+            if (found.Count == 0) output?.WriteLine("nothing at " + path);
+            else if (found.Count > 1) output?.WriteLine(found.Count + " objects at " + path + ": " + string.Join(", ", found.Select(PathOf).Take(5)));
+            return found.Count == 1 ? found[0] : null;
+        }
+
+        public static void Click(GameObject go, TextWriter output)
+        {
+            if (go == null) return;
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go };
+            var target = go.transform;
+            while (target != null && target.GetComponents<IPointerClickHandler>().Length == 0) target = target.parent;
+            var handlers = target == null ? new IPointerClickHandler[0] : target.GetComponents<IPointerClickHandler>();
+            if (handlers.Length == 0) output?.WriteLine(go.name + " takes no click");
+            foreach (var h in handlers) EngineLoop.Safe(() => h.OnPointerClick(data));
+        }
+    }
+}
