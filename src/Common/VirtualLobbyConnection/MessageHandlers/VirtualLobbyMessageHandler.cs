@@ -1,0 +1,7 @@
+public class VirtualLobbyMessageHandler : MessageHandler
+{
+	public VirtualLobbyMessageHandler(VirtualLobbyConnection virtualLobbyConnection)
+		: base(virtualLobbyConnection)
+	{
+	}
+}

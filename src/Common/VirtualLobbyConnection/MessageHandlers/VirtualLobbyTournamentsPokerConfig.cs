@@ -1,0 +1,21 @@
+using System.IO;
+
+public class VirtualLobbyTournamentsPokerConfig : VirtualLobbyMessageHandler
+{
+	public VirtualLobbyTournamentsPokerConfig(VirtualLobbyConnection connection)
+		: base(connection)
+	{
+	}
+
+	protected override void HandleInternal(BinaryReader reader)
+	{
+		base.HandleInternal(reader);
+		int num = reader.ReadInt32();
+		for (int i = 0; i < num; i++)
+		{
+			TournamentPokerConfig tournamentPokerConfig = new TournamentPokerConfig();
+			tournamentPokerConfig.Deserialize(reader);
+			Singleton<TournamentsManager>.Instance.UpdateFromTournamentPokerConfig(tournamentPokerConfig);
+		}
+	}
+}
