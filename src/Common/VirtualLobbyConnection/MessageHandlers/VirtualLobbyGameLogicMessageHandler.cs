@@ -34,10 +34,10 @@ public class VirtualLobbyGameLogicMessageHandler : VirtualLobbyMessageHandler
 				GameLogicClientSettingsCommand.Execute(_connection, text, payload);
 				break;
 			case "cash_grind":
-				CashGrindCommand.Execute(_connection, text, payload);
+				GameLogicCashGrindCommand.Execute(_connection, text, payload);
 				break;
 			case "cash_grind_basic_info":
-				CashGrindBasicInfoCommand.Execute(_connection, text, payload);
+				GameLogicCashGrindBasicInfoCommand.Execute(_connection, text, payload);
 				break;
 			case "cash_grind_status":
 				GameLogicCashGrindStatusCommand.Execute(_connection, text, payload);
@@ -46,10 +46,10 @@ public class VirtualLobbyGameLogicMessageHandler : VirtualLobbyMessageHandler
 				GameLogicCashGrindStakesModifiersCommand.Execute(_connection, text, payload);
 				break;
 			case "arena_grind_stakes_modifiers":
-				ArenaGrindStakesModifiersCommand.Execute(_connection, text, payload);
+				GameLogicArenaGrindStakesModifiersCommand.Execute(_connection, text, payload);
 				break;
 			case "auto_stakes":
-				AutoStakesCommand.Execute(_connection, text, payload);
+				GameLogicAutoStakesCommand.Execute(_connection, text, payload);
 				break;
 			case "tables_summary":
 				GameLogicTablesSummaryCommand.Execute(_connection, text, payload);

@@ -115,7 +115,7 @@ public static class JackpotArenaUtilities
 				source));
 
 			Singleton<ConnectionManager>.Instance.VirtualLobbyConnection
-				.SendUserCommandMessage(freeEntry ? UserCommandType.reserve_tournament_request : UserCommandType.register_mtt_request, templateID);
+				.SendUserCommandMessage(freeEntry ? UserCommandType.EUCMD_JACKPOT_ARENA_FREE_ENTRY : UserCommandType.EUCMD_TOURNAMENT_JOIN_BY_TEMPLATE, templateID);
 
 			return templateID;
 		}

@@ -142,6 +142,6 @@ public class ChooseArenaController : Controller<ChooseArenaModel>
         {
             Model.OnTournamentDataChanged(Model.Rounds[round].TemplateId);
         }
-        Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendUserCommandMessage((!freeEntry) ? UserCommandType.TOURNAMENT_JOIN : UserCommandType.TOURNAMENT_QUICK_START, templateId);
+        Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendUserCommandMessage((!freeEntry) ? UserCommandType.EUCMD_TOURNAMENT_JOIN_BY_TEMPLATE : UserCommandType.EUCMD_JACKPOT_ARENA_FREE_ENTRY, templateId);
     }
 }

@@ -59,7 +59,7 @@ public static class StakesUtilities
     private static GameType GetGameType()
     {
         int gid = ConnectionManager.Instance.GameNumber;
-        return gid == 3001 ? GameType.POKER_TEXAS_HOLDEM : GameType.POKER_OMAHA;
+        return gid == 3001 ? GameType.POKER_TEXAS : GameType.POKER_OMAHA;
     }
 
     private static int GetStakeIdForMinStakes(GameType gameType)
