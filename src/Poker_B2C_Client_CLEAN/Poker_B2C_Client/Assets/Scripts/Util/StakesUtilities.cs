@@ -11,8 +11,8 @@ public static class StakesUtilities
         {
           var selectedStakes = stakesConfig[stakesId];
           if (selectedStakes != null)
-            ConnectionManager.Instance.RequestTableConnection(toPosition: 1, tableId: stakesId, gameType: gameType,
-                maxBuyin: selectedStakes.MaxBuyin);
+            ConnectionManager.Instance.RequestTableConnection(tableCount: 1, stakeId: stakesId, gameType: gameType,
+                buyIn: selectedStakes.MaxBuyin);
         }
     }
 
