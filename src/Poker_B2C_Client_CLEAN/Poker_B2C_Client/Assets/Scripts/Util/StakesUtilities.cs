@@ -11,8 +11,8 @@ public static class StakesUtilities
         {
           var selectedStakes = stakesConfig[stakesId];
           if (selectedStakes != null)
-            ConnectionManager.Instance.RequestTableConnection(toPosition: 1, tableId: stakesId, gameType: gameType,
-                maxBuyin: selectedStakes.MaxBuyin);
+            ConnectionManager.Instance.RequestTableConnection(tableCount: 1, stakeId: stakesId, gameType: gameType,
+                buyIn: selectedStakes.MaxBuyin);
         }
     }
 
@@ -59,7 +59,7 @@ public static class StakesUtilities
     private static GameType GetGameType()
     {
         int gid = ConnectionManager.Instance.GameNumber;
-        return gid == 3001 ? GameType.POKER_TEXAS_HOLDEM : GameType.POKER_OMAHA;
+        return gid == 3001 ? GameType.POKER_TEXAS : GameType.POKER_OMAHA;
     }
 
     private static int GetStakeIdForMinStakes(GameType gameType)
