@@ -25,7 +25,7 @@ public class SettingsViewGamePage : SettingViewPageBase<SettingsViewGamePageMode
 
    protected override void Bind()
    {
-      if (Model.Data.ActionType == LeaveTableActionType.SIT_OUT)
+      if (Model.Data.ActionType == LeaveTableActionType.SIT_OUT_NEXT_HAND)
       {
          LeaveNextHandButton.UpdateTranslation("IDS_MOBILE_SETTINGS_GAME_SIT_OUT_NEXT_HAND");
       }

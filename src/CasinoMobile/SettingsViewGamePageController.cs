@@ -24,7 +24,7 @@ public class SettingsViewGamePageController : Controller<SettingsViewGamePageMod
    public void StandUpNextHand(bool active)
    {
       TablePlayerActionType actionType;
-      if (Model.Data.ActionType == LeaveTableActionType.SIT_OUT)
+      if (Model.Data.ActionType == LeaveTableActionType.SIT_OUT_NEXT_HAND)
       {
          actionType = TablePlayerActionType.SIT_OUT_NEXT_HAND;
       }

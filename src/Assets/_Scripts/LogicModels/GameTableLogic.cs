@@ -433,7 +433,7 @@ public class GameTableLogic
 			}
 		}
 		Singleton<TableManager>.Instance.UpdateFromGameInterfaceConfig(this._gameTableModel, config);
-		int num = CollectionUtils.IndexOf<PlayerInfoMini>(config.Slots, (PlayerInfoMini x) => x.ID == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
+		int num = Array.FindIndex(config.Slots, (PlayerInfoMini x) => x.ID == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
 		bool flag = num >= 0;
 		if (num < 0)
 		{
@@ -462,7 +462,7 @@ public class GameTableLogic
 		this._gameTableModel.GameTablePotsModel.SlotSeatOffset.Value = num;
 		this._gameTableModel.GameTableHoleCardsContainerModel.SlotSeatOffset.Value = num;
 		this._gameTableModel.GameActionPanelContainerModel.HeroSlotPosition = num;
-		this.SetEmptySlotToState((!flag && !this.IsTournamentTable) ? SlotState.SIT : SlotState.EMPTY);
+		this.SetEmptySlotToState((!flag && !this.IsTournamentTable) ? SlotState.SIT_DOWN : SlotState.EMPTY);
 		this.InviteSlotLogic.UpdateInviteSlot(this.TableID, this.TableGID);
 		if (this._gameTableModel != null)
 		{

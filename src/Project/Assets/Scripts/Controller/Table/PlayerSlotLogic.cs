@@ -280,7 +280,7 @@ public class PlayerSlotLogic {
         {
             case CardsActionType.NONE:
                 break;
-            case CardsActionType.SHOWD:
+            case CardsActionType.SHOW:
                 if (_playerSlotModel != null && cards.FaceUp != null && !IsHeroSlot())
                 {
                     this.SlotState = SlotState.SHOW_CARDS;

@@ -14,5 +14,5 @@ public class HandStrengthMeterModel : Model
 
     public ObservableField<string> BestRank = new ObservableField<string>();
 
-    public static HandStrengthMeterBonusStatusType HandStrengthMeterBonusStatusType = HandStrengthMeterBonusStatusType.NOTAPPLICABLE;
+    public static HandStrengthMeterBonusStatusType HandStrengthMeterBonusStatusType = HandStrengthMeterBonusStatusType.NONE;
 }

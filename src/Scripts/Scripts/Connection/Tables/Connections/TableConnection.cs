@@ -30,7 +30,7 @@ public class TableConnection : Connection
 
 	public void SetHandStrengthMeter(bool active)
 	{
-		if (_gameTableLogic.IsTournamentTable || _gameTableLogic.GameType != GameType.TEXAS_HOLDEM)
+		if (_gameTableLogic.IsTournamentTable || _gameTableLogic.GameType != GameType.POKER_TEXAS)
 		{
 			return;
 		}

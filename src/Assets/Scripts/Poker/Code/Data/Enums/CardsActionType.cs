@@ -3,5 +3,6 @@ public enum CardsActionType
     SHOW,
     MUCK,
     DEAL,
-    NOSHOW
+    NOSHOW,
+    NONE
 }

@@ -113,7 +113,7 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
         Model.Type.AddListener(delegate (BuyInType value)
         {
             _headerText.IDS = ((value != 0) ? "IDS_BOARD_ACTION_REBUY" : "IDS_BUYIN");
-            if (value == BuyInType.NEW)
+            if (value == BuyInType.BUY_IN)
             {
                 _timer.StartTimer(55f, null, Close);
             }

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Card sprites, loaded from Resources/Deck/&lt;FULL|MINI&gt;/&lt;card&gt;, the card named as in hand-history text
+/// ("Ah"); the face-down card is "back".
+/// </summary>
+public class DeckManager : Singleton<DeckManager>
+{
+    private readonly Dictionary<string, Sprite> _sprites = new Dictionary<string, Sprite>();
+
+    public Sprite GetCardSprite(Card card, CardSizeType cardSizeType)
+    {
+        bool faceDown = card.Rank == Card.RankType.X || card.Suit == Card.SuitType.X;
+        string path = "Deck/" + cardSizeType + "/" + (faceDown ? "back" : card.ToString());
+        Sprite sprite;
+        if (!_sprites.TryGetValue(path, out sprite))
+        {
+            sprite = Resources.Load<Sprite>(path);
+            _sprites[path] = sprite;
+        }
+        return sprite;
+    }
+}
