@@ -12,7 +12,7 @@ public class Card
     public enum SuitType { CLUBS, DIAMONDS, HEARTS, SPADES, X }
 
     private const string RANKS = "23456789TJQKAX";
-    private const string SUITS = "cdhsx";
+    private const string SUITS = "cdhsX";
 
     public RankType Rank;
     public SuitType Suit;
@@ -34,7 +34,7 @@ public class Card
     public static Card Parse(char rank, char suit)
     {
         int r = RANKS.IndexOf(char.ToUpperInvariant(rank));
-        int s = SUITS.IndexOf(char.ToLowerInvariant(suit));
+        int s = SUITS.ToLowerInvariant().IndexOf(char.ToLowerInvariant(suit));
         if (r < 0 || s < 0)
             throw new FormatException("Not a card: " + rank + suit);
         return new Card((RankType)r, (SuitType)s);
