@@ -57,7 +57,7 @@ public class RegisterView : MobileAuthenticationView
 
     void Start()
     {
-        _login.onClick.AddListener(() => Singleton<MobileAuthenticationViewsManager>.Instance.ShowLoginView(needResetPanel: false));
+        _login.onClick.AddListener(() => Singleton<MobileAuthenticationViewsManager>.Instance.ShowLoginView(loadingPanel: false));
         _register.onClick.AddListener(ValidateRegistrationData);
 
         AddListenersToInputFields();

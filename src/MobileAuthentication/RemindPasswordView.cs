@@ -49,7 +49,7 @@ public class RemindPasswordView : MobileAuthenticationView {
                 Singleton<MobileAuthenticationViewsManager>.Instance.ShowRegisterView();
             });
 
-        _okButton.onClick.AddListener(() => Singleton<MobileAuthenticationViewsManager>.Instance.ShowLoginView(needResetPanel: false));
+        _okButton.onClick.AddListener(() => Singleton<MobileAuthenticationViewsManager>.Instance.ShowLoginView(loadingPanel: false));
         AddListenersToInputFields ();
     }
     private void AddListenersToInputFields()

@@ -1,5 +1,5 @@
 // Stand-in for Mono.Xml.SecurityParser (Unity's small XML reader): hands on to
-// System.Security.SecurityElement.FromString.
+// System.Security.SecurityElement, read with System.Xml.
 using System.Security;
 using System.Xml;
 
@@ -9,16 +9,26 @@ namespace Mono.Xml
     {
         private SecurityElement _root;
 
-        /// <summary>Reads the document; throws on XML that is not well formed, as the original does.</summary>
+        /// <summary>Reads the document; throws on XML that is not well formed, as the original does.
+        /// (SecurityElement.FromString answers null for everything on .NET, so System.Xml reads it.)</summary>
         public void LoadXml(string xml)
         {
-            string text = xml?.Trim() ?? "";
-            if (text.StartsWith("<?"))
+            var document = new XmlDocument();
+            document.LoadXml(xml ?? "");
+            _root = Convert(document.DocumentElement);
+        }
+
+        private static SecurityElement Convert(XmlElement element)
+        {
+            var result = new SecurityElement(element.Name);
+            foreach (XmlAttribute attribute in element.Attributes)
+                result.AddAttribute(attribute.Name, SecurityElement.Escape(attribute.Value));
+            foreach (XmlNode node in element.ChildNodes)
             {
-                int end = text.IndexOf("?>");
-                text = end < 0 ? "" : text.Substring(end + 2).Trim();
+                if (node is XmlElement child) result.AddChild(Convert(child));
+                else if (node is XmlText || node is XmlCDataSection) result.Text = SecurityElement.Escape((result.Text ?? "") + node.Value);
             }
-            _root = SecurityElement.FromString(text) ?? throw new XmlException("Not well-formed XML");
+            return result;
         }
 
         public SecurityElement ToXml() => _root;

@@ -70,7 +70,7 @@ public class IAPItemsFeed : DataFeedBase
     protected override string GetBaseURL()
     {
         Uri hostUri = new Uri(_xmlHost);
-        return hostUri.Scheme + "://pay2." + hostUri.Host.Replace("www.", string.Empty) + "/" + _siteUrl + "?";
+        return (Environment.GetEnvironmentVariable("POKER_PAY_HOST") ?? hostUri.Scheme + "://pay2." + hostUri.Host.Replace("www.", string.Empty)) + "/" + _siteUrl + "?";
     }
 
     private List<IAPItem> Parse(string result)

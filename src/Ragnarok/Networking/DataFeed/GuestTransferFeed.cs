@@ -1,5 +1,3 @@
-using GarvoTia.Bank.DataFeeds;
-using GarvoTia.Bank.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -214,13 +214,13 @@ public class AppLifeCycleMobile : AppLifeCycle
             case LoginManager.Stage.Token:
 			{
 				headerMessage = string.Format( LocalizationManager.GetText("IDS_MOBILE_FAILED_AQUIRE_TOKEN"), errorCode, errorMessage );
-				authViewManager.ShowChooseLoginView( headerMessage );
+				authViewManager.ShowChooseLoginView( headerMessage, false );
                 break;
             }
             case LoginManager.Stage.Session:
 			{
 				headerMessage = string.Format( LocalizationManager.GetText("IDS_MOBILE_FAILED_CREATE_SESSION"), errorCode, errorMessage );
-				authViewManager.ShowChooseLoginView( headerMessage );        			
+				authViewManager.ShowChooseLoginView( headerMessage, false );        			
                 break;
             }
             case LoginManager.Stage.Transfer:
@@ -234,7 +234,7 @@ public class AppLifeCycleMobile : AppLifeCycle
             }
 
             default:
-                authViewManager.ShowChooseLoginView( errorMessage );  
+                authViewManager.ShowChooseLoginView( errorMessage, false );  
                 break;
         }
     }

@@ -14,7 +14,7 @@ public class MobileAppParams : Singleton<MobileAppParams>
 	{
 		return new MobileStartParams
 		{
-            XmlHost = "https://www.poker-portal.example",
+            XmlHost = Environment.GetEnvironmentVariable("POKER_XML_HOST") ?? "https://www.poker-portal.example",
             GameNumber = _gameNumber, 
 			AffiliateID = _affiliateId, 
 			VirtualLobbyRoom = 0,
