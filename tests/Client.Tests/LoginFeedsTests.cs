@@ -59,9 +59,13 @@ public class LoginFeedsTests
         public void Dispose() => _listener.Close();
     }
 
-    private static void Pump(Func<bool> done, double seconds = 5)
+    public LoginFeedsTests()
     {
         AppLifeCycle.IsAppClosed = false;
+    }
+
+    private static void Pump(Func<bool> done, double seconds = 5)
+    {
         var clock = Stopwatch.StartNew();
         while (!done() && clock.Elapsed.TotalSeconds < seconds)
         {
@@ -77,7 +81,6 @@ public class LoginFeedsTests
     {
         using var server = new FeedServer((200, Reply("<in_progress>1</in_progress><start>1700000000</start><end>1700003600</end>")));
         MaintenanceInfo info = null;
-        AppLifeCycle.IsAppClosed = false;
         new MaintenanceFeed(server.Host, 3000).RequestFeedDataAsync(i => info = i);
         Pump(() => info != null);
 
@@ -93,7 +96,6 @@ public class LoginFeedsTests
     {
         using var server = new FeedServer((200, Reply("<login>guest_17</login><password>s3cret</password>")));
         string result = null;
-        AppLifeCycle.IsAppClosed = false;
         new NewGuestAccountFeed(server.Host, 3000).RequestAsync((login, pass, hashed) => result = login + "/" + pass + "/" + hashed, (s, c, m) => result = "error " + m);
         Pump(() => result != null);
 
@@ -148,7 +150,6 @@ public class LoginFeedsTests
 
     private static void Start(string feed, string host, Action<string> onSuccess, Action<string> onError)
     {
-        AppLifeCycle.IsAppClosed = false;
         var data = new MobileAuthenticationViewsManager.RegisterData { Email = "a@poker.example", Login = "Ace77", Pass = "pw 1", RePass = "pw 1" };
         switch (feed)
         {
@@ -181,7 +182,6 @@ public class LoginFeedsTests
             "<player><playerId>9</playerId><nick>Bob</nick><avatar_url>http://a/9.png</avatar_url><poker_best_winning_hand></poker_best_winning_hand></player>")));
         List<BasicPlayerInfo> infos = null;
         List<BasicPlayersResults> results = null;
-        AppLifeCycle.IsAppClosed = false;
         new PlayerInfoDataFeed(server.Host, 3000).RequestFeedDataAsync(new List<int> { 5, 9 }, list => infos = list);
         new PlayersResultsDataFeed(server.Host, 3000).RequestFeedDataAsync(new List<int> { 5, 9 }, list => results = list);
         Pump(() => infos != null && results != null);
@@ -195,7 +195,6 @@ public class LoginFeedsTests
     public void QueryIsSignedWithMd5OfPairsAndSecret()
     {
         using var server = new FeedServer((200, Reply("<ok>1</ok>")));
-        AppLifeCycle.IsAppClosed = false;
         new KeepAliveSessionFeed(server.Host, 3000).RequestAsync(42, "S/1");
         Pump(() => server.RawQueries.Count > 0);
 
@@ -216,7 +215,6 @@ public class LoginFeedsTests
         using var server = new FeedServer(replies.ToArray());
         string ok = null;
         int gaveUp = 0;
-        AppLifeCycle.IsAppClosed = false;
         DataFeedDownloader.Instance.RequestFeedDataAsync(server.Host + "/x", text => ok = text, () => gaveUp++, retries);
         Pump(() => ok != null || gaveUp > 0);
         Pump(() => false, 0.2);
