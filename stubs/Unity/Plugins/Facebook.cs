@@ -53,6 +53,9 @@ namespace Facebook.Unity
 
         public static void ActivateApp() { }
 
+        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) =>
+            UnityEngine.Debug.Log("FB app event: " + logEvent);
+
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             var token = new AccessToken(Environment.GetEnvironmentVariable("FACEBOOK_TEST_TOKEN") ?? "fb-test-user");

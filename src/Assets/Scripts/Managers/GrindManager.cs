@@ -1,4 +1,3 @@
-using Evtevex.GG.LandeLio.VirtualLobby.Scripts.MVP.Features.Bankroll.Grind.Model;
 using Models.Config.Cash_Grind;
 using Newtonsoft.Json;
 using System;

@@ -8,7 +8,7 @@ public class TournamentLoseWindowController<TModel> : Controller<TModel> where T
         int tournamentId = Singleton<TableManager>.Instance.TournamentIDFromTableGID(Model.TableGID);
         TournamentData data = Singleton<TournamentsManager>.Instance.GetTournamentData(tournamentId);
 
-        if (data == null || data.TournamentStatus >= TournamentStatus.ETS_ROUND_CREATING)
+        if (data == null || data.TournamentStatus >= TournamentStatusType.AFTER_SIGNUP)
         {
             Singleton<ConnectionManager>.Instance.DisconnectFromTable(Model.TableGID);
         }

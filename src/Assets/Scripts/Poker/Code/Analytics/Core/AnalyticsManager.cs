@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+// Hands every event to each registered tracker, each send running as a coroutine.
+public class AnalyticsManager : Singleton<AnalyticsManager>
+{
+    private readonly List<IAnalyticsTracker> _trackers = new List<IAnalyticsTracker>();
+
+    public void RegisterTracker(IAnalyticsTracker tracker)
+    {
+        if (!_trackers.Contains(tracker))
+        {
+            _trackers.Add(tracker);
+        }
+    }
+
+    public void Send(AnalyticsEvent analyticsEvent)
+    {
+        if (analyticsEvent == null)
+        {
+            return;
+        }
+        foreach (IAnalyticsTracker tracker in _trackers)
+        {
+            StartCoroutine(tracker.Send(analyticsEvent));
+        }
+    }
+}
