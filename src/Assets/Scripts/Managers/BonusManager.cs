@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+// Bonuses the server grants (BONUS_RECEIVED → BonusReceivedMessageHandler). Those that arrive before the lobby
+// is ready (Initialize) wait and are handed on, in order, once it is.
+public class BonusManager : Singleton<BonusManager>
+{
+    public Action<BonusInfo> OnBonusReceived;
+
+    private readonly Queue<BonusInfo> _pendingBonuses = new Queue<BonusInfo>();
+    private bool _initialized;
+
+    public void Initialize()
+    {
+        _initialized = true;
+        while (_pendingBonuses.Count > 0)
+        {
+            Deliver(_pendingBonuses.Dequeue());
+        }
+    }
+
+    public void HandleBonus(BonusInfo bonus)
+    {
+        if (_initialized)
+        {
+            Deliver(bonus);
+        }
+        else
+        {
+            _pendingBonuses.Enqueue(bonus);
+        }
+    }
+
+    private void Deliver(BonusInfo bonus)
+    {
+        Singleton<SoundManager>.Instance.PlaySound(SoundName.chip_splash_2);
+        OnBonusReceived?.Invoke(bonus);
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+// Game actions the table view asks for outside a hand, and leaving the application.
+public class GameController : Singleton<GameController>
+{
+    public void ReserveSeat(string tableGID, int seatId)
+    {
+        TableConnection tableConnection = Singleton<ConnectionManager>.Instance.GetTableConnection(tableGID);
+        if (tableConnection != null)
+        {
+            tableConnection.SendButtonClickedMessage(TablePlayerActionSourceType.GAME, TablePlayerActionType.TAKE_SEAT, seatId);
+        }
+    }
+
+    public static void Quit()
+    {
+        Application.Quit();
+    }
+}
