@@ -195,7 +195,8 @@ namespace UnityEngine
         }
     }
 
-    public struct Matrix4x4 { }
+    /// <summary>A colour ramp; the client only keeps one.</summary>
+    public class Gradient { }
 
     public static class Mathf
     {

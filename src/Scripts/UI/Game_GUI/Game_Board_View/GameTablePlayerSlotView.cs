@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
 using System.IO.Compression;
-using Valritia.Multipurpose.Client;
 using DG.Tweening;
 
 public class GameTablePlayerSlotView : 
