@@ -265,6 +265,8 @@ namespace DG.Tweening
 
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.Delay = delay; return t; }
 
+        public static T SetTarget<T>(this T t, object target) where T : Tween { t.Target = target; return t; }
+
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
 
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }

@@ -1,0 +1,91 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+/// Sets its Image's sprite from an image URL (downloaded once per URL); a null or empty URL restores the default sprite.
+[RequireComponent(typeof(Image))]
+public class SpriteFromUrlDownloader : MonoBehaviour
+{
+    private static readonly Dictionary<string, Sprite> _cache = new Dictionary<string, Sprite>();
+
+    private Image _image;
+    private Sprite _defaultSprite;
+    private bool _initialized;
+    private string _url;
+    private bool _pending;
+    private Coroutine _download;
+
+    public string URL
+    {
+        get { return _url; }
+        set
+        {
+            Initialize();
+            _url = value;
+            if (_download != null)
+            {
+                StopCoroutine(_download);
+                _download = null;
+            }
+            if (string.IsNullOrEmpty(_url))
+            {
+                _pending = false;
+                _image.sprite = _defaultSprite;
+            }
+            else if (_cache.TryGetValue(_url, out Sprite sprite))
+            {
+                _pending = false;
+                _image.sprite = sprite;
+            }
+            else if (isActiveAndEnabled)
+            {
+                _download = StartCoroutine(Download(_url));
+            }
+            else
+            {
+                _pending = true;
+            }
+        }
+    }
+
+    private void Initialize()
+    {
+        if (_initialized)
+            return;
+        _initialized = true;
+        _image = GetComponent<Image>();
+        _defaultSprite = _image.sprite;
+    }
+
+    private void OnEnable()
+    {
+        if (_pending)
+        {
+            _pending = false;
+            _download = StartCoroutine(Download(_url));
+        }
+    }
+
+    private IEnumerator Download(string url)
+    {
+        using (UnityWebRequest request = UnityWebRequest.Get(url))
+        {
+            yield return request.SendWebRequest();
+            _download = null;
+            if (request.isNetworkError || request.isHttpError)
+            {
+                Debug.LogWarning("Image download failed: " + url + " " + request.error);
+                yield break;
+            }
+            var texture = new Texture2D(2, 2);
+            if (!texture.LoadImage(request.downloadHandler.data))
+                yield break;
+            Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            _cache[url] = sprite;
+            if (url == _url)
+                _image.sprite = sprite;
+        }
+    }
+}

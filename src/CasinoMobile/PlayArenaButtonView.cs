@@ -1,0 +1,100 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// Arena tile of the Play tab: prize pool, tickets, free-entry countdown, open or closed; a placeholder tile
+/// (no arena info yet) takes no clicks. When the free entry's time comes it asks for fresh bonus info.
+public class PlayArenaButtonView : View<PlayArenaButtonModel, EmptyController<PlayArenaButtonModel>>
+{
+    [SerializeField]
+    private Button _button;
+
+    [SerializeField]
+    private LocalizableText _title;
+
+    [SerializeField]
+    private Image _background;
+
+    [SerializeField]
+    private Text _prizePool;
+
+    [SerializeField]
+    private GameObject _ticketsGroup;
+
+    [SerializeField]
+    private Text _ticketsCount;
+
+    [SerializeField]
+    private GameObject _freeEntryGroup;
+
+    [SerializeField]
+    private LocalizableText _freeEntryCountdown;
+
+    [SerializeField]
+    private GameObject _closedGroup;
+
+    public Action OnClick;
+
+    public Action OnRequestBonusRefresh;
+
+    public void SetTitle(string ids)
+    {
+        _title.IDS = ids;
+    }
+
+    public void SetBackground(Sprite sprite, Color prizeColor)
+    {
+        if (sprite != null)
+            _background.sprite = sprite;
+        _prizePool.color = prizeColor;
+    }
+
+    public void UpdateLayout()
+    {
+        if (Model == null)
+            return;
+        long serverTime = TimeUtils.GetCurrentServerTime();
+        bool open = !Model.Placeholder && serverTime >= Model.OpenTimestamp && (Model.CloseTimestamp == 0 || serverTime < Model.CloseTimestamp);
+        _button.interactable = open;
+        _closedGroup.SetActive(!open);
+        _prizePool.text = Model.MaxPrizePool > 0 ? Utilities.FormatMoneyDelimiter(Model.MaxPrizePool) : string.Empty;
+        _ticketsGroup.SetActive(Model.TicketsCount > 0);
+        _ticketsCount.text = Model.TicketsCount.ToString();
+        UpdateTimers(serverTime);
+    }
+
+    protected override void Bind()
+    {
+        base.Bind();
+        _button.onClick.AddListener(Click);
+        UpdateLayout();
+        Singleton<TimerService>.Instance.Subscribe(UpdateTimers, false);
+    }
+
+    protected override void Unbind()
+    {
+        base.Unbind();
+        _button.onClick.RemoveListener(Click);
+        if (Singleton<TimerService>.Instance != null)
+            Singleton<TimerService>.Instance.Unsubscribe(UpdateTimers);
+    }
+
+    private void Click()
+    {
+        OnClick?.Invoke();
+    }
+
+    private void UpdateTimers(long serverTime)
+    {
+        bool waiting = !Model.Placeholder && Model.CanHaveFreeEntry && serverTime < Model.FreeEntryTimestamp;
+        _freeEntryGroup.SetActive(waiting);
+        if (waiting)
+        {
+            _freeEntryCountdown.SetParameter(0, TimeUtils.ConvertTimestampToSignificantParts(Model.FreeEntryTimestamp - serverTime));
+        }
+        else if (Model.CanHaveFreeEntry && Model.FreeEntryTimestamp > 0 && serverTime == Model.FreeEntryTimestamp)
+        {
+            OnRequestBonusRefresh?.Invoke();
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+
+public static class PlayArenaUtilities
+{
+    private static readonly string[] DEFAULT_ARENAS = { "bronze", "silver", "golden" };
+
+    /// The arena shown at a position of the Play tab: the known arena types in order, else the default names.
+    public static string DefaultArena(int index)
+    {
+        List<string> types = Singleton<DashboardModelsContainer>.Instance.JackpotArenaModel.JackpotArenaTypes;
+        if (index >= 0 && index < types.Count)
+            return types[index];
+        return DEFAULT_ARENAS[index < 0 ? 0 : System.Math.Min(index, DEFAULT_ARENAS.Length - 1)];
+    }
+
+    /// Fills ChooseArenaModel with the arena's rounds (preliminary, arena) and opens the Choose Arena sub-view.
+    public static void PlayArena(string arena)
+    {
+        DashboardModelsContainer models = Singleton<DashboardModelsContainer>.Instance;
+        if (!models.JackpotArenaModel.JackpotArenaTypeConfig.TryGetValue(arena, out List<JackpotArenaConfig> configs) || configs.Count < 2)
+            return;
+        PlayArenaButtonModel button = models.PlayModel.GetArenaButtonModel(arena);
+        ChooseArenaModel model = models.ChooseArenaModel;
+        model.ArenaName = arena;
+        model.CloseTimestamp = configs[0].ClosingTimestamp;
+        model.Rounds.Clear();
+        foreach (JackpotArenaConfig config in configs)
+        {
+            bool arenaRound = config.Round == 1;
+            model.Rounds.Add(new ChooseArenaButtonModel
+            {
+                TemplateId = config.TemplateId,
+                BuyinType = config.BuyinType,
+                BuyinValue = config.BuyinValue,
+                CanUseTickets = arenaRound,
+                TicketsCount = arenaRound ? button.TicketsCount : 0,
+                CanHaveFreeEntry = arenaRound && button.CanHaveFreeEntry,
+                FreeEntryTimestamp = button.FreeEntryTimestamp
+            });
+        }
+        model.OnArenaChanged?.Invoke();
+        Singleton<ViewsManager>.Instance.ShowChooseArenaSubView();
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+
+public class OnTransformChildrenChangedListener : MonoBehaviour
+{
+    public event Action TransformChildrenChanged;
+
+    private void OnTransformChildrenChanged()
+    {
+        TransformChildrenChanged?.Invoke();
+    }
+}

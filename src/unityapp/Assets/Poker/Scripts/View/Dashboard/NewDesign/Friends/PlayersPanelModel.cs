@@ -1,0 +1,4 @@
+public class PlayersPanelModel : PlayerContentListModel
+{
+    public PlayersPanelType PanelType;
+}
