@@ -26,7 +26,7 @@ public class GameMaintenanceTimesMessageHandler : VirtualLobbyMessageHandler
 
 	    string dates = dateBegin.ToString("HH:mm") + " - " + dateEnd.ToString("HH:mm");
 
-            MessageDialogWindowView messageDialog = Singleton<WindowViewFactory>.Instance.CreateMessageDialogWindow(text + "\n" + dates, DialogType.DLG_INFO, false, "CONTEXT_DASHBOARD");
+            IWindow messageDialog = Singleton<WindowViewFactory>.Instance.CreateMessageDialogWindow(text + "\n" + dates, DialogType.DLG_INFO, false, "CONTEXT_DASHBOARD");
             Singleton<WindowsManager>.Instance.ShowWindow(messageDialog);
 
 	    TimeSpan span = dateBegin - DateTime.Now;

@@ -23,7 +23,7 @@ public class PokerBadBeatJackpotPayoutMessageHandler : MessageHandler
 
         string msg = LocalizationManager.GetText(amIWinner ? "IDS_BAD_BEAT_JACKPOT" : "IDS_BAD_BEAT_OBS", amount);
 		
-        MessageDialogWindowView messageDialogWindow = Singleton<WindowViewFactory>.Instance.CreateMessageDialogWindow(msg,
+        IWindow messageDialogWindow = Singleton<WindowViewFactory>.Instance.CreateMessageDialogWindow(msg,
             DialogType.DLG_INFO, false, "CONTEXT_DASHBOARD");
         Singleton<WindowsManager>.Instance.ShowWindow(messageDialogWindow);
     }

@@ -323,7 +323,7 @@ public class TopPanel : MonoBehaviour
 
     private void OnAvatarClick()
     {
-        Singleton<ViewsManager>.Instance.ShowProfileView(ViewsManager.ProfileTab.MAIN);
+        Singleton<ViewsManager>.Instance.ShowProfileView(0);
     }
 
     private void OnGrindClick()
@@ -331,7 +331,7 @@ public class TopPanel : MonoBehaviour
         switch (GetGrindType())
         {
             case GrindType.VIP:
-                Singleton<ViewsManager>.Instance.ShowProfileView(ViewsManager.ProfileTab.GRIND);
+                Singleton<ViewsManager>.Instance.ShowProfileView(2);
                 break;
             case GrindType.CASH:
                 Singleton<ViewsManager>.Instance.ShowCashGrindCollectionView(Singleton<GrindManager>.Instance.CashGrind.GetCurrentMilestone());

@@ -4,13 +4,11 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
-/// Sets its Image's sprite from an image URL (downloaded once per URL); a null or empty URL restores the default sprite.
-[RequireComponent(typeof(Image))]
-public class SpriteFromUrlDownloader : MonoBehaviour
+/// Image whose sprite comes from an image URL (downloaded once per URL); a null or empty URL restores the default sprite.
+public class SpriteFromUrlDownloader : Image
 {
     private static readonly Dictionary<string, Sprite> _cache = new Dictionary<string, Sprite>();
 
-    private Image _image;
     private Sprite _defaultSprite;
     private bool _initialized;
     private string _url;
@@ -32,12 +30,12 @@ public class SpriteFromUrlDownloader : MonoBehaviour
             if (string.IsNullOrEmpty(_url))
             {
                 _pending = false;
-                _image.sprite = _defaultSprite;
+                sprite = _defaultSprite;
             }
-            else if (_cache.TryGetValue(_url, out Sprite sprite))
+            else if (_cache.TryGetValue(_url, out Sprite cached))
             {
                 _pending = false;
-                _image.sprite = sprite;
+                sprite = cached;
             }
             else if (isActiveAndEnabled)
             {
@@ -55,11 +53,10 @@ public class SpriteFromUrlDownloader : MonoBehaviour
         if (_initialized)
             return;
         _initialized = true;
-        _image = GetComponent<Image>();
-        _defaultSprite = _image.sprite;
+        _defaultSprite = sprite;
     }
 
-    private void OnEnable()
+    private void Update()
     {
         if (_pending)
         {
@@ -82,10 +79,10 @@ public class SpriteFromUrlDownloader : MonoBehaviour
             var texture = new Texture2D(2, 2);
             if (!texture.LoadImage(request.downloadHandler.data))
                 yield break;
-            Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-            _cache[url] = sprite;
+            Sprite downloaded = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            _cache[url] = downloaded;
             if (url == _url)
-                _image.sprite = sprite;
+                sprite = downloaded;
         }
     }
 }

@@ -61,7 +61,7 @@ public class SocialEventMessageHandler : MessageHandler
 		TournamentData tournamentData = Singleton<TournamentsManager>.Instance.GetTournamentData(tournamentId);
 		if (tournamentData != null)
 		{
-			Singleton<ViewsManager>.Instance.ShowTournamentListView(tournamentData.IsEvent() ? TournamentsFilterType.EVENT : TournamentsFilterType.SITANDGO, tournamentId);
+			Singleton<ViewsManager>.Instance.ShowTournamentListView(tournamentData.IsEvent() ? TournamentsFilterType.EVENTS : TournamentsFilterType.SIT_AND_GO, tournamentId);
 		}
 	}
 

@@ -27,7 +27,7 @@ public class ShopService : Singleton<ShopService>
 
     public bool IsShopReadyToShow()
     {
-        return Singleton<IAPManager>.Instance.Status == IAPStatus.Completed && _gamechipsBundleReady && _goldBundleReady;
+        return Singleton<IAPManager>.Instance.Status == IAPStatus.READY && _gamechipsBundleReady && _goldBundleReady;
     }
     
     public void UpdateVipData(List<VipBundle> vipBundles)
@@ -146,7 +146,7 @@ public class ShopService : Singleton<ShopService>
 
     private void OnIAPStatusChange(IAPStatus status)
     {
-        if (status == IAPStatus.Completed)
+        if (status == IAPStatus.READY)
         {
             var chips = GetItems(IAPItem.ItemType.GAME_CHIPS, -1);
             GetShopBundle(chips.ConvertAll(x => x.Value).ToArray(), GAMECHIPS_CURRENCY);

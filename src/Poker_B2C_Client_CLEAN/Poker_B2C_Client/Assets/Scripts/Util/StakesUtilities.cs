@@ -6,13 +6,13 @@ public static class StakesUtilities
     public static void OpenDefaultStakesTable(GameType gameType)
     {
         var stakesId = GetDefaultStakesId(gameType);
-        var stakesConfig = DashboardModelsContainer.Instance.TablesSummaryModel.GetStakesConfig(gameId: ConnectionManager.Instance.GameNumber, gameType: gameType);
+        var stakesConfig = DashboardModelsContainer.Instance.TablesSummaryModel.GetStakesConfig(GameNumber: ConnectionManager.Instance.GameNumber, GameType: gameType);
         if (stakesConfig.ContainsKey(stakesId)) 
         {
           var selectedStakes = stakesConfig[stakesId];
           if (selectedStakes != null)
-            ConnectionManager.Instance.RequestTableConnection(toPosition: 1, tableId: stakesId, gameType: gameType,
-                maxBuyin: selectedStakes.MaxBuyin);
+            ConnectionManager.Instance.RequestTableConnection(tableCount: 1, stakeId: stakesId, gameType: gameType,
+                buyIn: selectedStakes.MaxBuyin);
         }
     }
 
@@ -47,7 +47,7 @@ public static class StakesUtilities
 
     private static int GetAutoStakeID(GameType gameType)
     {
-        var autoStakes = DashboardModelsContainer.Instance.TablesSummaryModel.GetAutoStakes(gameId: ConnectionManager.Instance.GameNumber, gameType: gameType);
+        var autoStakes = DashboardModelsContainer.Instance.TablesSummaryModel.GetAutoStakes(GameNumber: ConnectionManager.Instance.GameNumber, GameType: gameType);
         if (autoStakes.ContainsKey(1))
         {
             return autoStakes[1];
@@ -59,12 +59,12 @@ public static class StakesUtilities
     private static GameType GetGameType()
     {
         int gid = ConnectionManager.Instance.GameNumber;
-        return gid == 3001 ? GameType.POKER_TEXAS_HOLDEM : GameType.POKER_OMAHA;
+        return gid == 3001 ? GameType.POKER_TEXAS : GameType.POKER_OMAHA;
     }
 
     private static int GetStakeIdForMinStakes(GameType gameType)
     {
-        var stakes = DashboardModelsContainer.Instance.TablesSummaryModel.GetStakesConfig(gameId: ConnectionManager.Instance.GameNumber, gameType: gameType);
+        var stakes = DashboardModelsContainer.Instance.TablesSummaryModel.GetStakesConfig(GameNumber: ConnectionManager.Instance.GameNumber, GameType: gameType);
         return stakes.OrderBy(x => x.Value.MaxBuyin).First().Value.StakesID;
     }
 }

@@ -20,7 +20,7 @@ public class TournamentListController<TModel> : Controller<TModel> where TModel 
     {
         this.Model.TournamentIdToSelect = tournamentId;
         this.Model.MainTournamentId = -1;
-        this.Model.Filter = TournamentsManager.Instance.GetTournamentData(tournamentId).IsEvent() ? TournamentsFilterType.EVENTS : TournamentsFilterType.TOURNAMENTS;
+        this.Model.Filter = TournamentsManager.Instance.GetTournamentData(tournamentId).IsEvent() ? TournamentsFilterType.EVENTS : TournamentsFilterType.SIT_AND_GO;
 
         if (this.Model.Update != null)
         {

@@ -58,7 +58,7 @@ public class BottomMenu : MonoBehaviour
 
 		if (Singleton<NewsItemFactory>.Instance != null)
 		{
-			Singleton<NewsItemFactory>.Instance.NewsCount.RemoveAllListeners();
+			Singleton<NewsItemFactory>.Instance.NewsCount.RemoveAllListeners(this);
 		}
 		foreach (BottomMenuButton button in _buttons)
 		{

@@ -74,7 +74,7 @@ public class ContextualOffer : MonoBehaviour
 				if (this._bankroll >= 0L || this._buyIn >= 0L)
 				{
 					long minOffer = this.MinOfferAmount();
-					List<IAPItemDetails> items = Singleton<ShopService>.Instance.GetItems((this._offerCategory != ShopModel.ShopCategory.GAMECHIPS) ? IAPItem.ItemType.GIFT_POINTS : IAPItem.ItemType.GAME_CHIPS, -1);
+					List<IAPItemDetails> items = Singleton<ShopService>.Instance.GetItems((this._offerCategory != ShopModel.ShopCategory.GAMECHIPS) ? IAPItem.ItemType.GOLD : IAPItem.ItemType.GAME_CHIPS, -1);
 					if (items != null && items.Count > 0)
 					{
 						IAPItemDetails iapitemDetails = (from x in items

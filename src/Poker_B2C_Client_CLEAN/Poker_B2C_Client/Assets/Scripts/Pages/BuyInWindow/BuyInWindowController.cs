@@ -26,7 +26,7 @@ public class BuyInWindowController<TModel> : Controller<TModel> where TModel : M
 
   public void SendBuyInMessage(long gamechips, string tableGID)
   {
-    ConnectionManager.Instance.GetTableConnection(gid: tableGID).SendBuyInMessage(new TicketBuyin
+    ConnectionManager.Instance.GetTableConnection(tableGID: tableGID).SendBuyInMessage(new TicketBuyin
     {
       MoneyRequested = gamechips
     });

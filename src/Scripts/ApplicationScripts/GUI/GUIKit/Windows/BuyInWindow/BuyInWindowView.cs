@@ -113,7 +113,7 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
         Model.Type.AddListener(delegate (BuyInType value)
         {
             _headerText.IDS = ((value != 0) ? "IDS_BOARD_ACTION_REBUY" : "IDS_BUYIN");
-            if (value == BuyInType.NEW)
+            if (value == BuyInType.BUY_IN)
             {
                 _timer.StartTimer(55f, null, Close);
             }
@@ -189,7 +189,7 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
         if (bankroll < GetCalculatedMinValue())
         {
             Close();
-            OutOfGamechipsWindowView outOfGamechipsWindowView = Singleton<WindowViewFactory>.Instance.CreateOutOfGamechipsWindow(LocalizationManager.GetText("IDS_MORE_GC_WINDOW", GetCalculatedMinValue()), false, Model.TableGID);
+            IWindow outOfGamechipsWindowView = Singleton<WindowViewFactory>.Instance.CreateOutOfGamechipsWindow(LocalizationManager.GetText("IDS_MORE_GC_WINDOW", GetCalculatedMinValue()), false, Model.TableGID);
             Singleton<WindowsManager>.Instance.ShowWindow(outOfGamechipsWindowView, Model.TableGID);
         }
     }

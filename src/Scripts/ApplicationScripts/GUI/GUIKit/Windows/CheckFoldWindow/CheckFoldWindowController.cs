@@ -9,6 +9,6 @@ public class CheckFoldWindowController<TModel> : Controller<TModel> where TModel
         pokerQuery.AnswerCategory = pokerAnswerCategory;
         pokerQuery.MoneyCount = moneyCount;
         Singleton<ConnectionManager>.Instance.GetTableConnection(tableGID).SendPokerQueryMessage(pokerQuery);
-        Singleton<TableManager>.Instance.TriggerTableEvent(tableGID);
+        Singleton<TableManager>.Instance.TriggerTableEvent(tableGID, false);
     }
 }

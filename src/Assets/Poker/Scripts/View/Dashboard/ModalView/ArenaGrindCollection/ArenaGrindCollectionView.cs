@@ -58,7 +58,7 @@ public class ArenaGrindCollectionView : View<ArenaGrindCollectionModel, ArenaGri
 		_claim.onClick.AddListener(OnClaimClick);
         _goToNextLevel.onClick.AddListener(OnGoToNextCollectionClick);
         
-        Model.Level.AddListener(OnLevelChanged, silentMode: false);
+        Model.Level.AddListener(OnLevelChanged, initValue: true);
 
 		UpdateView();
 	}
