@@ -187,7 +187,7 @@ namespace UnityEngine
                 _invokes.RemoveAll(i => ReferenceEquals(i.Target, b));
             }
             c._destroyed = true;
-            if (!(c is Transform)) c.gameObject?.Components.Remove(c);
+            if (!(c is Transform)) c.gameObject?.Components.RemoveAll(x => ReferenceEquals(x, c));
         }
 
         /// <summary>Destroys every scene object that was not kept with DontDestroyOnLoad (a scene change).</summary>
