@@ -17,6 +17,7 @@ public class UiRulesTests : IDisposable
 
     public UiRulesTests()
     {
+        AppLifeCycle.IsAppClosed = false;
         var overlayObject = new GameObject("Overlay");
         overlayObject.SetActive(false);
         var overlay = overlayObject.AddComponent<OverlayController>();
@@ -116,5 +117,32 @@ public class UiRulesTests : IDisposable
         RunFrames();
         Assert.True(table == null);
         Assert.False(_manager.IsWindowActive);
+    }
+
+    private static BaseNotification CreateNotification(string name)
+    {
+        var notification = new GameObject(name).AddComponent<BaseNotification>();
+        notification.NotificationName = name;
+        return notification;
+    }
+
+    [Fact]
+    public void SameNotificationWithinFiveSecondsIsDroppedAndClosingRemovesIt()
+    {
+        var manager = new GameObject("NotificationsManager").AddComponent<NotificationsManager>();
+        BaseNotification first = CreateNotification("invited_to_table");
+        BaseNotification spam = CreateNotification("invited_to_table");
+        BaseNotification other = CreateNotification("higher_stakes");
+
+        manager.AddNotification(first);
+        manager.AddNotification(spam);
+        manager.AddNotification(other);
+        RunFrames();
+
+        Assert.Equal(new[] { first, other }, manager.GetAllNotifications(false));
+        Assert.True(spam == null);
+
+        first.CloseNotification();
+        Assert.Equal(new[] { other }, manager.GetAllNotifications(false));
     }
 }
