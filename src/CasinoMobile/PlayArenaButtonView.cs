@@ -37,6 +37,8 @@ public class PlayArenaButtonView : View<PlayArenaButtonModel, EmptyController<Pl
 
     public Action OnRequestBonusRefresh;
 
+    private bool _waitingForFreeEntry;
+
     public void SetTitle(string ids)
     {
         _title.IDS = ids;
@@ -92,9 +94,10 @@ public class PlayArenaButtonView : View<PlayArenaButtonModel, EmptyController<Pl
         {
             _freeEntryCountdown.SetParameter(0, TimeUtils.ConvertTimestampToSignificantParts(Model.FreeEntryTimestamp - serverTime));
         }
-        else if (Model.CanHaveFreeEntry && Model.FreeEntryTimestamp > 0 && serverTime == Model.FreeEntryTimestamp)
+        else if (_waitingForFreeEntry)
         {
             OnRequestBonusRefresh?.Invoke();
         }
+        _waitingForFreeEntry = waiting;
     }
 }

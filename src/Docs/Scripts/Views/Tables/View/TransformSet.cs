@@ -4,14 +4,14 @@ using UnityEngine;
 /// When the prefab does not list them, its direct children are the anchors.
 public class TransformSet : MonoBehaviour
 {
-    public Transform[] Transforms;
+    public RectTransform[] Transforms;
 
     private void Awake()
     {
         if (Transforms != null && Transforms.Length > 0)
             return;
-        Transforms = new Transform[transform.childCount];
+        Transforms = new RectTransform[transform.childCount];
         for (int i = 0; i < Transforms.Length; i++)
-            Transforms[i] = transform.GetChild(i);
+            Transforms[i] = (RectTransform)transform.GetChild(i);
     }
 }
