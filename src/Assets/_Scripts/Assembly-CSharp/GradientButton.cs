@@ -158,12 +158,19 @@ public class GradientButton : BaseButton
             _gradientStart.color = gradient.StartColor;
             _gradientEnd.color = gradient.EndColor;
         }
-        _leftText.GetComponent<Text>().color = values.FontColor;
-        _rightText.GetComponent<Text>().color = values.FontColor;
+        SetFontColor(_leftText, values.FontColor);
+        SetFontColor(_rightText, values.FontColor);
         _separator.color = values.SeparatorColor;
         Sprite icon = state == ButtonState.DISABLED && _disabledIcon != null ? _disabledIcon : _iconSprite;
         _icon.sprite = icon;
         _icon.gameObject.SetActive(icon != null);
+    }
+
+    private static void SetFontColor(LocalizableText localizableText, Color color)
+    {
+        Text text = localizableText.GetComponent<Text>();
+        if (text != null)
+            text.color = color;
     }
 
     private void Start()
