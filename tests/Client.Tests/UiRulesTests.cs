@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
@@ -144,5 +146,26 @@ public class UiRulesTests : IDisposable
 
         first.CloseNotification();
         Assert.Equal(new[] { other }, manager.GetAllNotifications(false));
+    }
+
+    [Theory]
+    [InlineData(3, new long[] { 5000, 10000, 20000 })]
+    [InlineData(-1, new long[] { 1000, 5000, 10000, 20000 })]
+    public void ShopOffersTheLargestItemsOfATypeInAscendingOrder(int maxCount, long[] expected)
+    {
+        var iap = new GameObject("IAPManager").AddComponent<IAPManager>();
+        var items = new List<IAPItem>
+        {
+            new IAPItem { ID = "gc4", Type = IAPItem.ItemType.GAME_CHIPS, Value = 20000 },
+            new IAPItem { ID = "gold1", Type = IAPItem.ItemType.GOLD, Value = 300 },
+            new IAPItem { ID = "gc1", Type = IAPItem.ItemType.GAME_CHIPS, Value = 1000 },
+            new IAPItem { ID = "gc3", Type = IAPItem.ItemType.GAME_CHIPS, Value = 10000 },
+            new IAPItem { ID = "gc2", Type = IAPItem.ItemType.GAME_CHIPS, Value = 5000 },
+        };
+        typeof(IAPManager).GetMethod("InitializePurchasing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(iap, new object[] { items });
+        EngineLoop.Frame();
+        var shop = new GameObject("ShopService").AddComponent<ShopService>();
+
+        Assert.Equal(expected, shop.GetItems(IAPItem.ItemType.GAME_CHIPS, maxCount).Select(x => x.Value));
     }
 }
