@@ -189,7 +189,7 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
         if (bankroll < GetCalculatedMinValue())
         {
             Close();
-            OutOfGamechipsWindowView outOfGamechipsWindowView = Singleton<WindowViewFactory>.Instance.CreateOutOfGamechipsWindow(LocalizationManager.GetText("IDS_MORE_GC_WINDOW", GetCalculatedMinValue()), false, Model.TableGID);
+            IWindow outOfGamechipsWindowView = Singleton<WindowViewFactory>.Instance.CreateOutOfGamechipsWindow(LocalizationManager.GetText("IDS_MORE_GC_WINDOW", GetCalculatedMinValue()), false, Model.TableGID);
             Singleton<WindowsManager>.Instance.ShowWindow(outOfGamechipsWindowView, Model.TableGID);
         }
     }

@@ -1,0 +1,88 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+/// Image whose sprite comes from an image URL (downloaded once per URL); a null or empty URL restores the default sprite.
+public class SpriteFromUrlDownloader : Image
+{
+    private static readonly Dictionary<string, Sprite> _cache = new Dictionary<string, Sprite>();
+
+    private Sprite _defaultSprite;
+    private bool _initialized;
+    private string _url;
+    private bool _pending;
+    private Coroutine _download;
+
+    public string URL
+    {
+        get { return _url; }
+        set
+        {
+            Initialize();
+            _url = value;
+            if (_download != null)
+            {
+                StopCoroutine(_download);
+                _download = null;
+            }
+            if (string.IsNullOrEmpty(_url))
+            {
+                _pending = false;
+                sprite = _defaultSprite;
+            }
+            else if (_cache.TryGetValue(_url, out Sprite cached))
+            {
+                _pending = false;
+                sprite = cached;
+            }
+            else if (isActiveAndEnabled)
+            {
+                _download = StartCoroutine(Download(_url));
+            }
+            else
+            {
+                _pending = true;
+            }
+        }
+    }
+
+    private void Initialize()
+    {
+        if (_initialized)
+            return;
+        _initialized = true;
+        _defaultSprite = sprite;
+    }
+
+    private void Update()
+    {
+        if (_pending)
+        {
+            _pending = false;
+            _download = StartCoroutine(Download(_url));
+        }
+    }
+
+    private IEnumerator Download(string url)
+    {
+        using (UnityWebRequest request = UnityWebRequest.Get(url))
+        {
+            yield return request.SendWebRequest();
+            _download = null;
+            if (request.isNetworkError || request.isHttpError)
+            {
+                Debug.LogWarning("Image download failed: " + url + " " + request.error);
+                yield break;
+            }
+            var texture = new Texture2D(2, 2);
+            if (!texture.LoadImage(request.downloadHandler.data))
+                yield break;
+            Sprite downloaded = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            _cache[url] = downloaded;
+            if (url == _url)
+                sprite = downloaded;
+        }
+    }
+}
