@@ -1,6 +1,9 @@
 using VCLocalization;
 using Xunit;
 
+// The engine stand-in is one process-wide loop: tests that run its frames must not overlap.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class LoginRulesTests
 {
     [Theory]

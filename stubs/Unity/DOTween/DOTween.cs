@@ -315,6 +315,9 @@ namespace DG.Tweening
         public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
             Float(target, duration, () => target.color.a, v => target.color = Alpha(target.color, v), endValue);
 
+        public static Tweener DOFade(this AudioSource target, float endValue, float duration) =>
+            Float(target, duration, () => target.volume, v => target.volume = v, endValue);
+
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
             Float(target, duration, () => target.fillAmount, v => target.fillAmount = v, endValue);
 

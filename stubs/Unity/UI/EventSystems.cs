@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7, Select = 9 }
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7, Select = 9, BeginDrag = 13 }
 
     public class BaseEventData
     {

@@ -139,7 +139,7 @@ public static class Utilities
         return gameNumber / 1000;
     }
 
-    public static void ResetTransform(Transform transform)
+    public static void ResetTransform(this Transform transform)
     {
         transform.localPosition = Vector3.zero;
         transform.localRotation = Quaternion.identity;

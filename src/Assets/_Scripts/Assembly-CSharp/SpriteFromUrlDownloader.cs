@@ -14,6 +14,15 @@ public class SpriteFromUrlDownloader : Image
     private string _url;
     private bool _pending;
     private Coroutine _download;
+    private bool _nativeSize;
+
+    /// Sizes the image to each sprite it gets, as SetNativeSize() does once.
+    public void SetNativeSize(bool nativeSize)
+    {
+        _nativeSize = nativeSize;
+        if (nativeSize)
+            SetNativeSize();
+    }
 
     public string URL
     {
@@ -82,7 +91,11 @@ public class SpriteFromUrlDownloader : Image
             Sprite downloaded = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             _cache[url] = downloaded;
             if (url == _url)
+            {
                 sprite = downloaded;
+                if (_nativeSize)
+                    SetNativeSize();
+            }
         }
     }
 }

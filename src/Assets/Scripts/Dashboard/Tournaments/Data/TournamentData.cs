@@ -12,7 +12,7 @@ public class TournamentData
     public int PlayersMax;
     public TournamentPayoutLine[] PrizesList;
     public TournamentBlindsLevel[] BlindsStructure;
-    public ulong BuyIn;
+    public uint BuyIn;
     public ulong Rebuy;
     public long RebuyFee;
     public long TournamentStart;
@@ -34,6 +34,7 @@ public class TournamentData
     public int StackStart;
     public int StackAddon;
     public TournamentPokerStandings Standings;
+    public bool TournamentLeft;
 
     public TournamentData(TournamentConfig config)
     {
@@ -49,7 +50,7 @@ public class TournamentData
         Description = config.Description;
         PlayersSigned = config.PlayersSigned;
         PlayersMax = config.PlayersMax;
-        BuyIn = config.EntryFee + config.MaintenanceFee;
+        BuyIn = (uint)(config.EntryFee + config.MaintenanceFee);
         Rebuy = config.RebuyFee + config.RebuyMaintenanceFee;
         RebuyFee = (long)Rebuy;
         TournamentStart = config.TournamentStart;
@@ -60,6 +61,14 @@ public class TournamentData
         RoomNumber = config.Rooms != null && config.Rooms.Length > 0 ? config.Rooms[0].RoomNumber : 0;
         UpdateFromFlags(config.Flags);
         Initialized = true;
+    }
+
+    public void UpdateFromTournamentConfigServer(TournamentConfigServer config)
+    {
+        TournamentStatus = config.Status;
+        TournamentStart = config.TournamentStart;
+        PlayersSigned = config.PlayersSigned;
+        UpdateFromFlags(config.Flags);
     }
 
     public void UpdateFromTournamentPokerConfig(TournamentPokerConfig config)

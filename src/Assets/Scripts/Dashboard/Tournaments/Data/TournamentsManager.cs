@@ -101,6 +101,25 @@ public class TournamentsManager : Singleton<TournamentsManager>
         OnTournamentDataChanged?.Invoke(data);
     }
 
+    public void UpdateFromTournamentConfigServer(int tournamentId, TournamentConfigServer config)
+    {
+        TournamentData data = GetTournamentData(tournamentId);
+        if (data != null)
+        {
+            data.UpdateFromTournamentConfigServer(config);
+            OnTournamentDataChanged?.Invoke(data);
+        }
+    }
+
+    public void UpdateTournamentsSigned(List<int> tournamentIds)
+    {
+        foreach (TournamentData data in _tournaments.Values.ToList())
+        {
+            SetRegistered(data.TournamentID, tournamentIds.Contains(data.TournamentID));
+        }
+        NotifyHeroTournamentsChanged();
+    }
+
     public void RemoveTournament(int tournamentId)
     {
         TournamentData data = GetTournamentData(tournamentId);

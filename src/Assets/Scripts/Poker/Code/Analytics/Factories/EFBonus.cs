@@ -10,6 +10,11 @@ public class EFBonus : AnalyticsEventFactory<EFBonus>
         return CreateEvent("mission_" + action, ("mission_id", missionId), ("prize_type", prizeType), ("prize_value", prizeValue), ("progress", progressPercent), ("target", target));
     }
 
+    public AnalyticsEvent CreateVIPClaimEvent(int level, int gamechips, int gold)
+    {
+        return CreateEvent("vip_claim", ("level", level), ("gamechips", gamechips), ("gold", gold));
+    }
+
     public AnalyticsEvent CreateGrindClaimEvent(int milestone, string item, List<CashGrindPrize> prizes, bool cashGrind)
     {
         return CreateGrindEvent("grind_claim", milestone, item, prizes, cashGrind);
