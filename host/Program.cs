@@ -22,6 +22,7 @@ public static class Program
             commands.CompleteAdding();
         }) { IsBackground = true }.Start();
 
+        System.Reflection.Assembly.Load("Client"); // the game's scripts, as Unity loads Assembly-CSharp
         SceneManager.LoadScene("GameMobile");
         var waitUntil = 0.0;
         var clock = Stopwatch.StartNew();
