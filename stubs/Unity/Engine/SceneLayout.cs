@@ -4,6 +4,8 @@
 // to a depth limit), and the layout table (Resources "Layout": JSON) names what a scene holds and
 // what a field holds where the code reaches it through a base type or a prefab:
 //   { "scenes": { "GameMobile": [ SPEC, ... ] }, "fields": { "Class._field": SPEC, ... } }
+//   A "fields" key may hold '*' wildcards ("*.*Prefab"); a SPEC without name or components takes
+//   the field's name and type.
 //   SPEC = { "name": "...", "components": ["TypeName", ...], "children": [ SPEC, ... ],
 //            "prefab": true (a template that Instantiate copies; it does not run), "inactive": true }
 using System;
@@ -66,15 +68,22 @@ namespace UnityEngine
 
         private static Object FieldObject(MonoBehaviour owner, string key, string fieldName, Type fieldType, int depth)
         {
-            var spec = Table["fields"]?[key] as JObject;
+            var spec = (JObject)(Table["fields"]?[key] ?? FieldPattern(key))?.DeepClone();
             if (spec == null && depth >= MaxDepth) return null;
-            if (spec == null && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject)) return null;
-            spec ??= new JObject { ["name"] = fieldName.TrimStart('_'), ["components"] = fieldType == typeof(GameObject) ? new JArray() : new JArray(fieldType.FullName) };
+            if (spec?["components"] == null && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject)) return null;
+            spec ??= new JObject();
+            spec["name"] ??= fieldName.TrimStart('_');
+            spec["components"] ??= fieldType == typeof(GameObject) ? new JArray() : new JArray(fieldType.FullName);
             bool prefab = (bool?)spec["prefab"] == true;
             var go = Build(spec, prefab ? null : owner.transform, prefab, depth + 1);
             if (fieldType == typeof(GameObject)) return go;
             return go.GetComponent(fieldType) ?? go.AddComponent(fieldType);
         }
+
+        /// <summary>A "fields" key with '*' wildcards ("*.*Prefab", "WindowViewFactory.*") that matches "Class.field".</summary>
+        private static JToken FieldPattern(string key) =>
+            (Table["fields"] as JObject)?.Properties().FirstOrDefault(p => p.Name.Contains('*') &&
+                System.Text.RegularExpressions.Regex.IsMatch(key, "^" + System.Text.RegularExpressions.Regex.Escape(p.Name).Replace("\\*", ".*") + "$"))?.Value;
 
         private static Type FindType(string name)
         {
