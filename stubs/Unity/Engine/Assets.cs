@@ -65,26 +65,20 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public class Canvas : Behaviour
     {
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1f;
     }
 
     public class CanvasGroup : Behaviour
@@ -173,8 +167,6 @@ namespace UnityEngine
             int byteRate = BitConverter.ToInt32(bytes, 28);
             return byteRate > 0 ? (bytes.Length - 44) / (float)byteRate : 0f;
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -205,8 +197,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
         public int order { get; set; }
     }
 }

@@ -51,7 +51,6 @@ namespace UnityEngine
         public static Vector3 right => new Vector3(1, 0, 0);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-        public Vector3 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
@@ -133,11 +132,7 @@ namespace UnityEngine
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-        public static Color grey => gray;
         public static Color clear => new Color(0, 0, 0, 0);
-        public static Color red => new Color(1, 0, 0, 1);
-        public static Color green => new Color(0, 1, 0, 1);
-        public static Color yellow => new Color(1, 0.92f, 0.016f, 1);
 
         public static Color Lerp(Color x, Color y, float t)
         {
@@ -176,23 +171,6 @@ namespace UnityEngine
             Color32 c = color;
             return $"{c.r:X2}{c.g:X2}{c.b:X2}{c.a:X2}";
         }
-
-        public static string ToHtmlStringRGB(Color color)
-        {
-            Color32 c = color;
-            return $"{c.r:X2}{c.g:X2}{c.b:X2}";
-        }
-
-        public static bool TryParseHtmlString(string html, out Color color)
-        {
-            color = Color.white;
-            if (string.IsNullOrEmpty(html)) return false;
-            var hex = html.TrimStart('#');
-            if ((hex.Length != 6 && hex.Length != 8) || !uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out var v)) return false;
-            if (hex.Length == 6) v = (v << 8) | 0xFF;
-            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
-            return true;
-        }
     }
 
     /// <summary>A colour ramp; the client only keeps one.</summary>
@@ -201,7 +179,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
         public const float Epsilon = float.Epsilon;
 
         public static float Abs(float f) => Math.Abs(f);
@@ -230,11 +207,8 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-        public static float MoveTowards(float current, float target, float maxDelta) =>
-            Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
         public static bool Approximately(float a, float b) => Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-        public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
     }
 
     public static class Random
@@ -248,7 +222,5 @@ namespace UnityEngine
         public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
 
         public static float value => (float)_random.NextDouble();
-
-        public static void InitState(int seed) => _random = new System.Random(seed);
     }
 }

@@ -140,8 +140,6 @@ namespace UnityEngine.SceneManagement
 
         private static string _active = "";
 
-        public static Scene GetActiveScene() => new Scene { name = _active };
-
         public static void LoadScene(string sceneName)
         {
             _active = sceneName;

@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public string name { get; set; } = "";
 
-        public int GetInstanceID() => _id;
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = a is null || a._destroyed, bNull = b is null || b._destroyed;
@@ -72,15 +70,11 @@ namespace UnityEngine
             EngineLoop.ScheduleDestroy(obj, Time.time + t);
         }
 
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
             if (go != null) go.transform.root.gameObject._keepOnLoad = true;
         }
-
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -130,8 +124,6 @@ namespace UnityEngine
         public bool activeInHierarchy => _activeSelf && !_destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
 
         public void SetActive(bool value)
         {
@@ -359,8 +351,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvokes(this, methodName);
 
         public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

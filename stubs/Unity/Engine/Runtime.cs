@@ -42,8 +42,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = 30;
         public static bool runInBackground { get; set; }
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
 
         public static string persistentDataPath
         {
@@ -78,12 +76,8 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => deltaTime;
-        public static float unscaledTime => time;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup => (float)_clock.Elapsed.TotalSeconds;
-        public static int frameCount => EngineLoop.FrameCount;
 
         internal static void BeginFrame()
         {
@@ -105,8 +99,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
@@ -140,14 +132,10 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is long l ? (int)l : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) { Values[key] = (long)value; Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = (double)value; Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
 
@@ -161,27 +149,22 @@ namespace UnityEngine
         public static int height { get; set; } = 720;
         public static float dpi => 326f;
         public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     /// <summary>No keyboard, mouse or touch here: the host's commands stand for the player's input.</summary>
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => false;
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
         public static Vector3 mousePosition => Vector3.zero;
         public static bool multiTouchEnabled { get; set; }
-        public static int touchCount => 0;
     }
 
     public static class SystemInfo
     {
         public static string deviceModel => "StandIn Device";
         public static DeviceType deviceType => DeviceType.Handheld;
-        public static string deviceUniqueIdentifier => Environment.MachineName;
         public static int graphicsMemorySize => 1024;
         public static string operatingSystem => Environment.OSVersion.ToString();
         public static OperatingSystemFamily operatingSystemFamily => OperatingSystemFamily.Linux;

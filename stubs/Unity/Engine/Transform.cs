@@ -52,8 +52,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => _children[index];
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.FindIndex(c => ReferenceEquals(c, this));
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -153,16 +151,6 @@ namespace UnityEngine
         }
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            var r = rect;
-            var p = position;
-            fourCornersArray[0] = p + new Vector3(r.xMin, r.yMin, 0);
-            fourCornersArray[1] = p + new Vector3(r.xMin, r.yMax, 0);
-            fourCornersArray[2] = p + new Vector3(r.xMax, r.yMax, 0);
-            fourCornersArray[3] = p + new Vector3(r.xMax, r.yMin, 0);
-        }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
             sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);

@@ -10,8 +10,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
@@ -88,6 +86,5 @@ namespace UnityEngine.EventSystems
         public void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
         public void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
         public void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-        public void OnSelect(BaseEventData eventData) => Execute(EventTriggerType.Select, eventData);
     }
 }

@@ -16,8 +16,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => Listeners.Clear();
 
-        public int GetPersistentEventCount() => 0;
-
         protected void Add(Delegate d) => Listeners.Add(d);
 
         protected void Remove(Delegate d) => Listeners.Remove(d);

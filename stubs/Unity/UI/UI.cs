@@ -32,7 +32,6 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public Material material { get; set; }
         public RectTransform rectTransform => (RectTransform)transform;
 
         public virtual void SetAllDirty() => SetVerticesDirty();
@@ -40,8 +39,6 @@ namespace UnityEngine.UI
         public virtual void SetVerticesDirty() { }
 
         public virtual void SetNativeSize() { }
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
 
     public class MaskableGraphic : Graphic { }
@@ -53,7 +50,6 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
         public Type type { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public bool preserveAspect { get; set; }
         public float alphaHitTestMinimumThreshold { get; set; }
 
         public override void SetNativeSize()
@@ -65,9 +61,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public FontStyle fontStyle { get; set; }
-        public int fontSize { get; set; } = 14;
-        public Font font { get; set; }
     }
 
     public struct ColorBlock
@@ -75,7 +68,6 @@ namespace UnityEngine.UI
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
-        public Color disabledColor { get; set; }
     }
 
     public struct Navigation
@@ -132,8 +124,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetIsOnWithoutNotify(bool value) => _isOn = value;
-
         public void OnPointerClick(PointerEventData eventData)
         {
             if (!isActiveAndEnabled || !IsInteractable()) return;
@@ -175,12 +165,6 @@ namespace UnityEngine.UI
                 _value = v;
                 onValueChanged.Invoke(v);
             }
-        }
-
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
         }
     }
 
