@@ -1,0 +1,591 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security;
+using System.Threading;
+using System.Threading.Tasks;
+using Messages;
+
+namespace PokerServer
+{
+    public class Seat
+    {
+        public string Nick;
+        public int Id;
+        public long Stack;
+        public Session Session;
+        public bool SitOut;
+        public bool StandUp;
+        public List<int> Cards = new List<int>();
+        public bool InHand;
+        public bool Folded;
+        public bool Acted;
+        public long Bet;
+        public long Committed;
+        public bool Bot => Session == null;
+        public bool CanAct => InHand && !Folded && Stack > 0;
+    }
+
+    // A six-seat no-limit hold'em cash table: the hero against seated bots. Per hand: the hand-history
+    // elements (<hand>, <setup>, <cards action=DEAL>, <actiongame>, <round>, <cards action=SHOW>, <win>,
+    // </hand>) as POKER_HAND_HISTORY, MONEY_MOVE after every bet and to the winner, BOARD_DATA and
+    // GAME_STATUS before every turn (the hero's with the actions allowed), showdown by CardUtilities.
+    public class CashTable
+    {
+        public const int Seats = 6;
+        private static readonly string[] BotNames = { "Anna_Bot", "Boris_Bot", "Carla_Bot", "Dmitri_Bot" };
+        public readonly TableConfig Config;
+        private readonly GameServer _server;
+        private readonly Seat[] _seats = new Seat[Seats];
+        private readonly List<Session> _watchers = new List<Session>();
+        private readonly object _lock = new object();
+        private readonly List<int> _board = new List<int>();
+        private Task _loop;
+        private int _button = -1;
+        private int _step;
+        private int _toAct = -1;
+        private long _handId;
+        private TaskCompletionSource<(PokerQueryType type, long money)> _answer;
+
+        public CashTable(GameServer server, int id, long sb, long lb)
+        {
+            _server = server;
+            Config = new TableConfig
+            {
+                TableName = "Table " + id, PlayerStructurePlayers = Seats, MoneyStructureBetting = TableConfig.EBETTING_NL,
+                MoneyStructureSb = sb, MoneyStructureLb = lb, MoneyStructureMinBuyin = lb * 20, MoneyStructureMaxBuyin = lb * 100,
+                MoneyStructureCurrency = "GC", TimeTimePerMoveSec = 20
+            };
+            Config.Server.TableNumber = id;
+            Config.Server.TableID = id;
+            Config.Server.GID = "G" + id;
+            Config.Server.Created = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Config.Server.Params[TableConfig.TCFG_SERVER_QUICK_START] = true;
+            foreach (int s in new[] { 1, 3, 4 })
+                _seats[s] = new Seat { Nick = BotNames[(s + id) % BotNames.Length], Id = -s - 10 * id, Stack = lb * 100 };
+        }
+
+        private long Sb => Config.MoneyStructureSb;
+        private long Lb => Config.MoneyStructureLb;
+
+        public int SeatedCount
+        {
+            get { lock (_lock) return _seats.Count(s => s != null); }
+        }
+
+        private Seat HeroSeat(Session session) => _seats.FirstOrDefault(s => s != null && s.Session == session);
+
+        private int IndexOf(Seat seat) => Array.IndexOf(_seats, seat);
+
+        public void Join(Session session)
+        {
+            lock (_lock)
+            {
+                _watchers.Add(session);
+                Config.ServerDetails.Players = _seats.Select(s => new PlayerInfoMini { ID = s?.Id ?? 0, Nick = s?.Nick ?? "" }).Concat(Enumerable.Range(0, 10 - Seats).Select(_ => new PlayerInfoMini())).ToArray();
+                Config.Server.PlayersID = _seats.Where(s => s != null).Select(s => s.Id).ToList();
+                session.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_TABLE, Config));
+                session.Peer.Send(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+                AskBuyIn(session);
+            }
+        }
+
+        private void AskBuyIn(Session session)
+        {
+            var ticket = new TicketBuyin
+            {
+                MinRequired = Config.MoneyStructureMinBuyin, MaxAllowed = Config.MoneyStructureMaxBuyin, MoneyAvailable = session.Account.Money
+            };
+            session.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_BUYIN, ticket));
+        }
+
+        public void BuyIn(Session session, long requested)
+        {
+            lock (_lock)
+            {
+                if (requested < 0 || HeroSeat(session) != null)
+                    return;
+                long amount = Math.Min(Math.Max(requested, Config.MoneyStructureMinBuyin), Config.MoneyStructureMaxBuyin);
+                int free = Array.FindIndex(_seats, s => s == null);
+                if (free < 0 || session.Account.Money < amount)
+                {
+                    session.Peer.Send(MessageType.IGM_MESSAGE_DIALOG, w => { w.Write(0); w.WriteUTFString(free < 0 ? "The table is full" : "Not enough chips"); w.Write(-1); });
+                    return;
+                }
+                _server.State.Move(session.Account, -amount);
+                _seats[free] = new Seat { Nick = session.Account.Login, Id = session.Account.Id, Stack = amount, Session = session };
+                SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+                _loop ??= Task.Run(LoopAsync);
+            }
+        }
+
+        public void Answer(Session session, int step, PokerQueryType type, long money)
+        {
+            lock (_lock)
+            {
+                if (_toAct >= 0 && _seats[_toAct]?.Session == session && step == _step)
+                    _answer?.TrySetResult((type, money));
+            }
+        }
+
+        public void Button(Session session, TablePlayerActionType action)
+        {
+            lock (_lock)
+            {
+                Seat seat = HeroSeat(session);
+                if (seat == null) return;
+                switch (action)
+                {
+                    case TablePlayerActionType.SIT_OUT:
+                    case TablePlayerActionType.SIT_OUT_NEXT_HAND:
+                        seat.SitOut = true;
+                        break;
+                    case TablePlayerActionType.IM_BACK:
+                        seat.SitOut = false;
+                        break;
+                    case TablePlayerActionType.STAND_UP:
+                    case TablePlayerActionType.STAND_UP_NEXT_HAND:
+                        seat.StandUp = true;
+                        if (!seat.InHand) RemoveSeat(seat);
+                        break;
+                    default:
+                        return;
+                }
+                if (_toAct == IndexOf(seat) && (seat.SitOut || seat.StandUp))
+                    _answer?.TrySetResult((PokerQueryType.FOLD, 0));
+                SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+            }
+        }
+
+        public void Chat(Session session, string text)
+        {
+            var chat = new TicketChat
+            {
+                SourceRID = session.Account.Id, SourceID = session.Account.Id, SourceNick = session.Account.Login, SourceLeague = "", Text = text,
+                Time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), TargetNick = ""
+            };
+            lock (_lock) SendAll(MessageType.IGM_CHAT, w => w.WriteChat(chat));
+        }
+
+        // Returns true when no one is left at the table.
+        public bool Leave(Session session)
+        {
+            lock (_lock)
+            {
+                _watchers.Remove(session);
+                Seat seat = HeroSeat(session);
+                if (seat != null)
+                {
+                    seat.StandUp = true;
+                    seat.SitOut = true;
+                    if (_toAct == IndexOf(seat)) _answer?.TrySetResult((PokerQueryType.FOLD, 0));
+                    if (!seat.InHand) RemoveSeat(seat);
+                }
+                return _watchers.Count == 0;
+            }
+        }
+
+        private void RemoveSeat(Seat seat)
+        {
+            _server.State.Move(seat.Session.Account, seat.Stack);
+            _seats[IndexOf(seat)] = null;
+        }
+
+        private bool HumansSeated => _seats.Any(s => s != null && !s.Bot);
+
+        private GameInterface Game()
+        {
+            var game = new GameInterface();
+            game.Config.GameMode = GameInterface.GameModeType.GAME;
+            for (int i = 0; i < GameInterface.SlotCount; i++)
+            {
+                Seat s = i < Seats ? _seats[i] : null;
+                game.Config.SeatsStatus[i] = s == null ? SeatStatusType.Empty : s.SitOut ? SeatStatusType.PlayerSitOut : SeatStatusType.PlayerActive;
+                if (s == null) continue;
+                game.Config.Slots[i] = new PlayerInfoMini { ID = s.Id, Nick = s.Nick };
+                game.Config.Players[i] = true;
+                game.Config.PlayersTakePartInGame[i] = s.InHand;
+                game.Query.PlayersButtons[i][s.SitOut ? 5 : 4] = !s.Bot;
+                game.Query.PlayersButtons[i][3] = !s.Bot;
+            }
+            game.Status = Status();
+            return game;
+        }
+
+        private GameInterfaceStatus Status()
+        {
+            var status = new GameInterfaceStatus { SideToMove = _toAct, LastMoveStartTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
+            for (int i = 0; i < Seats; i++)
+                status.Money[i] = _seats[i]?.Stack ?? 0;
+            return status;
+        }
+
+        private void SendAll(MessageType type, Action<System.IO.BinaryWriter> body)
+        {
+            byte[] frame = Wire.Frame(type, body);
+            foreach (Session w in _watchers)
+                w.Peer.Send(frame);
+        }
+
+        private void History(string text)
+        {
+            var element = new PokerHandHistoryElement { ID = _handId, Time = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Text = text };
+            SendAll(MessageType.IGM_POKER_HAND_HISTORY, w => element.Serialize(w));
+        }
+
+        private static string CardText(IEnumerable<int> cards) => string.Concat(cards.Select(c => new Card(c).ToString()));
+
+        private void MoneyMove(int animation, long pot, int seat, long amount)
+        {
+            var move = new MoneyMoveData { animation = animation, moneyInPot = pot };
+            move.playersMoney[0] = amount;
+            move.playersMoneySlot[0] = seat;
+            SendAll(MessageType.IGM_POKER_MONEY_MOVE, w => w.WriteMoneyMove(move));
+        }
+
+        private long Pot => _seats.Where(s => s != null).Sum(s => s.Committed);
+
+        private void Board(int toAct)
+        {
+            foreach (Session watcher in _watchers)
+            {
+                var board = new PokerBoardData { Dealer = _button, Step = _step, PotDead = Pot };
+                board.CommunityCards.Cards.AddRange(_board);
+                for (int i = 0; i < GameInterface.SlotCount; i++)
+                {
+                    Seat s = i < Seats ? _seats[i] : null;
+                    board.PlayerCards[i] = new CardsLine32();
+                    if (s == null) continue;
+                    if (s.InHand && !s.Folded)
+                        board.PlayerCards[i].Cards.AddRange(s.Session == watcher ? s.Cards : s.Cards.Select(_ => -1));
+                    board.SlotMoney[i] = s.Stack;
+                    board.BetsHand[i] = s.Committed;
+                    board.BetsLast[i] = s.Bet;
+                }
+                Seat actor = toAct >= 0 ? _seats[toAct] : null;
+                if (actor != null && actor.Session == watcher)
+                {
+                    long call = Math.Min(CurrentBet - actor.Bet, actor.Stack);
+                    board.AnswerCategory = PokerAnswerCategory.GAME;
+                    board.ActionsPossible[0] = true;
+                    board.ActionsPossible[1] = true;
+                    board.ActionsPossible[2] = call == 0;
+                    board.ActionsPossible[4] = call > 0;
+                    board.ActionsPossible[6] = actor.Stack > call;
+                    board.ActionsPossible[16] = CurrentBet == 0;
+                    board.CallCost = call;
+                    board.RaiseTo = Math.Min(MinRaiseTo, actor.Bet + actor.Stack);
+                    board.RaiseToMax = actor.Bet + actor.Stack;
+                }
+                watcher.Peer.Send(MessageType.IGM_BOARD_DATA, w => w.WriteBoard(board));
+            }
+            SendAll(MessageType.IGM_GAME_STATUS, w => w.WriteStatus(Status()));
+        }
+
+        private long CurrentBet => _seats.Where(s => s != null && s.InHand).Select(s => s.Bet).DefaultIfEmpty(0).Max();
+        private long _lastRaise;
+        private long MinRaiseTo => CurrentBet + Math.Max(_lastRaise, Lb);
+
+        private async Task LoopAsync()
+        {
+            try
+            {
+                while (!_server.Stopping.IsCancellationRequested)
+                {
+                    lock (_lock)
+                    {
+                        if (!HumansSeated) { _loop = null; return; }
+                        foreach (Seat bot in _seats.Where(s => s != null && s.Bot && s.Stack < Lb * 2))
+                            bot.Stack = Lb * 100;
+                    }
+                    await PlayHandAsync();
+                    await Task.Delay(_server.Settings.BotDelayMs * 2);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("table " + Config.Server.GID + ": " + e);
+                lock (_lock) _loop = null;
+            }
+        }
+
+        private int Next(int from, Func<Seat, bool> ok)
+        {
+            for (int k = 1; k <= Seats; k++)
+            {
+                int i = (from + k) % Seats;
+                if (_seats[i] != null && ok(_seats[i])) return i;
+            }
+            return -1;
+        }
+
+        private async Task PlayHandAsync()
+        {
+            var deck = Enumerable.Range(0, 52).ToList();
+            List<Seat> players;
+            lock (_lock)
+            {
+                foreach (Seat s in _seats.Where(s => s != null))
+                {
+                    s.InHand = !s.SitOut && s.Stack > 0;
+                    s.Folded = false;
+                    s.Bet = s.Committed = 0;
+                    s.Cards.Clear();
+                }
+                players = _seats.Where(s => s != null && s.InHand).ToList();
+                if (players.Count < 2 || !players.Any(s => !s.Bot))
+                {
+                    foreach (Seat s in players) s.InHand = false;
+                    return;
+                }
+                for (int i = deck.Count - 1; i > 0; i--)
+                {
+                    int j = _server.State.Next(i + 1);
+                    (deck[i], deck[j]) = (deck[j], deck[i]);
+                }
+                _board.Clear();
+                _handId = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                _button = Next(_button < 0 ? Seats - 1 : _button, s => s.InHand);
+                SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+                History($"<hand id=\"{_handId}\" tablename=\"{SecurityElement.Escape(Config.TableName)}\" seats=\"{Seats}\" game=\"3000\" betting=\"NL\" stakes=\"{Sb}/{Lb}\" button=\"{_button + 1}\" gamestart=\"{DateTime.UtcNow:yyyy-MM-ddTHH:mm:ss}\">");
+                foreach (Seat s in players)
+                    History($"<setup seat=\"{IndexOf(s) + 1}\" nick=\"{SecurityElement.Escape(s.Nick)}\" amount=\"{s.Stack}\"/>");
+                int sb = players.Count == 2 ? _button : Next(_button, s => s.InHand);
+                int bb = Next(sb, s => s.InHand);
+                Post(sb, Sb, "POST_SB");
+                Post(bb, Lb, "POST_BB");
+                _lastRaise = Lb;
+                int d = 0;
+                foreach (Seat s in players) s.Cards.AddRange(new[] { deck[d++], deck[d++] });
+                foreach (Seat s in players.Where(s => !s.Bot))
+                    History($"<cards action=\"DEAL\" seat=\"{IndexOf(s) + 1}\" faceup=\"{CardText(s.Cards)}\"/>");
+                deck.RemoveRange(0, d);
+                History("<round name=\"PREFLOP\"/>");
+                _toAct = Next(bb, s => s.CanAct);
+            }
+            string[] streets = { "PREFLOP", "FLOP", "TURN", "RIVER" };
+            for (int street = 0; street < 4; street++)
+            {
+                if (street > 0)
+                {
+                    lock (_lock)
+                    {
+                        foreach (Seat s in players) { s.Bet = 0; s.Acted = false; }
+                        _lastRaise = Lb;
+                        int count = street == 1 ? 3 : 1;
+                        _board.AddRange(deck.Take(count));
+                        deck.RemoveRange(0, count);
+                        History($"<round name=\"{streets[street]}\" cards=\"{CardText(_board)}\"/>");
+                        _toAct = Next(_button, s => s.CanAct);
+                    }
+                }
+                await BettingRoundAsync();
+                if (players.Count(s => !s.Folded) < 2) break;
+            }
+            lock (_lock)
+                Finish(players, deck);
+        }
+
+        private void Post(int seat, long amount, string action)
+        {
+            Seat s = _seats[seat];
+            amount = Math.Min(amount, s.Stack);
+            s.Stack -= amount;
+            s.Bet += amount;
+            s.Committed += amount;
+            History($"<actiongame seat=\"{seat + 1}\" action=\"{action}\" amount=\"{amount}\"/>");
+            MoneyMove(0, Pot, seat, amount);
+        }
+
+        private async Task BettingRoundAsync()
+        {
+            while (true)
+            {
+                Seat actor;
+                Task<(PokerQueryType type, long money)> answer = null;
+                lock (_lock)
+                {
+                    var live = _seats.Where(s => s != null && s.InHand && !s.Folded).ToList();
+                    bool done = live.Count < 2 || live.All(s => s.Stack == 0 || (s.Acted && s.Bet == CurrentBet))
+                        || (live.Count(s => s.Stack > 0) < 2 && live.All(s => s.Stack == 0 || s.Bet >= CurrentBet));
+                    if (done || _toAct < 0)
+                    {
+                        _toAct = -1;
+                        return;
+                    }
+                    actor = _seats[_toAct];
+                    _step++;
+                    if (!actor.Bot && !actor.SitOut && !actor.StandUp)
+                    {
+                        _answer = new TaskCompletionSource<(PokerQueryType, long)>(TaskCreationOptions.RunContinuationsAsynchronously);
+                        answer = _answer.Task;
+                    }
+                    Board(_toAct);
+                }
+                (PokerQueryType type, long money) decision;
+                if (answer != null)
+                {
+                    var timeout = Task.Delay(TimeSpan.FromSeconds(Config.TimeTimePerMoveSec), _server.Stopping);
+                    decision = await Task.WhenAny(answer, timeout) == answer ? answer.Result : (PokerQueryType.FOLD, 0L);
+                }
+                else
+                {
+                    if (actor.Bot) await Task.Delay(_server.Settings.BotDelayMs);
+                    lock (_lock) decision = actor.Bot ? BotDecision(actor) : (PokerQueryType.FOLD, 0L);
+                }
+                lock (_lock)
+                {
+                    Apply(_toAct, decision.type, decision.money);
+                    _toAct = Next(_toAct, s => s.CanAct);
+                }
+            }
+        }
+
+        private void Apply(int seat, PokerQueryType type, long money)
+        {
+            Seat s = _seats[seat];
+            long call = Math.Min(CurrentBet - s.Bet, s.Stack);
+            if (type == PokerQueryType.CHECK && call > 0) type = PokerQueryType.FOLD;
+            if (type == PokerQueryType.CALL && call == 0) type = PokerQueryType.CHECK;
+            if ((type == PokerQueryType.RAISE || type == PokerQueryType.RAISE_DOUBLE) && s.Stack <= call) type = call > 0 ? PokerQueryType.CALL : PokerQueryType.CHECK;
+            s.Acted = true;
+            string action;
+            long amount = 0;
+            switch (type)
+            {
+                case PokerQueryType.CHECK:
+                    action = "CHECK";
+                    break;
+                case PokerQueryType.CALL:
+                    action = "CALL";
+                    amount = call;
+                    break;
+                case PokerQueryType.RAISE:
+                case PokerQueryType.RAISE_DOUBLE:
+                    long to = Math.Min(Math.Max(money, MinRaiseTo), s.Bet + s.Stack);
+                    action = CurrentBet == 0 ? "BET" : "RAISE";
+                    _lastRaise = Math.Max(_lastRaise, to - CurrentBet);
+                    amount = to - s.Bet;
+                    foreach (Seat other in _seats.Where(o => o != null && o != s)) other.Acted = false;
+                    break;
+                default:
+                    action = "FOLD";
+                    s.Folded = true;
+                    break;
+            }
+            s.Stack -= amount;
+            s.Bet += amount;
+            s.Committed += amount;
+            History($"<actiongame seat=\"{seat + 1}\" action=\"{action}\" amount=\"{amount}\"/>");
+            if (amount > 0) MoneyMove(0, Pot, seat, amount);
+            SendAll(MessageType.IGM_GAME_STATUS, w => w.WriteStatus(Status()));
+        }
+
+        public static HandRank Best(IEnumerable<int> cards)
+        {
+            var set = new CardSet();
+            set.AddRange(cards.Select(c => new Card(c)));
+            HandRank best = null;
+            foreach (CardSet five in CardUtilities.Combinations(set, 0, Math.Min(5, set.Count)))
+            {
+                HandRank rank = CardUtilities.CalculateWinCards(five);
+                if (best == null || rank.CompareTo(best) > 0) best = rank;
+            }
+            return best;
+        }
+
+        // The plain rule: preflop a pair or a card of ten and up plays, a pair of tens and up raises;
+        // after the flop a pair or better plays and two pairs or better bets; otherwise check or fold.
+        private (PokerQueryType, long) BotDecision(Seat bot)
+        {
+            long call = CurrentBet - bot.Bet;
+            int strength;
+            if (_board.Count == 0)
+            {
+                var ranks = bot.Cards.Select(c => c % 13).ToList();
+                strength = ranks[0] == ranks[1] ? (ranks[0] >= 8 ? 2 : 1) : ranks.Max() >= 8 ? 1 : 0;
+            }
+            else
+            {
+                HandRankType type = Best(bot.Cards.Concat(_board)).HandRankType;
+                strength = type >= HandRankType.TWO_PAIRS ? 2 : type >= HandRankType.ONE_PAIR ? 1 : 0;
+            }
+            if (strength == 2 && _lastRaise <= Lb * 4)
+                return (PokerQueryType.RAISE, CurrentBet + Math.Max(Pot / 2, MinRaiseTo - CurrentBet));
+            if (call == 0) return (PokerQueryType.CHECK, 0);
+            if (strength >= 1 && call <= Math.Max(Lb * 10, Pot)) return (PokerQueryType.CALL, call);
+            return (PokerQueryType.FOLD, 0);
+        }
+
+        private void Finish(List<Seat> players, List<int> deck)
+        {
+            var live = players.Where(s => !s.Folded).ToList();
+            bool showdown = live.Count > 1;
+            if (showdown)
+            {
+                while (_board.Count < 5) { _board.Add(deck[0]); deck.RemoveAt(0); }
+                History($"<round name=\"SHOWDOWN\" cards=\"{CardText(_board)}\"/>");
+                foreach (Seat s in live)
+                    History($"<cards action=\"SHOW\" seat=\"{IndexOf(s) + 1}\" faceup=\"{CardText(s.Cards)}\" handrank=\"{SecurityElement.Escape(HandText(s))}\"/>");
+            }
+            var ranks = live.ToDictionary(s => s, s => showdown ? Best(s.Cards.Concat(_board)) : null);
+            var won = new Dictionary<Seat, long>();
+            var levels = players.Select(s => s.Committed).Where(c => c > 0).Distinct().OrderBy(c => c).ToList();
+            long previous = 0;
+            int potNumber = 0;
+            foreach (long level in levels)
+            {
+                long part = players.Sum(s => Math.Min(s.Committed, level) - Math.Min(s.Committed, previous));
+                previous = level;
+                var eligible = live.Where(s => s.Committed >= level).ToList();
+                if (part == 0) continue;
+                if (eligible.Count == 0) eligible = live;
+                var winners = showdown ? eligible.Where(s => eligible.All(o => ranks[s].CompareTo(ranks[o]) >= 0)).ToList() : eligible;
+                for (int i = 0; i < winners.Count; i++)
+                {
+                    long share = part / winners.Count + (i < part % winners.Count ? 1 : 0);
+                    won[winners[i]] = won.GetValueOrDefault(winners[i]) + share;
+                }
+                potNumber++;
+            }
+            foreach (var (s, amount) in won)
+            {
+                s.Stack += amount;
+                History($"<win seat=\"{IndexOf(s) + 1}\" amount=\"{amount}\" pot=\"0\" part=\"FULL\"" + (showdown ? $" handrank=\"{SecurityElement.Escape(HandText(s))}\"" : "") + "/>");
+                MoneyMove(1, 0, IndexOf(s), amount);
+            }
+            foreach (Seat s in players.Where(s => !s.Bot))
+            {
+                Account a = s.Session.Account;
+                long net = won.GetValueOrDefault(s) - s.Committed;
+                a.HandsPlayed++;
+                if (won.ContainsKey(s))
+                {
+                    a.HandsWon++;
+                    a.BiggestPot = Math.Max(a.BiggestPot, won[s]);
+                    if (showdown) a.BestHand = HandText(s);
+                }
+                if (net > 0) a.MoneyWon += net; else a.MoneyLost -= net;
+            }
+            foreach (Seat s in players) s.InHand = false;
+            _toAct = -1;
+            SendAll(MessageType.IGM_GAME_STATUS, w => w.WriteStatus(Status()));
+            History("</hand>");
+            foreach (Seat s in _seats.Where(s => s != null && !s.Bot && s.StandUp).ToList())
+                RemoveSeat(s);
+            SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+            foreach (Seat s in players.Where(s => !s.Bot && s.Stack == 0 && _seats.Contains(s)))
+            {
+                _seats[IndexOf(s)] = null;
+                AskBuyIn(s.Session);
+            }
+        }
+
+        private string HandText(Seat s)
+        {
+            var set = new CardSet();
+            set.AddRange(Best(s.Cards.Concat(_board)).HandRankCards);
+            return CardUtilities.GetHandRankCardMessage(set);
+        }
+    }
+}

@@ -1,0 +1,408 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Messages;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace PokerServer
+{
+    // The handshake every socket room shares (network.md §2): CONNECT_EXTENDED → ACCEPT; CODEOFF;
+    // ACCESS (ConnectionConfig, byte 0, TableConfig) → the account checked, or CONNECTION_REJECT(str).
+    public abstract class Room
+    {
+        protected readonly GameServer Server;
+        private TcpListener _listener;
+
+        protected Room(GameServer server)
+        {
+            Server = server;
+        }
+
+        protected State State => Server.State;
+
+        public void Start(int port)
+        {
+            _listener = new TcpListener(IPAddress.Loopback, port);
+            _listener.Start();
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    TcpClient client;
+                    try { client = await _listener.AcceptTcpClientAsync(); }
+                    catch (Exception) { return; }
+                    _ = Task.Run(() => RunAsync(client));
+                }
+            });
+        }
+
+        public void Stop() => _listener?.Stop();
+
+        private async Task RunAsync(TcpClient client)
+        {
+            using var peer = new Peer(client);
+            Session session = null;
+            try
+            {
+                while (!Server.Stopping.IsCancellationRequested)
+                {
+                    var (type, body) = await peer.ReadAsync(Server.Stopping);
+                    switch (type)
+                    {
+                        case MessageType.IGM_CONNECT_EXTENDED:
+                            peer.Send(MessageType.IGM_ACCEPT);
+                            break;
+                        case MessageType.IGM_CODEOFF:
+                            break;
+                        case MessageType.IGM_ACCESS:
+                            var config = new ConnectionConfig();
+                            config.Deserialize(body);
+                            body.ReadByte();
+                            var table = new TableConfig();
+                            table.Deserialize(body);
+                            Account account = State.Authenticate(config.AccessLogin, config.AccessPassword, out string reason);
+                            if (account == null)
+                            {
+                                peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_CONNECTION_REJECT, reason));
+                                return;
+                            }
+                            session = new Session { Peer = peer, Account = account, Config = config };
+                            if (!Accept(session, table))
+                                return;
+                            break;
+                        case MessageType.IGM_PING:
+                            int id = body.ReadInt32(), count = body.ReadInt32();
+                            if (count > 1)
+                                peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_PING, id, count - 1));
+                            break;
+                        case MessageType.IGM_DISCONNECT:
+                            return;
+                        default:
+                            if (session != null)
+                                Handle(session, type, body);
+                            break;
+                    }
+                }
+            }
+            catch (Exception e) when (e is IOException || e is EndOfStreamException || e is OperationCanceledException || e is ObjectDisposedException || e is SocketException)
+            {
+            }
+            finally
+            {
+                if (session != null)
+                    Closed(session);
+            }
+        }
+
+        protected abstract bool Accept(Session session, TableConfig table);
+
+        protected abstract void Handle(Session session, MessageType type, BinaryReader body);
+
+        protected virtual void Closed(Session session)
+        {
+        }
+
+        public static PlayerInfo Info(Account account, int roomNumber)
+        {
+            return new PlayerInfo
+            {
+                ID = account.Id, RID = account.Id, SID = account.Sid, Nick = account.Login,
+                VIP = account.Guest ? PlayerInfo.ACCESS_GUEST : PlayerInfo.ACCESS_PLAYER,
+                Created = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), GameNumber = 3000, RoomNumber = roomNumber,
+                InitialRoomFlags = new BitArray32()
+            };
+        }
+
+        protected void SendSession(Session session, int roomNumber)
+        {
+            session.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_SESSION, Info(session.Account, roomNumber)));
+        }
+
+        public static void SendPlayer(Peer peer, Account account)
+        {
+            var player = new Player { Info = Info(account, HttpHost.LobbyRoom) };
+            player.Money.Money = account.Money;
+            player.Money.MoneyWon = account.MoneyWon;
+            player.Money.MoneyLost = account.MoneyLost;
+            player.ResultsPoker.GC = account.HandsPlayed;
+            peer.Send(MessageType.IGM_PLAYER, w => w.WritePlayer(player));
+        }
+
+        public static void SendGameLogic(Peer peer, string command, object payload)
+        {
+            string json = payload as string ?? JsonConvert.SerializeObject(payload);
+            peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_GAME_LOGIC_MESSAGE, command, json));
+        }
+    }
+
+    public class Session
+    {
+        public Peer Peer;
+        public Account Account;
+        public ConnectionConfig Config;
+        public object Data;
+    }
+
+    // The virtual lobby: registration (ROOM, SESSION, PLAYER, REGISTRATION_END), the game-logic
+    // requests answered from the account, user commands, and quick start → SEAT_RESERVATION_ASK.
+    public class Lobby : Room
+    {
+        public static readonly string[] MissionIds = { "play_hands", "win_hands", "win_showdown" };
+        public static readonly (int id, long sb, long lb)[] Stakes = { (1, 50, 100), (2, 100, 200), (3, 250, 500), (4, 500, 1000), (5, 1000, 2000) };
+        private readonly ConcurrentDictionary<int, Session> _online = new ConcurrentDictionary<int, Session>();
+
+        public Lobby(GameServer server) : base(server)
+        {
+            server.State.MoneyChanged += account =>
+            {
+                if (_online.TryGetValue(account.Id, out Session session))
+                    SendPlayer(session.Peer, account);
+            };
+        }
+
+        public int OnlineCount => _online.Count;
+
+        public void Start() => Start(Server.Settings.LobbyPort);
+
+        public static string MissionDescription(string id) => id switch
+        {
+            "play_hands" => "Play 10 hands",
+            "win_hands" => "Win 3 hands",
+            _ => "Win a hand at showdown"
+        };
+
+        protected override bool Accept(Session session, TableConfig table)
+        {
+            var room = new RoomConfig
+            {
+                ConfigGameName = "Poker", ConfigGameNumber = 3000, ConfigRoomName = "Virtual lobby", ConfigRoomNumber = HttpHost.LobbyRoom,
+                RuntimeTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), RuntimeAddr = 0x0100007F
+            };
+            room.RuntimePorts.Add((ushort)Server.Settings.LobbyPort);
+            room.RuntimeFlags[RoomConfig.ERTM_VIRTUAL_LOBBY] = true;
+            session.Peer.Send(MessageType.IGM_ROOM, w => w.WriteRoom(room));
+            SendSession(session, HttpHost.LobbyRoom);
+            SendPlayer(session.Peer, session.Account);
+            session.Peer.Send(MessageType.IGM_REGISTRATION_END);
+            _online[session.Account.Id] = session;
+            return true;
+        }
+
+        protected override void Closed(Session session)
+        {
+            _online.TryRemove(new KeyValuePair<int, Session>(session.Account.Id, session));
+        }
+
+        protected override void Handle(Session session, MessageType type, BinaryReader body)
+        {
+            switch (type)
+            {
+                case MessageType.IGM_GAME_LOGIC_MESSAGE:
+                    string command = body.ReadUTFString();
+                    string payload = body.ReadUTFString();
+                    GameLogic(session, command, string.IsNullOrWhiteSpace(payload) ? new JObject() : JToken.Parse(payload));
+                    break;
+                case MessageType.IGM_USER_COMMAND:
+                    UserCommand(session, (UserCommandType)body.ReadInt32(), body.ReadInt32());
+                    break;
+                case MessageType.IGM_QUICK_START:
+                    QuickStart(session, body.ReadInt32(), body.ReadInt32(), body.ReadInt64());
+                    break;
+            }
+        }
+
+        private void UserCommand(Session session, UserCommandType command, int data)
+        {
+            Account a = session.Account;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            switch ((int)command)
+            {
+                case 56: // ABTEST
+                    SendGameLogic(session.Peer, "mobile_abtests", new Dictionary<string, string> { ["new_dashboard"] = a.Id % 2 == 0 ? "A" : "B" });
+                    break;
+                case 58: // JACKPOT_ARENA_INFO
+                    SendGameLogic(session.Peer, "jackpot_arena_info", new[]
+                    {
+                        new { arena = "bronze", is_active = true, start_timestamp = now - 3600, end_timestamp = now + 86400,
+                              rounds = new[] { new { buyin_type = "gc", buyin_value = 1000L, prizes = new[] { 6000L, 3000L }, template_id = 1 } } }
+                    });
+                    SendGameLogic(session.Peer, "jackpot_arena_bonus", new[] { new { arena = "bronze", bonus_ready_timestamp = now + 3600 } });
+                    break;
+                case 52: // PROG_BONUS_INFO
+                    SendGameLogic(session.Peer, "progressive_bonus", new
+                    {
+                        points = a.HandsPlayed, points_to_stay = 10, points_to_advance = 50, current_level = a.HandsPlayed / 50, previous_level = 0,
+                        days_claimed = 0, bonus_ready = true, bonus_ready_timestamp = now,
+                        week_prizes = Enumerable.Range(1, 7).Select(d => new { type = d == 7 ? "random" : "gc", value = d * 1000 })
+                    });
+                    break;
+                case 3: // QUICK_START
+                    QuickStart(session, data, 0, 0);
+                    break;
+            }
+        }
+
+        private void GameLogic(Session session, string command, JToken request)
+        {
+            Account a = session.Account;
+            Peer peer = session.Peer;
+            switch (command)
+            {
+                case "get_client_settings":
+                    SendGameLogic(peer, "client_settings", a.ClientSettings == "{}" ? "{\"UnityWeb\":{}}" : a.ClientSettings);
+                    break;
+                case "set_client_settings":
+                    a.ClientSettings = request.ToString(Formatting.None);
+                    SendGameLogic(peer, "client_settings", a.ClientSettings);
+                    break;
+                case "cash_grind_request":
+                    CashGrind(peer, a, (string)request["action"]);
+                    break;
+                case "vip_program_request":
+                    Vip(peer, a, request);
+                    break;
+                case "missions_request":
+                    Missions(peer, a, (string)request["request"], (int?)request["slot"] ?? -1);
+                    break;
+                case "get_grind_case":
+                    SendGameLogic(peer, "grind_case", new { playerId = a.Id, gamechips_amount = a.HandsPlayed * 10L, payment_amount_min = 199, payment_amount_max = 999 });
+                    break;
+                case "get_player_stats_poker":
+                    int playerId = (int?)request["playerId"] ?? a.Id;
+                    Account who = State.Get(playerId) ?? a;
+                    object stats = new[] { new { games_present = who.HandsPlayed, games_showdown_won = who.HandsWon, cash_games_played = who.HandsPlayed,
+                        cash_games_biggest_pot_won = who.BiggestPot, cash_games_money_won = who.MoneyWon } };
+                    SendGameLogic(peer, who == a ? "player_stats_poker" : "other_player_stats_poker",
+                        new { playerId = who.Id, lifetime_stats = stats, session_stats = stats, tournament_stats = Array.Empty<object>(), jackpot_arena_stats = Array.Empty<object>() });
+                    break;
+                case "get_mutual_friends_count":
+                    SendGameLogic(peer, "mutual_friends_count", new { playerId = (int?)request["playerId"] ?? 0, mutual_friends_count = 0, common_friends_count = 0 });
+                    break;
+                case "get_planned_tournaments":
+                    Server.Tables.SendTournamentTemplate(peer);
+                    break;
+                case "get_subscribe_offer":
+                case "claim_subscribe_offer_installment":
+                    SendGameLogic(peer, "subscribe_offer", new { installment_amount = 5000L, installment_count = 7, installment_frequency = 86400L, status = "not_bought" });
+                    break;
+                case "crm_promotion_request":
+                    SendGameLogic(peer, "crm_promotion_info", "[]");
+                    break;
+                case "crm_promotion_claim":
+                    SendGameLogic(peer, "crm_promotion_claim", new { promotion_id = (int?)request["promotion_id"] ?? 0, status = "not_found" });
+                    break;
+                case "get_tables_details":
+                    SendTablesSummary(peer);
+                    break;
+            }
+        }
+
+        private static int StakeIndex(long lb) => Array.FindIndex(Stakes, s => s.lb == lb);
+
+        private void CashGrind(Peer peer, Account a, string action)
+        {
+            switch (action)
+            {
+                case "stakes_modifiers":
+                    SendGameLogic(peer, "cash_grind_stakes_modifiers", new[] { new { bb_min = 0, bb_max = 50, modifier = 0.5f }, new { bb_min = 50, bb_max = 1000000, modifier = 1f } });
+                    break;
+                case "arena_modifiers":
+                    SendGameLogic(peer, "arena_grind_stakes_modifiers", new { points_per_arena_preliminary = new[] { 10L, 20L }, points_per_jackpot_arena = new[] { 50L, 100L } });
+                    break;
+                default:
+                    long points = a.HandsPlayed * 10L;
+                    long[] levels = { 100, 300, 600 };
+                    var milestone = levels.Select(r => new { claimed = false, points = Math.Min(points, r), points_required = r, prizes = new[] { new { type = "gc", value = r * 10 } } });
+                    SendGameLogic(peer, "cash_grind", new
+                    {
+                        collection = new[] { new { claimed = false, levels_count = levels.Length, prizes = new[] { new { type = "gc", value = 10000L } } } },
+                        milestone, points_per_stake = Stakes.Select(s => (long)(StakeIndex(s.lb) + 1) * 10),
+                        arena_collection = new[] { new { claimed = false, item = "bronze", prizes = new[] { new { type = "gc", value = 5000L } } } },
+                        arena_milestone = new { points = 0L, points_required = 100L }, points_per_arena_type = new[] { 10L, 50L }
+                    });
+                    SendGameLogic(peer, "cash_grind_basic_info", new { playerId = a.Id, milestone = 0, arena_milestone = 0 });
+                    SendGameLogic(peer, "cash_grind_status", new { add_points = 0L, level_points = levels, points_per_stake = Stakes.Select(s => (long)(StakeIndex(s.lb) + 1) * 10), modifiers = Array.Empty<object>() });
+                    SendGameLogic(peer, "auto_stakes", new { cash = Stakes.Select(s => new { tables_count = 1, stakes_id = s.id, sb = s.sb, lb = s.lb }), cash_omaha = Array.Empty<object>() });
+                    SendTablesSummary(peer);
+                    break;
+            }
+        }
+
+        private void SendTablesSummary(Peer peer)
+        {
+            var summary = Stakes.Select(s =>
+            {
+                int players = Server.Tables.PlayersAt(s.lb);
+                return new { sb = s.sb, lb = s.lb, ante = 0L, betting = "NL", players_count = players, stakes_id = s.id, category = "cash",
+                    empty_tables = players == 0 ? 1 : 0, full_tables = 0, not_full_not_empty_tables = players == 0 ? 0 : 1 };
+            });
+            SendGameLogic(peer, "tables_summary", new { cash = new[] { new { table_size = 6, summary } }, cash_omaha = Array.Empty<object>(), fast = Array.Empty<object>() });
+        }
+
+        private void Vip(Peer peer, Account a, JToken request)
+        {
+            if ((string)request["command"] == "bundles")
+            {
+                string currency = (string)request["currency"] ?? "USD";
+                var values = request["values"]?.Select(v => (long)v).ToArray() ?? new[] { 199L, 499L };
+                SendGameLogic(peer, "vip_bundles", values.Select(v => new { currency, value = v, vip_points = (int)(v / 10), prizes = new[] { new { type = "gc", value = v * 100 } } }));
+                return;
+            }
+            int[] required = { 0, 100, 500, 2000 };
+            if ((string)request["action"] == "config")
+            {
+                SendGameLogic(peer, "vip_program_config", required.Select((r, level) => new
+                {
+                    grind_case_factor = 1f + level * 0.1f, happy_hours_percent = 10 * level, happy_hours_percent_mobile = 10 * level, mission_prize_factor = 1f + level * 0.1f,
+                    points_required = (long)r, prizes = Array.Empty<object>(), jackpot_arena = Array.Empty<object>(), progressive_bonus_factor = 1f + level * 0.1f
+                }));
+                return;
+            }
+            int points = a.HandsPlayed;
+            int current = required.Count(r => points >= r) - 1;
+            SendGameLogic(peer, "vip_program", new
+            {
+                current_level = current, points, points_required = current + 1 < required.Length ? required[current + 1] : required[current],
+                points_total = points, prizes = Array.Empty<object>()
+            });
+        }
+
+        private void Missions(Peer peer, Account a, string request, int slot)
+        {
+            int[] targets = { 10, 3, 1 };
+            int[] counters = { a.HandsPlayed, a.HandsWon, a.HandsWon };
+            long deadline = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
+            var missions = MissionIds.Select((id, i) => new
+            {
+                id, slot = i, type = id, group = "daily", counter = Math.Min(counters[i], targets[i]), target = targets[i], deadline_timestamp = deadline,
+                prize_type = "gc", prize_value = 1000 * (i + 1), vip_points = 5
+            }).Where(m => request != "claim" || m.slot != slot || m.counter < m.target).ToArray();
+            if (request == "claim" && missions.Length < MissionIds.Length)
+                State.Move(a, 1000 * (slot + 1));
+            SendGameLogic(peer, "missions_status", new { abort_block_timestamp = 0L, missions });
+        }
+
+        private void QuickStart(Session session, int stakeId, int gameType, long buyIn)
+        {
+            Account a = session.Account;
+            var stakes = Stakes.FirstOrDefault(s => s.id == stakeId);
+            if (stakes.id == 0)
+                stakes = Stakes.LastOrDefault(s => s.lb * 20 <= a.Money);
+            if (stakes.id == 0 || a.Money < stakes.lb * 20)
+            {
+                session.Peer.Send(MessageType.IGM_MESSAGE_DIALOG, w => { w.Write(0); w.WriteUTFString("Not enough chips for this table"); w.Write(-1); });
+                return;
+            }
+            CashTable table = Server.Tables.Create(stakes.sb, stakes.lb);
+            var reservation = new SeatReservation { TableConfig = table.Config, RoomID = HttpHost.CashRoom, Address = 0x0100007F };
+            reservation.Ports.Add((ushort)Server.Settings.TablePort);
+            session.Peer.Send(MessageType.IGM_SEAT_RESERVATION_ASK, w => w.WriteSeatReservation(reservation));
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace PokerServer
+{
+    public class Account
+    {
+        public int Id;
+        public string Login;
+        public string Email = string.Empty;
+        public string PasswordMd5;
+        public string Sid;
+        public bool Guest;
+        public string Social = string.Empty;
+        public long Money;
+        public long MoneyWon;
+        public long MoneyLost;
+        public int HandsPlayed;
+        public int HandsWon;
+        public long BiggestPot;
+        public string BestHand = string.Empty;
+        public string ClientSettings = "{}";
+        public readonly HashSet<int> Tournaments = new HashSet<int>();
+    }
+
+    // Everything the server knows, in memory: accounts, their money and play results.
+    public class State
+    {
+        public const long StartMoney = 10000;
+        private readonly Dictionary<int, Account> _accounts = new Dictionary<int, Account>();
+        private int _nextId = 1000;
+        private readonly Random _random = new Random();
+
+        public event Action<Account> MoneyChanged;
+
+        public static string Md5(string text)
+        {
+            return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text ?? string.Empty))).ToLowerInvariant();
+        }
+
+        public Account Create(string login, string password, bool guest, string email = "")
+        {
+            lock (_accounts)
+            {
+                var account = new Account
+                {
+                    Id = ++_nextId,
+                    Login = login ?? "Player" + (_nextId),
+                    Email = email ?? string.Empty,
+                    PasswordMd5 = Md5(password),
+                    Sid = NewSecret(),
+                    Guest = guest,
+                    Money = StartMoney
+                };
+                _accounts[account.Id] = account;
+                return account;
+            }
+        }
+
+        public string NewSecret()
+        {
+            lock (_random)
+                return Convert.ToHexString(BitConverter.GetBytes(_random.NextInt64())).ToLowerInvariant();
+        }
+
+        public Account Get(int id)
+        {
+            lock (_accounts)
+                return _accounts.TryGetValue(id, out var a) ? a : null;
+        }
+
+        public Account Find(string loginOrEmail)
+        {
+            if (string.IsNullOrEmpty(loginOrEmail)) return null;
+            lock (_accounts)
+                return _accounts.Values.FirstOrDefault(a => string.Equals(a.Login, loginOrEmail, StringComparison.OrdinalIgnoreCase)
+                    || (a.Email.Length > 0 && string.Equals(a.Email, loginOrEmail, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        public Account FindSocial(string social)
+        {
+            lock (_accounts)
+                return _accounts.Values.FirstOrDefault(a => a.Social == social);
+        }
+
+        // The lobby password is the MD5 of the account's password, or the SID a social login gave.
+        public Account Authenticate(string login, string password, out string reason)
+        {
+            Account account = Find(login);
+            reason = account == null ? "Unknown account: " + login
+                : password != account.PasswordMd5 && password != account.Sid ? "Wrong password" : null;
+            return reason == null ? account : null;
+        }
+
+        public long Move(Account account, long delta)
+        {
+            long money;
+            lock (account)
+            {
+                if (account.Money + delta < 0)
+                    delta = -account.Money;
+                account.Money += delta;
+                money = account.Money;
+            }
+            MoneyChanged?.Invoke(account);
+            return delta;
+        }
+
+        public int Next(int max)
+        {
+            lock (_random)
+                return _random.Next(max);
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using Messages;
+
+namespace PokerServer
+{
+    // The table room on SERVER_TABLE_PORT: one port for every cash table; the ACCESS TableConfig's GID
+    // (the seat reservation's) names the table.
+    public class Tables : Room
+    {
+        private readonly ConcurrentDictionary<string, CashTable> _tables = new ConcurrentDictionary<string, CashTable>();
+        private int _nextTable;
+
+        public Tables(GameServer server) : base(server)
+        {
+        }
+
+        public void Start() => Start(Server.Settings.TablePort);
+
+        public CashTable Create(long sb, long lb)
+        {
+            int id = System.Threading.Interlocked.Increment(ref _nextTable);
+            var table = new CashTable(Server, id, sb, lb);
+            _tables[table.Config.Server.GID] = table;
+            return table;
+        }
+
+        public void Remove(CashTable table) => _tables.TryRemove(table.Config.Server.GID, out _);
+
+        public int PlayersAt(long lb) => _tables.Values.Where(t => t.Config.MoneyStructureLb == lb).Sum(t => t.SeatedCount);
+
+        public void SendTournamentTemplate(Peer peer)
+        {
+            SendGameLogic(peer, "tournament_template", new
+            {
+                template_id = 1, name = "Sit & Go", buyin = 1000L, players_max = Server.Settings.SitAndGoSize,
+                blinds_structure = new[] { new { level = 1, sb = 50L, lb = 100L, ante = 0L, duration_minutes = 5 } },
+                payout_places = new[] { new { place = 1, money = 1000L * Server.Settings.SitAndGoSize } }
+            });
+        }
+
+        protected override bool Accept(Session session, TableConfig requested)
+        {
+            if (!_tables.TryGetValue(requested.Server.GID ?? string.Empty, out CashTable table))
+            {
+                session.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_CONNECTION_REJECT, "No such table"));
+                return false;
+            }
+            session.Data = table;
+            SendSession(session, HttpHost.CashRoom);
+            table.Join(session);
+            return true;
+        }
+
+        protected override void Handle(Session session, MessageType type, BinaryReader body)
+        {
+            var table = (CashTable)session.Data;
+            switch (type)
+            {
+                case MessageType.IGM_BUYIN:
+                    var ticket = new TicketBuyin();
+                    ticket.Deserialize(body);
+                    table.BuyIn(session, ticket.MoneyRequested);
+                    break;
+                case MessageType.IGM_POKER_QUERY:
+                    int step = body.ReadInt32();
+                    body.ReadInt32();
+                    var query = (PokerQueryType)body.ReadInt32();
+                    table.Answer(session, step, query, body.ReadInt64());
+                    break;
+                case MessageType.IGM_BUTTON_CLICKED:
+                    body.ReadInt32();
+                    table.Button(session, (TablePlayerActionType)body.ReadInt32());
+                    break;
+                case MessageType.IGM_CHAT_CS:
+                    body.ReadInt32();
+                    table.Chat(session, body.ReadUTFString());
+                    break;
+            }
+        }
+
+        protected override void Closed(Session session)
+        {
+            var table = (CashTable)session.Data;
+            if (table != null && table.Leave(session))
+                Remove(table);
+        }
+    }
+}
