@@ -96,7 +96,7 @@ namespace PokerServer
             Settings s = _server.Settings;
             string Room(int number, int port, int flags) =>
                 $"<room host=\"127.0.0.1\" host_url=\"127.0.0.1\" number=\"{number}\" port=\"{port}\" players=\"{_server.Lobby.OnlineCount}\" flags=\"{flags}\"/>";
-            return "<rooms>" + Room(LobbyRoom, s.LobbyPort, 256) + Room(CashRoom, s.TablePort, 0)
+            return "<rooms>" + Room(LobbyRoom, s.LobbyPort, 256) + Room(CashRoom, s.TablePort, 1 << RoomConfig.ERTM_GAME_CHIPS)
                 + Room(TournamentRoom, s.TournamentPort, 1 << RoomConfig.ERTM_TOURNAMENT) + "</rooms>";
         }
 
@@ -255,12 +255,12 @@ namespace PokerServer
         private string Missions(string body)
         {
             JToken request = string.IsNullOrWhiteSpace(body) ? new JArray() : JToken.Parse(body);
-            var ids = request.SelectTokens("$..id").Select(t => (string)t).ToList();
-            if (ids.Count == 0) ids = Lobby.MissionIds.ToList();
-            return JsonConvert.SerializeObject(ids.Select((id, slot) => new
+            var asked = request.SelectTokens("$..id").Select(t => ((string)t, (int?)t.Parent.Parent["slot"])).ToList();
+            if (asked.Count == 0) asked = Lobby.MissionIds.Select(id => (id, (int?)null)).ToList();
+            return JsonConvert.SerializeObject(asked.Select((m, i) => new
             {
-                title = "Mission " + id, description = Lobby.MissionDescription(id), icon = "mission_" + id,
-                background = "bg_default", glow = "glow_default", id, slot
+                title = "Mission " + m.Item1, description = Lobby.MissionDescription(m.Item1), icon = "mission_" + m.Item1,
+                background = "bg_default", glow = "glow_default", id = m.Item1, slot = m.Item2 ?? i
             }));
         }
     }
