@@ -13,6 +13,7 @@ namespace PokerServer
         public string Nick;
         public int Id;
         public long Stack;
+        public Account Account;
         public Session Session;
         public bool SitOut;
         public bool StandUp;
@@ -22,7 +23,7 @@ namespace PokerServer
         public bool Acted;
         public long Bet;
         public long Committed;
-        public bool Bot => Session == null;
+        public bool Bot => Account == null;
         public bool CanAct => InHand && !Folded && Stack > 0;
     }
 
@@ -46,8 +47,23 @@ namespace PokerServer
         private int _toAct = -1;
         private long _handId;
         private TaskCompletionSource<(PokerQueryType type, long money)> _answer;
+        private int _hands;
+        public readonly Tournament Tournament;
 
-        public CashTable(GameServer server, int id, long sb, long lb)
+        // A sit-and-go table: the entrants seated with the starting stack, blinds doubling every 5 hands.
+        public CashTable(GameServer server, int id, Tournament tournament) : this(server, id, 10, 20, false)
+        {
+            Tournament = tournament;
+            Config.MoneyStructureCurrency = "T";
+            for (int i = 0; i < tournament.Entrants.Count; i++)
+            {
+                Account a = tournament.Entrants[i];
+                _seats[i] = new Seat { Nick = a?.Login ?? BotNames[i % BotNames.Length], Id = a?.Id ?? -i - 1, Stack = Tournament.StartStack, Account = a };
+            }
+            _loop = Task.Run(LoopAsync);
+        }
+
+        public CashTable(GameServer server, int id, long sb, long lb, bool bots = true)
         {
             _server = server;
             Config = new TableConfig
@@ -61,7 +77,7 @@ namespace PokerServer
             Config.Server.GID = "G" + id;
             Config.Server.Created = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Config.Server.Params[TableConfig.TCFG_SERVER_QUICK_START] = true;
-            foreach (int s in new[] { 1, 3, 4 })
+            foreach (int s in bots ? new[] { 1, 3, 4 } : Array.Empty<int>())
                 _seats[s] = new Seat { Nick = BotNames[(s + id) % BotNames.Length], Id = -s - 10 * id, Stack = lb * 100 };
         }
 
@@ -85,8 +101,15 @@ namespace PokerServer
                 Config.ServerDetails.Players = _seats.Select(s => new PlayerInfoMini { ID = s?.Id ?? 0, Nick = s?.Nick ?? "" }).Concat(Enumerable.Range(0, 10 - Seats).Select(_ => new PlayerInfoMini())).ToArray();
                 Config.Server.PlayersID = _seats.Where(s => s != null).Select(s => s.Id).ToList();
                 session.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_TABLE, Config));
+                if (Tournament != null)
+                {
+                    session.Peer.Send(MessageType.IGM_TOURNAMENT, w => w.WriteTournament(Tournament.Config()));
+                    Seat own = _seats.FirstOrDefault(s => s != null && s.Account == session.Account);
+                    if (own != null) own.Session = session;
+                }
                 session.Peer.Send(MessageType.IGM_GAME, w => w.WriteGame(Game()));
-                AskBuyIn(session);
+                if (Tournament == null)
+                    AskBuyIn(session);
             }
         }
 
@@ -113,7 +136,7 @@ namespace PokerServer
                     return;
                 }
                 _server.State.Move(session.Account, -amount);
-                _seats[free] = new Seat { Nick = session.Account.Login, Id = session.Account.Id, Stack = amount, Session = session };
+                _seats[free] = new Seat { Nick = session.Account.Login, Id = session.Account.Id, Stack = amount, Account = session.Account, Session = session };
                 SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
                 _loop ??= Task.Run(LoopAsync);
             }
@@ -133,7 +156,7 @@ namespace PokerServer
             lock (_lock)
             {
                 Seat seat = HeroSeat(session);
-                if (seat == null) return;
+                if (seat == null || (Tournament != null && action != TablePlayerActionType.SIT_OUT && action != TablePlayerActionType.IM_BACK)) return;
                 switch (action)
                 {
                     case TablePlayerActionType.SIT_OUT:
@@ -174,20 +197,25 @@ namespace PokerServer
             {
                 _watchers.Remove(session);
                 Seat seat = HeroSeat(session);
-                if (seat != null)
+                if (seat != null && Tournament != null)
+                {
+                    seat.Session = null;
+                    if (_toAct == IndexOf(seat)) _answer?.TrySetResult((PokerQueryType.CHECK, 0));
+                }
+                else if (seat != null)
                 {
                     seat.StandUp = true;
                     seat.SitOut = true;
                     if (_toAct == IndexOf(seat)) _answer?.TrySetResult((PokerQueryType.FOLD, 0));
                     if (!seat.InHand) RemoveSeat(seat);
                 }
-                return _watchers.Count == 0;
+                return _watchers.Count == 0 && Tournament == null;
             }
         }
 
         private void RemoveSeat(Seat seat)
         {
-            _server.State.Move(seat.Session.Account, seat.Stack);
+            _server.State.Move(seat.Account, seat.Stack);
             _seats[IndexOf(seat)] = null;
         }
 
@@ -227,10 +255,13 @@ namespace PokerServer
                 w.Peer.Send(frame);
         }
 
-        private void History(string text)
+        private void History(string text, Session only = null)
         {
             var element = new PokerHandHistoryElement { ID = _handId, Time = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Text = text };
-            SendAll(MessageType.IGM_POKER_HAND_HISTORY, w => element.Serialize(w));
+            if (only != null)
+                only.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_POKER_HAND_HISTORY, element));
+            else
+                SendAll(MessageType.IGM_POKER_HAND_HISTORY, w => element.Serialize(w));
         }
 
         private static string CardText(IEnumerable<int> cards) => string.Concat(cards.Select(c => new Card(c).ToString()));
@@ -290,16 +321,34 @@ namespace PokerServer
         {
             try
             {
+                int waited = 0;
                 while (!_server.Stopping.IsCancellationRequested)
                 {
+                    bool absent;
+                    lock (_lock) absent = Tournament != null && _seats.Any(s => s != null && !s.Bot && s.Session == null);
+                    if (absent && waited++ < 60)
+                    {
+                        await Task.Delay(500);
+                        continue;
+                    }
                     lock (_lock)
                     {
-                        if (!HumansSeated) { _loop = null; return; }
-                        foreach (Seat bot in _seats.Where(s => s != null && s.Bot && s.Stack < Lb * 2))
+                        if (Tournament != null && _seats.Count(s => s != null) < 2)
+                        {
+                            Tournament.Finish(_seats.First(s => s != null));
+                            return;
+                        }
+                        if (Tournament == null && !HumansSeated) { _loop = null; return; }
+                        foreach (Seat bot in _seats.Where(s => s != null && s.Bot && s.Stack < Lb * 2 && Tournament == null))
                             bot.Stack = Lb * 100;
+                        if (Tournament != null && ++_hands % 5 == 0)
+                        {
+                            Config.MoneyStructureSb *= 2;
+                            Config.MoneyStructureLb *= 2;
+                        }
                     }
                     await PlayHandAsync();
-                    await Task.Delay(_server.Settings.BotDelayMs * 2);
+                    await Task.Delay(Math.Max(50, _server.Settings.BotDelayMs * 2));
                 }
             }
             catch (Exception e)
@@ -327,13 +376,13 @@ namespace PokerServer
             {
                 foreach (Seat s in _seats.Where(s => s != null))
                 {
-                    s.InHand = !s.SitOut && s.Stack > 0;
+                    s.InHand = (Tournament != null || !s.SitOut) && s.Stack > 0;
                     s.Folded = false;
                     s.Bet = s.Committed = 0;
                     s.Cards.Clear();
                 }
                 players = _seats.Where(s => s != null && s.InHand).ToList();
-                if (players.Count < 2 || !players.Any(s => !s.Bot))
+                if (players.Count < 2 || (Tournament == null && !players.Any(s => !s.Bot)))
                 {
                     foreach (Seat s in players) s.InHand = false;
                     return;
@@ -347,7 +396,7 @@ namespace PokerServer
                 _handId = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 _button = Next(_button < 0 ? Seats - 1 : _button, s => s.InHand);
                 SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
-                History($"<hand id=\"{_handId}\" tablename=\"{SecurityElement.Escape(Config.TableName)}\" seats=\"{Seats}\" game=\"3000\" betting=\"NL\" stakes=\"{Sb}/{Lb}\" button=\"{_button + 1}\" gamestart=\"{DateTime.UtcNow:yyyy-MM-ddTHH:mm:ss}\">");
+                History($"<hand id=\"{_handId}\" tablename=\"{SecurityElement.Escape(Config.TableName)}\" seats=\"{Seats}\" game=\"3000\" betting=\"NL\" stakes=\"{Sb}/{Lb}\" button=\"{_button + 1}\" flags=\"{(Tournament != null ? "t" : "")}\" gamestart=\"{DateTime.UtcNow:yyyy-MM-ddTHH:mm:ss}\">");
                 foreach (Seat s in players)
                     History($"<setup seat=\"{IndexOf(s) + 1}\" nick=\"{SecurityElement.Escape(s.Nick)}\" amount=\"{s.Stack}\"/>");
                 int sb = players.Count == 2 ? _button : Next(_button, s => s.InHand);
@@ -357,8 +406,8 @@ namespace PokerServer
                 _lastRaise = Lb;
                 int d = 0;
                 foreach (Seat s in players) s.Cards.AddRange(new[] { deck[d++], deck[d++] });
-                foreach (Seat s in players.Where(s => !s.Bot))
-                    History($"<cards action=\"DEAL\" seat=\"{IndexOf(s) + 1}\" faceup=\"{CardText(s.Cards)}\"/>");
+                foreach (Seat s in players.Where(s => s.Session != null))
+                    History($"<cards action=\"DEAL\" seat=\"{IndexOf(s) + 1}\" faceup=\"{CardText(s.Cards)}\"/>", s.Session);
                 deck.RemoveRange(0, d);
                 History("<round name=\"PREFLOP\"/>");
                 _toAct = Next(bb, s => s.CanAct);
@@ -415,7 +464,7 @@ namespace PokerServer
                     }
                     actor = _seats[_toAct];
                     _step++;
-                    if (!actor.Bot && !actor.SitOut && !actor.StandUp)
+                    if (actor.Session != null && !actor.SitOut && !actor.StandUp)
                     {
                         _answer = new TaskCompletionSource<(PokerQueryType, long)>(TaskCreationOptions.RunContinuationsAsynchronously);
                         answer = _answer.Task;
@@ -431,7 +480,7 @@ namespace PokerServer
                 else
                 {
                     if (actor.Bot) await Task.Delay(_server.Settings.BotDelayMs);
-                    lock (_lock) decision = actor.Bot ? BotDecision(actor) : (PokerQueryType.FOLD, 0L);
+                    lock (_lock) decision = actor.Bot ? BotDecision(actor) : (PokerQueryType.CHECK, 0L);
                 }
                 lock (_lock)
                 {
@@ -556,7 +605,7 @@ namespace PokerServer
             }
             foreach (Seat s in players.Where(s => !s.Bot))
             {
-                Account a = s.Session.Account;
+                Account a = s.Account;
                 long net = won.GetValueOrDefault(s) - s.Committed;
                 a.HandsPlayed++;
                 if (won.ContainsKey(s))
@@ -565,6 +614,7 @@ namespace PokerServer
                     a.BiggestPot = Math.Max(a.BiggestPot, won[s]);
                     if (showdown) a.BestHand = HandText(s);
                 }
+                if (Tournament != null) continue;
                 if (net > 0) a.MoneyWon += net; else a.MoneyLost -= net;
             }
             foreach (Seat s in players) s.InHand = false;
@@ -574,10 +624,14 @@ namespace PokerServer
             foreach (Seat s in _seats.Where(s => s != null && !s.Bot && s.StandUp).ToList())
                 RemoveSeat(s);
             SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
-            foreach (Seat s in players.Where(s => !s.Bot && s.Stack == 0 && _seats.Contains(s)))
+            var busted = players.Where(s => s.Stack == 0 && _seats.Contains(s) && (Tournament != null || !s.Bot)).OrderBy(s => s.Committed).ToList();
+            foreach (Seat s in busted)
             {
                 _seats[IndexOf(s)] = null;
-                AskBuyIn(s.Session);
+                if (Tournament != null)
+                    Tournament.Out(s, _seats.Count(o => o != null) + 1);
+                else if (s.Session != null)
+                    AskBuyIn(s.Session);
             }
         }
 

@@ -168,6 +168,19 @@ namespace PokerServer
 
         public int OnlineCount => _online.Count;
 
+        public void Broadcast(MessageType type, Action<BinaryWriter> body)
+        {
+            byte[] frame = Wire.Frame(type, body);
+            foreach (Session session in _online.Values)
+                session.Peer.Send(frame);
+        }
+
+        public void SendTo(Account account, MessageType type, Action<BinaryWriter> body)
+        {
+            if (_online.TryGetValue(account.Id, out Session session))
+                session.Peer.Send(type, body);
+        }
+
         public void Start() => Start(Server.Settings.LobbyPort);
 
         public static string MissionDescription(string id) => id switch
@@ -191,6 +204,7 @@ namespace PokerServer
             SendPlayer(session.Peer, session.Account);
             session.Peer.Send(MessageType.IGM_REGISTRATION_END);
             _online[session.Account.Id] = session;
+            Server.Tournaments.SendList(session.Peer, session.Account);
             return true;
         }
 
@@ -244,6 +258,13 @@ namespace PokerServer
                     break;
                 case 3: // QUICK_START
                     QuickStart(session, data, 0, 0);
+                    break;
+                case 4: // TOURNAMENT_JOIN
+                case 57: // TOURNAMENT_JOIN_BY_TEMPLATE
+                    Server.Tournaments.Register(session, data, (int)command == 57);
+                    break;
+                case 5: // TOURNAMENT_LEAVE
+                    Server.Tournaments.Unregister(session, data);
                     break;
             }
         }

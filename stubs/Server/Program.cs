@@ -17,6 +17,7 @@ namespace PokerServer
         public bool Maintenance = Read("SERVER_MAINTENANCE", 0) == 1;
         public int BotDelayMs = Read("SERVER_BOT_DELAY_MS", 700);
         public int SitAndGoSize = Read("SERVER_SNG_PLAYERS", 3);
+        public int SitAndGoStartMs = Read("SERVER_SNG_START_MS", 5000);
 
         private static int Read(string name, int value)
         {
@@ -31,6 +32,7 @@ namespace PokerServer
         public readonly HttpHost Http;
         public readonly Lobby Lobby;
         public readonly Tables Tables;
+        public readonly Tournaments Tournaments;
         private readonly CancellationTokenSource _stop = new CancellationTokenSource();
 
         public GameServer(Settings settings)
@@ -39,6 +41,7 @@ namespace PokerServer
             Http = new HttpHost(this);
             Tables = new Tables(this);
             Lobby = new Lobby(this);
+            Tournaments = new Tournaments(this);
         }
 
         public CancellationToken Stopping => _stop.Token;
@@ -48,6 +51,7 @@ namespace PokerServer
             Http.Start();
             Lobby.Start();
             Tables.Start();
+            Tournaments.Start();
         }
 
         public void Dispose()
@@ -56,6 +60,7 @@ namespace PokerServer
             Http.Stop();
             Lobby.Stop();
             Tables.Stop();
+            Tournaments.Stop();
         }
     }
 

@@ -27,6 +27,13 @@ namespace PokerServer
             return table;
         }
 
+        public CashTable Create(Tournament tournament)
+        {
+            var table = new CashTable(Server, System.Threading.Interlocked.Increment(ref _nextTable), tournament);
+            _tables[table.Config.Server.GID] = table;
+            return table;
+        }
+
         public void Remove(CashTable table) => _tables.TryRemove(table.Config.Server.GID, out _);
 
         public int PlayersAt(long lb) => _tables.Values.Where(t => t.Config.MoneyStructureLb == lb).Sum(t => t.SeatedCount);

@@ -240,6 +240,64 @@ namespace PokerServer
             w.Write(r.DetailsGameChipsMin);
         }
 
+        public static void WriteTournament(this BinaryWriter w, TournamentConfig c)
+        {
+            w.Write(c.TournamentID);
+            w.Write(c.TemplateID);
+            w.Write((int)c.Type);
+            w.Write((int)c.Mode);
+            w.Write((int)c.Status);
+            w.WriteUTFString(c.Name);
+            w.WriteUTFString(c.Description);
+            w.Write(c.RoomConfig);
+            w.Write((byte)((c.GameChipsGame ? 1 : 0) | (c.RealMoneyGame ? 2 : 0)));
+            w.WriteUTFString(c.Currency);
+            foreach (ulong fee in new[] { c.EntryFee, c.MaintenanceFee, c.RebuyFee, c.RebuyMaintenanceFee, c.PotTotal })
+                w.Write(fee);
+            w.Write(c.TargetTournamentID);
+            w.Write(c.OpenTime);
+            w.Write(c.GameSignupStart);
+            w.Write(c.GameSignupEnd);
+            w.Write(c.TournamentStart);
+            w.Write(c.TournamentEnd);
+            w.Write(c.RoundStart);
+            w.Write(c.CloseTime);
+            foreach (int n in new[] { c.GamesPerRound, c.RoundCompleted, c.RoundCount, c.PlayersSigned, c.PlayersPlaying, c.PlayersMin, c.PlayersMax })
+                w.Write(n);
+            w.Write(c.Flags);
+            w.Write(c.Rooms.Length);
+            foreach (RoomInfoShort room in c.Rooms)
+            {
+                w.Write(room.RoomNumber);
+                w.Write(room.Addr);
+                w.Write(room.Ports.Length);
+                foreach (ushort port in room.Ports)
+                    w.Write(port);
+                w.WriteUTFString(room.Country);
+                w.Write(room.Flags);
+            }
+            w.Write(c.Affiliates.Length);
+            foreach (int affiliate in c.Affiliates)
+                w.Write(affiliate);
+        }
+
+        public static void WriteTournamentPlayer(this BinaryWriter w, TournamentPlayer p)
+        {
+            p.PlayerInfoMini.Serialize(w);
+            w.WriteUTFString(p.Flag);
+            w.Write(p.VIP);
+            w.Write(p.StatusEmoticon);
+            w.WriteTournamentPlayerServer(p);
+        }
+
+        public static void WriteTournamentPlayerServer(this BinaryWriter w, TournamentPlayer p)
+        {
+            w.Write((int)p.Status);
+            w.Write(p.TableNumber);
+            w.Write(p.Stack);
+            w.Write(p.PlaceFinished);
+        }
+
         public static void WriteChat(this BinaryWriter w, TicketChat c)
         {
             w.Write(c.SourceRID);

@@ -17,7 +17,7 @@ public class ServerTests : IDisposable
 
     public ServerTests()
     {
-        var settings = new Settings { HttpPort = FreePort(), LobbyPort = FreePort(), TablePort = FreePort(), TournamentPort = FreePort(), BotDelayMs = 0 };
+        var settings = new Settings { HttpPort = FreePort(), LobbyPort = FreePort(), TablePort = FreePort(), TournamentPort = FreePort(), BotDelayMs = 0, SitAndGoSize = 2, SitAndGoStartMs = 0 };
         _server = new GameServer(settings);
         _server.Start();
     }
@@ -169,5 +169,47 @@ public class ServerTests : IDisposable
         Assert.Equal(botChips + buyIn, stacks.Sum());
         Assert.Equal(State.StartMoney - buyIn, _server.State.Find(login).Money);
         Assert.Equal(1, _server.State.Find(login).HandsPlayed);
+    }
+
+    [Fact]
+    public void SitAndGoRegistrationStartsATableThatPlaysUntilOneIsLeftAndPaysTheWinner()
+    {
+        var (login, password) = NewGuest();
+        using var lobby = new Client(_server.Settings.LobbyPort);
+        lobby.Login(login, State.Md5(password));
+        BinaryReader list = lobby.Until(MessageType.IGM_TOURNAMENTS);
+        Assert.Equal(1, list.ReadInt32());
+        int tournamentId = list.ReadInt32();
+        lobby.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_USER_COMMAND, (int)UserCommandType.EUCMD_TOURNAMENT_JOIN, tournamentId));
+        var reservation = new SeatReservation();
+        reservation.Deserialize(lobby.Until(MessageType.IGM_SEAT_RESERVATION_ASK));
+
+        using var table = new Client(reservation.Ports[0]);
+        table.Login(login, State.Md5(password), reservation.TableConfig);
+        Assert.Equal(tournamentId, table.Until(MessageType.IGM_TOURNAMENT).ReadInt32());
+        while (true)
+        {
+            var (type, body) = table.Read();
+            if (type == MessageType.IGM_TOURNAMENT_RESULTS)
+            {
+                int count = body.ReadInt32();
+                if (count < 2) continue;
+                int heroPlace = Enumerable.Range(0, count).Select(_ =>
+                {
+                    int place = body.ReadInt32();
+                    body.ReadBytes(20);
+                    var player = new PlayerInfoMini();
+                    player.Deserialize(body);
+                    return player.Nick == login ? place : 0;
+                }).Max();
+                Assert.Equal(State.StartMoney + (heroPlace == 1 ? 1000 : -1000), _server.State.Find(login).Money);
+                return;
+            }
+            if (type != MessageType.IGM_BOARD_DATA) continue;
+            var board = new PokerBoardData();
+            board.Deserialize(body);
+            if (board.AnswerCategory == PokerAnswerCategory.GAME)
+                table.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_POKER_QUERY, new PokerQuery { Step = board.Step, AnswerCategory = board.AnswerCategory, QueryType = PokerQueryType.CALL }));
+        }
     }
 }
