@@ -137,7 +137,7 @@ namespace PokerServer
                 }
                 _server.State.Move(session.Account, -amount);
                 _seats[free] = new Seat { Nick = session.Account.Login, Id = session.Account.Id, Stack = amount, Account = session.Account, Session = session };
-                SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+                SendGame();
                 _loop ??= Task.Run(LoopAsync);
             }
         }
@@ -176,7 +176,7 @@ namespace PokerServer
                 }
                 if (_toAct == IndexOf(seat) && (seat.SitOut || seat.StandUp))
                     _answer?.TrySetResult((PokerQueryType.FOLD, 0));
-                SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+                SendGame();
             }
         }
 
@@ -221,6 +221,9 @@ namespace PokerServer
 
         private bool HumansSeated => _seats.Any(s => s != null && !s.Bot);
 
+        private void SendGame() => SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+
+        // PlayersButtons of a human's seat (GameTableLogic.UpdateFromGameInterfaceQuery): 3 stand up, 4 sit out, 5 I'm back.
         private GameInterface Game()
         {
             var game = new GameInterface();
@@ -233,8 +236,9 @@ namespace PokerServer
                 game.Config.Slots[i] = new PlayerInfoMini { ID = s.Id, Nick = s.Nick };
                 game.Config.Players[i] = true;
                 game.Config.PlayersTakePartInGame[i] = s.InHand;
-                game.Query.PlayersButtons[i][s.SitOut ? 5 : 4] = !s.Bot;
-                game.Query.PlayersButtons[i][3] = !s.Bot;
+                game.Query.PlayersButtons[i][3] = !s.Bot && Tournament == null;
+                game.Query.PlayersButtons[i][4] = !s.Bot && !s.SitOut;
+                game.Query.PlayersButtons[i][5] = !s.Bot && s.SitOut;
             }
             game.Status = Status();
             return game;
@@ -395,7 +399,7 @@ namespace PokerServer
                 _board.Clear();
                 _handId = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 _button = Next(_button < 0 ? Seats - 1 : _button, s => s.InHand);
-                SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+                SendGame();
                 History($"<hand id=\"{_handId}\" tablename=\"{SecurityElement.Escape(Config.TableName)}\" seats=\"{Seats}\" game=\"3000\" betting=\"NL\" stakes=\"{Sb}/{Lb}\" button=\"{_button + 1}\" flags=\"{(Tournament != null ? "t" : "")}\" gamestart=\"{DateTime.UtcNow:yyyy-MM-ddTHH:mm:ss}\">");
                 foreach (Seat s in players)
                     History($"<setup seat=\"{IndexOf(s) + 1}\" nick=\"{SecurityElement.Escape(s.Nick)}\" amount=\"{s.Stack}\"/>");
@@ -623,7 +627,7 @@ namespace PokerServer
             History("</hand>");
             foreach (Seat s in _seats.Where(s => s != null && !s.Bot && s.StandUp).ToList())
                 RemoveSeat(s);
-            SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
+            SendGame();
             var busted = players.Where(s => s.Stack == 0 && _seats.Contains(s) && (Tournament != null || !s.Bot)).OrderBy(s => s.Committed).ToList();
             foreach (Seat s in busted)
             {

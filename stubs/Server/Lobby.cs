@@ -403,9 +403,11 @@ namespace PokerServer
             {
                 id, slot = i, type = id, group = "daily", counter = Math.Min(counters[i], targets[i]), target = targets[i], deadline_timestamp = deadline,
                 prize_type = "gc", prize_value = 1000 * (i + 1), vip_points = 5
-            }).Where(m => request != "claim" || m.slot != slot || m.counter < m.target).ToArray();
-            if (request == "claim" && missions.Length < MissionIds.Length)
-                State.Move(a, 1000 * (slot + 1));
+            }).ToList();
+            var claimed = missions.FirstOrDefault(m => request == "claim" && m.slot == slot && m.counter >= m.target);
+            if (claimed != null && a.MissionsClaimed.Add(claimed.id))
+                State.Move(a, claimed.prize_value);
+            missions.RemoveAll(m => a.MissionsClaimed.Contains(m.id));
             SendGameLogic(peer, "missions_status", new { abort_block_timestamp = 0L, missions });
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace PokerServer
 {
@@ -23,6 +21,7 @@ namespace PokerServer
         public long BiggestPot;
         public string BestHand = string.Empty;
         public string ClientSettings = "{}";
+        public readonly HashSet<string> MissionsClaimed = new HashSet<string>();
         public readonly HashSet<int> Tournaments = new HashSet<int>();
     }
 
@@ -38,7 +37,7 @@ namespace PokerServer
 
         public static string Md5(string text)
         {
-            return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text ?? string.Empty))).ToLowerInvariant();
+            return Crypto.GetMD5String(text ?? string.Empty);
         }
 
         public Account Create(string login, string password, bool guest, string email = "")
