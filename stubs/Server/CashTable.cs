@@ -128,7 +128,7 @@ namespace PokerServer
             {
                 if (requested < 0 || HeroSeat(session) != null)
                     return;
-                long amount = Math.Min(Math.Max(requested, Config.MoneyStructureMinBuyin), Config.MoneyStructureMaxBuyin);
+                long amount = Math.Max(Config.MoneyStructureMinBuyin, Math.Min(requested, Math.Min(Config.MoneyStructureMaxBuyin, session.Account.Money)));
                 int free = Array.FindIndex(_seats, s => s == null);
                 if (free < 0 || session.Account.Money < amount)
                 {
@@ -381,12 +381,12 @@ namespace PokerServer
                 foreach (Seat s in _seats.Where(s => s != null))
                 {
                     s.InHand = (Tournament != null || !s.SitOut) && s.Stack > 0;
-                    s.Folded = false;
+                    s.Folded = s.Acted = false;
                     s.Bet = s.Committed = 0;
                     s.Cards.Clear();
                 }
                 players = _seats.Where(s => s != null && s.InHand).ToList();
-                if (players.Count < 2 || (Tournament == null && !players.Any(s => !s.Bot)))
+                if (players.Count < 2)
                 {
                     foreach (Seat s in players) s.InHand = false;
                     return;

@@ -416,7 +416,7 @@ namespace PokerServer
             Account a = session.Account;
             var stakes = Stakes.FirstOrDefault(s => s.id == stakeId);
             if (stakes.id == 0)
-                stakes = Stakes.LastOrDefault(s => s.lb * 20 <= a.Money);
+                stakes = Stakes.LastOrDefault(s => s.lb * 40 <= a.Money);
             if (stakes.id == 0 || a.Money < stakes.lb * 20)
             {
                 session.Peer.Send(MessageType.IGM_MESSAGE_DIALOG, w => { w.Write(0); w.WriteUTFString("Not enough chips for this table"); w.Write(-1); });
