@@ -205,6 +205,7 @@ namespace PokerServer
             session.Peer.Send(MessageType.IGM_REGISTRATION_END);
             _online[session.Account.Id] = session;
             Server.Tournaments.SendList(session.Peer, session.Account);
+            session.Peer.Send(MessageType.IGM_ONLINE_FRIENDS, w => { w.Write(0); w.Write(0); });
             return true;
         }
 
@@ -317,9 +318,6 @@ namespace PokerServer
                     break;
                 case "crm_promotion_claim":
                     SendGameLogic(peer, "crm_promotion_claim", new { promotion_id = (int?)request["promotion_id"] ?? 0, status = "not_found" });
-                    break;
-                case "get_tables_details":
-                    SendTablesSummary(peer);
                     break;
             }
         }

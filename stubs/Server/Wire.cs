@@ -231,8 +231,11 @@ namespace PokerServer
             w.WriteUTFString(r.DetailsCountry);
             foreach (BitArray128 bits in new[] { r.DetailsChat, r.DetailsAccess, r.DetailsTables, r.DetailsGames, r.DetailsSettings, r.DetailsParams })
                 bits.Serialize(w);
-            for (int i = 0; i < 15; i++)
-                w.Write(0);
+            foreach (int n in new[] { r.DetailsChatHoursLimitPlayer, r.DetailsChatHoursLimitVip, r.DetailsChatGamesLimitPlayer, r.DetailsChatGamesLimitVip,
+                         r.DetailsAccessLimitGuest, r.DetailsAccessLimitPlayer, r.DetailsAccessLimitVip, r.DetailsAccessLimitAtd, r.DetailsTablesLimitGuest,
+                         r.DetailsTablesLimitPlayer, r.DetailsTablesLimitVip, r.DetailsTablesLimitAtd, r.DetailsTablesPreopened, r.DetailsInactiveTime,
+                         r.DetailsTablesLimitTimeout })
+                w.Write(n);
             w.WriteUTFString(r.DetailsGameSettings);
             w.WriteUTFString(r.DetailsTableSettings);
             w.Write(r.DetailsRatingMin);
