@@ -209,7 +209,7 @@ namespace PokerServer
                     if (_toAct == IndexOf(seat)) _answer?.TrySetResult((PokerQueryType.FOLD, 0));
                     if (!seat.InHand) RemoveSeat(seat);
                 }
-                return _watchers.Count == 0 && Tournament == null;
+                return _watchers.Count == 0 && (Tournament == null || Tournament.Status == TournamentStatusType.CLOSE);
             }
         }
 

@@ -84,8 +84,15 @@ namespace PokerServer
                         case MessageType.IGM_DISCONNECT:
                             return;
                         default:
-                            if (session != null)
-                                Handle(session, type, body);
+                            try
+                            {
+                                if (session != null)
+                                    Handle(session, type, body);
+                            }
+                            catch (Exception e) when (e is EndOfStreamException || e is Newtonsoft.Json.JsonException || e is FormatException || e is InvalidCastException)
+                            {
+                                Console.WriteLine(GetType().Name + ": bad " + type + ": " + e.Message);
+                            }
                             break;
                     }
                 }
