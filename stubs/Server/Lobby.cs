@@ -321,7 +321,7 @@ namespace PokerServer
                     SendGameLogic(peer, "subscribe_offer", new { installment_amount = 5000L, installment_count = 7, installment_frequency = 86400L, status = "not_bought" });
                     break;
                 case "crm_promotion_request":
-                    SendGameLogic(peer, "crm_promotion_info", "[]");
+                    SendGameLogic(peer, "crm_promotion_info", "{\"promotions\":[]}");
                     break;
                 case "crm_promotion_claim":
                     SendGameLogic(peer, "crm_promotion_claim", new { promotion_id = (int?)request["promotion_id"] ?? 0, status = "not_found" });
@@ -354,7 +354,9 @@ namespace PokerServer
                     });
                     SendGameLogic(peer, "cash_grind_basic_info", new { playerId = a.Id, milestone = 0, arena_milestone = 0 });
                     SendGameLogic(peer, "cash_grind_status", new { add_points = 0L, level_points = levels, points_per_stake = Stakes.Select(s => (long)(StakeIndex(s.lb) + 1) * 10), modifiers = Array.Empty<object>() });
-                    SendGameLogic(peer, "auto_stakes", new { cash = Stakes.Select(s => new { tables_count = 1, stakes_id = s.id, sb = s.sb, lb = s.lb }), cash_omaha = Array.Empty<object>() });
+                    // per table count, the highest stakes the bankroll covers with 40 big blinds a table (else the lowest)
+                    var autoStakes = Enumerable.Range(1, 4).Select(n => (n, s: Stakes.LastOrDefault(x => x.lb * 40 * n <= a.Money) is var fit && fit.id != 0 ? fit : Stakes[0]));
+                    SendGameLogic(peer, "auto_stakes", new { cash = autoStakes.Select(x => new { tables_count = x.n, stakes_id = x.s.id, sb = x.s.sb, lb = x.s.lb }), cash_omaha = Array.Empty<object>() });
                     SendTablesSummary(peer);
                     break;
             }
@@ -365,7 +367,7 @@ namespace PokerServer
             var summary = Stakes.Select(s =>
             {
                 int players = Server.Tables.PlayersAt(s.lb);
-                return new { sb = s.sb, lb = s.lb, ante = 0L, betting = "NL", players_count = players, stakes_id = s.id, category = "cash",
+                return new { sb = s.sb, lb = s.lb, ante = 0L, betting = "NL", players_count = players, stakes_id = s.id, category = ((StakeGroup)Math.Min(StakeIndex(s.lb), (int)StakeGroup.HIGH)).ToString(),
                     empty_tables = players == 0 ? 1 : 0, full_tables = 0, not_full_not_empty_tables = players == 0 ? 0 : 1 };
             });
             SendGameLogic(peer, "tables_summary", new { cash = new[] { new { table_size = 6, summary } }, cash_omaha = Array.Empty<object>(), fast = Array.Empty<object>() });

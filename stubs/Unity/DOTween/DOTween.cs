@@ -236,7 +236,15 @@ namespace DG.Tweening
         {
             foreach (var t in _tweens.ToArray())
             {
-                if (!t.InSequence) t.Tick(deltaTime);
+                try
+                {
+                    if (!t.InSequence) t.Tick(deltaTime);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    t.Active = false;
+                }
                 if (!t.Active) _tweens.Remove(t);
             }
         }

@@ -1,13 +1,15 @@
 // Stand-in for the engine's scene and prefab data (not a Unity API). Unity fills a component's
 // serialized fields from scene and prefab files; here, where no such files exist, a field of an engine
-// object type is filled with a fresh child object carrying the field's type (arrays and lists empty,
-// to a depth limit), and the layout table (Resources "Layout": JSON) names what a scene holds and
+// object type is filled with a fresh child object carrying the field's type (to a depth limit), and, as
+// Unity's serializer leaves them, strings are "" and arrays and lists empty, and the layout table (Resources "Layout": JSON) names what a scene holds and
 // what a field holds where the code reaches it through a base type or a prefab:
-//   { "scenes": { "GameMobile": [ SPEC, ... ] }, "fields": { "Class._field": SPEC, ... } }
+//   { "scenes": { "GameMobile": [ SPEC, ... ] }, "fields": { "Class._field": SPEC, ... },
+//     "companions": { "TypeName": ["TypeName", ...] } }  (components a prefab always puts beside that one)
 //   A "fields" key may hold '*' wildcards ("*.*Prefab"); a SPEC without name or components takes
 //   the field's name and type.
 //   SPEC = { "name": "...", "components": ["TypeName", ...], "children": [ SPEC, ... ],
-//            "prefab": true (a template that Instantiate copies; it does not run), "inactive": true }
+//            "prefab": true (a template that Instantiate copies; it does not run), "inactive": true,
+//            "parent": "_otherField" (built under the object of another field of the same class) }
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,6 +49,8 @@ namespace UnityEngine
             {
                 var type = FindType((string)typeName);
                 if (go.GetComponent(type) == null) go.AddComponent(type);
+                foreach (var companion in Table["companions"]?[type.Name] ?? new JArray())
+                    if (go.GetComponent(FindType((string)companion)) == null) go.AddComponent(FindType((string)companion));
             }
             foreach (var child in spec["children"] ?? new JArray()) Build((JObject)child, go.transform, false, depth + 1);
             foreach (var comp in go.Components.OfType<MonoBehaviour>().ToList()) Fill(comp, depth);
@@ -55,27 +59,40 @@ namespace UnityEngine
 
         private static void Fill(MonoBehaviour comp, int depth)
         {
+            var fields = new List<(Type type, FieldInfo field)>();
             for (var type = comp.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(comp) != null) continue;
-                    var ft = f.FieldType;
-                    if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType())) f.SetValue(comp, Array.CreateInstance(ft.GetElementType(), 0));
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0])) f.SetValue(comp, Activator.CreateInstance(ft));
-                    else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(comp, FieldObject(comp, type.Name + "." + f.Name, f.Name, ft, depth));
-                }
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))) fields.Add((type, f));
+            // a field placed under another field's object ("parent") is filled after the others
+            foreach (var (type, f) in fields.OrderBy(x => Spec(x.type.Name + "." + x.field.Name)?["parent"] != null))
+            {
+                if (f.GetValue(comp) != null) continue;
+                var ft = f.FieldType;
+                if (ft == typeof(string)) f.SetValue(comp, "");
+                else if (ft.IsArray) f.SetValue(comp, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(comp, Activator.CreateInstance(ft));
+                else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(comp, FieldObject(comp, type, f.Name, ft, depth));
+            }
         }
 
-        private static Object FieldObject(MonoBehaviour owner, string key, string fieldName, Type fieldType, int depth)
+        private static JObject Spec(string key) => (JObject)(Table["fields"]?[key] ?? FieldPattern(key));
+
+        private static Object FieldObject(MonoBehaviour owner, Type declaringType, string fieldName, Type fieldType, int depth)
         {
-            var spec = (JObject)(Table["fields"]?[key] ?? FieldPattern(key))?.DeepClone();
+            var spec = (JObject)Spec(declaringType.Name + "." + fieldName)?.DeepClone();
             if (spec == null && depth >= MaxDepth) return null;
             if (spec?["components"] == null && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject)) return null;
             spec ??= new JObject();
             spec["name"] ??= fieldName.TrimStart('_');
             spec["components"] ??= fieldType == typeof(GameObject) ? new JArray() : new JArray(fieldType.FullName);
             bool prefab = (bool?)spec["prefab"] == true;
-            var go = Build(spec, prefab ? null : owner.transform, prefab, depth + 1);
+            var parent = owner.transform;
+            if (spec["parent"] != null)
+            {
+                var holder = declaringType.GetField((string)spec["parent"], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(owner);
+                parent = holder is GameObject g ? g.transform : (holder as Component)?.transform ?? parent;
+            }
+            var go = Build(spec, prefab ? null : parent, prefab, depth + 1);
             if (fieldType == typeof(GameObject)) return go;
             return go.GetComponent(fieldType) ?? go.AddComponent(fieldType);
         }
