@@ -100,8 +100,8 @@ namespace UnityEngine
             set => _root = value;
         }
 
-        /// <summary>Makes prefabs and other objects that are not files (the layout table); set by the host.</summary>
-        public static Func<string, Type, Object> ObjectLoader { get; set; }
+        /// <summary>Makes prefabs and other objects that are not files (the layout table).</summary>
+        public static Func<string, Type, Object> ObjectLoader { get; set; } = SceneLayout.LoadResource;
 
         private static string FindRoot()
         {
@@ -120,12 +120,9 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
-            var fromLoader = ObjectLoader?.Invoke(path, type);
-            if (fromLoader != null) return fromLoader;
             var dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
-            if (!Directory.Exists(dir)) return null;
-            var file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault();
-            return file == null ? null : FromFile(file, type);
+            var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault() : null;
+            return file != null ? FromFile(file, type) : ObjectLoader?.Invoke(path, type);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object

@@ -76,6 +76,7 @@ namespace UnityEngine
             if (toggle != null && toggle.enabled) shown.Add(toggle.isOn ? "[x]" : "[ ]");
             var button = go.GetComponent<Button>();
             if (button != null && button.enabled && button.IsInteractable()) shown.Add("[button]");
+            else if (toggle == null && go.GetComponents<IPointerClickHandler>().Any(h => !(h is EventTrigger) && !(h is Button) && ((Behaviour)h).enabled)) shown.Add("[button]");
             foreach (var text in go.GetComponents<Text>())
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) shown.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
             return shown.Count == 0 ? null : string.Join(" ", shown);
@@ -93,15 +94,30 @@ namespace UnityEngine
             return found.Count == 1 ? found[0] : null;
         }
 
+        /// <summary>A touch on the object: enter, down, up, click and exit, each to the nearest handler at or
+        /// above it (as Unity's event system bubbles), or, where none, to the first one below it.</summary>
         public static void Click(GameObject go, TextWriter output)
         {
             if (go == null) return;
-            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go };
-            var target = go.transform;
-            while (target != null && target.GetComponents<IPointerClickHandler>().Length == 0) target = target.parent;
-            var handlers = target == null ? new IPointerClickHandler[0] : target.GetComponents<IPointerClickHandler>();
-            if (handlers.Length == 0) output?.WriteLine(go.name + " takes no click");
-            foreach (var h in handlers) EngineLoop.Safe(() => h.OnPointerClick(data));
+            var target = Handler(go);
+            if (target == null)
+            {
+                output?.WriteLine(go.name + " takes no click");
+                return;
+            }
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = target };
+            foreach (var h in target.GetComponents<IPointerEnterHandler>()) EngineLoop.Safe(() => h.OnPointerEnter(data));
+            foreach (var h in target.GetComponents<IPointerDownHandler>()) EngineLoop.Safe(() => h.OnPointerDown(data));
+            foreach (var h in target.GetComponents<IPointerUpHandler>()) EngineLoop.Safe(() => h.OnPointerUp(data));
+            foreach (var h in target.GetComponents<IPointerClickHandler>()) EngineLoop.Safe(() => h.OnPointerClick(data));
+            foreach (var h in target.GetComponents<IPointerExitHandler>()) EngineLoop.Safe(() => h.OnPointerExit(data));
+        }
+
+        private static GameObject Handler(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.GetComponents<IPointerClickHandler>().Length > 0) return t.gameObject;
+            return go.GetComponentsInChildren<IPointerClickHandler>().OfType<Component>().FirstOrDefault()?.gameObject;
         }
     }
 }

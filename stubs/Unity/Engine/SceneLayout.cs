@@ -4,12 +4,15 @@
 // Unity's serializer leaves them, strings are "" and arrays and lists empty, and the layout table (Resources "Layout": JSON) names what a scene holds and
 // what a field holds where the code reaches it through a base type or a prefab:
 //   { "scenes": { "GameMobile": [ SPEC, ... ] }, "fields": { "Class._field": SPEC, ... },
-//     "companions": { "TypeName": ["TypeName", ...] } }  (components a prefab always puts beside that one)
+//     "companions": { "TypeName": ["TypeName", ...] },  (components a prefab always puts beside that one)
+//     "resources": { "Path": SPEC } }  (prefabs and assets Resources.Load finds, that are not files)
+//   A field SPEC's "count" gives an array that many blank elements.
 //   A "fields" key may hold '*' wildcards ("*.*Prefab"); a SPEC without name or components takes
 //   the field's name and type.
 //   SPEC = { "name": "...", "components": ["TypeName", ...], "children": [ SPEC, ... ],
 //            "prefab": true (a template that Instantiate copies; it does not run), "inactive": true,
-//            "parent": "_otherField" (built under the object of another field of the same class) }
+//            "parent": "_otherField" (built under the object of another field of the same class),
+//            "fields": { "_field": SPEC } (for the fields of this object's components, before the table's) }
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +24,7 @@ namespace UnityEngine
 {
     public static class SceneLayout
     {
-        private const int MaxDepth = 6;
+        private const int MaxDepth = 5;
         private static JObject _table;
         private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 
@@ -52,35 +55,79 @@ namespace UnityEngine
                 foreach (var companion in Table["companions"]?[type.Name] ?? new JArray())
                     if (go.GetComponent(FindType((string)companion)) == null) go.AddComponent(FindType((string)companion));
             }
-            foreach (var child in spec["children"] ?? new JArray()) Build((JObject)child, go.transform, false, depth + 1);
-            foreach (var comp in go.Components.OfType<MonoBehaviour>().ToList()) Fill(comp, depth);
+            foreach (var child in spec["children"] ?? new JArray()) Build((JObject)child, go.transform, false, depth);
+            foreach (var comp in go.Components.OfType<MonoBehaviour>().ToList()) Fill(comp, depth, spec["fields"] as JObject);
             return go;
         }
 
-        private static void Fill(MonoBehaviour comp, int depth)
+        private static void Fill(Object owner, int depth, JObject overrides = null)
         {
             var fields = new List<(Type type, FieldInfo field)>();
-            for (var type = comp.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            for (var type = owner.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))) fields.Add((type, f));
             // a field placed under another field's object ("parent") is filled after the others
-            foreach (var (type, f) in fields.OrderBy(x => Spec(x.type.Name + "." + x.field.Name)?["parent"] != null))
+            JObject SpecOf(Type type, FieldInfo f) => overrides?[f.Name] as JObject ?? Spec(type.Name + "." + f.Name);
+            foreach (var (type, f) in fields.OrderBy(x => SpecOf(x.type, x.field)?["parent"] != null))
             {
-                if (f.GetValue(comp) != null) continue;
+                if (f.GetValue(owner) != null) continue;
                 var ft = f.FieldType;
-                if (ft == typeof(string)) f.SetValue(comp, "");
-                else if (ft.IsArray) f.SetValue(comp, Array.CreateInstance(ft.GetElementType(), 0));
-                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(comp, Activator.CreateInstance(ft));
-                else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(comp, FieldObject(comp, type, f.Name, ft, depth));
+                var spec = SpecOf(type, f);
+                if (ft == typeof(string)) f.SetValue(owner, "");
+                else if (ft.IsArray) f.SetValue(owner, Elements(ft.GetElementType(), f.Name, (int?)spec?["count"] ?? 0, owner as Component, depth));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(owner, Activator.CreateInstance(ft));
+                else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && owner is MonoBehaviour mb) f.SetValue(owner, FieldObject(mb, type, f.Name, ft, depth, spec));
+                else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute)) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(owner, Activator.CreateInstance(ft));
             }
+        }
+
+        /// <summary>An array the layout gives "count" blank elements (sprites, or children carrying a component).</summary>
+        private static Array Elements(Type elementType, string fieldName, int count, Component owner, int depth)
+        {
+            var array = Array.CreateInstance(elementType, count);
+            for (int i = 0; i < count; i++)
+            {
+                Object element;
+                if ((typeof(Component).IsAssignableFrom(elementType) || elementType == typeof(GameObject)) && owner != null)
+                {
+                    var go = Build(new JObject { ["name"] = fieldName.TrimStart('_') + i, ["components"] = elementType == typeof(GameObject) ? new JArray() : new JArray(elementType.FullName) }, owner.transform, false, depth + 1);
+                    element = elementType == typeof(GameObject) ? go : go.GetComponent(elementType);
+                }
+                else element = typeof(Object).IsAssignableFrom(elementType) && !elementType.IsAbstract ? (Object)Activator.CreateInstance(elementType, true) : null;
+                if (element != null) element.name = fieldName.TrimStart('_') + i;
+                array.SetValue(element, i);
+            }
+            return array;
+        }
+
+        private static readonly Dictionary<string, Object> _resources = new Dictionary<string, Object>();
+
+        /// <summary>Resources.Load of what is not a file: a prefab or asset named in the table's "resources".</summary>
+        public static Object LoadResource(string path, Type type)
+        {
+            if (!_resources.TryGetValue(path, out var asset))
+            {
+                var spec = Table["resources"]?[path] as JObject;
+                if (spec == null) return null;
+                if (typeof(ScriptableObject).IsAssignableFrom(type))
+                {
+                    asset = (Object)Activator.CreateInstance(type, true);
+                    Fill(asset, 0);
+                }
+                else asset = Build((JObject)spec.DeepClone(), null, true, 0);
+                asset.name = path;
+                _resources[path] = asset;
+            }
+            return asset is GameObject go && type != typeof(GameObject) && type != typeof(Object) ? go.GetComponent(type) : asset;
         }
 
         private static JObject Spec(string key) => (JObject)(Table["fields"]?[key] ?? FieldPattern(key));
 
-        private static Object FieldObject(MonoBehaviour owner, Type declaringType, string fieldName, Type fieldType, int depth)
+        private static Object FieldObject(MonoBehaviour owner, Type declaringType, string fieldName, Type fieldType, int depth, JObject found)
         {
-            var spec = (JObject)Spec(declaringType.Name + "." + fieldName)?.DeepClone();
+            var spec = (JObject)found?.DeepClone();
             if (spec == null && depth >= MaxDepth) return null;
+            if (spec == null) depth++; // only fields the table does not name count against the depth limit
             if (spec?["components"] == null && !typeof(Component).IsAssignableFrom(fieldType) && fieldType != typeof(GameObject)) return null;
             spec ??= new JObject();
             spec["name"] ??= fieldName.TrimStart('_');
@@ -92,7 +139,7 @@ namespace UnityEngine
                 var holder = declaringType.GetField((string)spec["parent"], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(owner);
                 parent = holder is GameObject g ? g.transform : (holder as Component)?.transform ?? parent;
             }
-            var go = Build(spec, prefab ? null : parent, prefab, depth + 1);
+            var go = Build(spec, prefab ? null : parent, prefab, depth);
             if (fieldType == typeof(GameObject)) return go;
             return go.GetComponent(fieldType) ?? go.AddComponent(fieldType);
         }
