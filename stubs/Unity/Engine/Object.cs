@@ -178,11 +178,13 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        // The object asked is searched whatever its state; below it, only objects that are active themselves
+        // (the code finds a button's label while the panel above the button is hidden).
         private static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
             found.AddRange(go.GetComponents<T>());
-            foreach (Transform child in go.transform) Collect(child.gameObject, includeInactive, found);
+            foreach (Transform child in go.transform)
+                if (includeInactive || child.gameObject.activeSelf) Collect(child.gameObject, includeInactive, found);
         }
 
         public T GetComponentInParent<T>()

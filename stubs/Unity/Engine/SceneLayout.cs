@@ -6,7 +6,7 @@
 //   { "scenes": { "GameMobile": [ SPEC, ... ] }, "fields": { "Class._field": SPEC, ... },
 //     "companions": { "TypeName": ["TypeName", ...] },  (components a prefab always puts beside that one)
 //     "resources": { "Path": SPEC } }  (prefabs and assets Resources.Load finds, that are not files)
-//   A field SPEC's "count" gives an array that many blank elements.
+//   A field SPEC's "count" gives an array or list that many blank elements.
 //   A "fields" key may hold '*' wildcards ("*.*Prefab"); a SPEC without name or components takes
 //   the field's name and type.
 //   SPEC = { "name": "...", "components": ["TypeName", ...], "children": [ SPEC, ... ],
@@ -67,7 +67,7 @@ namespace UnityEngine
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))) fields.Add((type, f));
             // a field placed under another field's object ("parent") is filled after the others
-            JObject SpecOf(Type type, FieldInfo f) => overrides?[f.Name] as JObject ?? Spec(type.Name + "." + f.Name);
+            JObject SpecOf(Type type, FieldInfo f) => overrides?[f.Name] as JObject ?? Spec(Key(type, f.Name));
             foreach (var (type, f) in fields.OrderBy(x => SpecOf(x.type, x.field)?["parent"] != null))
             {
                 if (f.GetValue(owner) != null) continue;
@@ -75,7 +75,13 @@ namespace UnityEngine
                 var spec = SpecOf(type, f);
                 if (ft == typeof(string)) f.SetValue(owner, "");
                 else if (ft.IsArray) f.SetValue(owner, Elements(ft.GetElementType(), f.Name, (int?)spec?["count"] ?? 0, owner as Component, depth));
-                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(owner, Activator.CreateInstance(ft));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    var list = (IList)Activator.CreateInstance(ft);
+                    var item = ft.GetGenericArguments()[0];
+                    for (int i = 0; i < ((int?)spec?["count"] ?? 0); i++) list.Add(item == typeof(string) ? "" : item.IsValueType ? Activator.CreateInstance(item) : null);
+                    f.SetValue(owner, list);
+                }
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && owner is MonoBehaviour mb) f.SetValue(owner, FieldObject(mb, type, f.Name, ft, depth, spec));
                 else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute)) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(owner, Activator.CreateInstance(ft));
             }
@@ -120,6 +126,9 @@ namespace UnityEngine
             }
             return asset is GameObject go && type != typeof(GameObject) && type != typeof(Object) ? go.GetComponent(type) : asset;
         }
+
+        /// <summary>"Class._field", the class named without its generic arity.</summary>
+        private static string Key(Type type, string field) => type.Name.Split('`')[0] + "." + field;
 
         private static JObject Spec(string key) => (JObject)(Table["fields"]?[key] ?? FieldPattern(key));
 
