@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using PokerServer;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -35,5 +38,38 @@ public class StartTests
         Assert.Contains("ConnectionError(Clone)", screen);
         Assert.Contains("refresh  [button]", screen);
         Assert.DoesNotContain("ChooseLogin(Clone)", screen);
+    }
+
+    private static string WithServer(string commands)
+    {
+        var settings = new Settings { HttpPort = ClosedPort(), LobbyPort = ClosedPort(), TablePort = ClosedPort(), TournamentPort = ClosedPort(), BotDelayMs = 0 };
+        using var server = new GameServer(settings);
+        server.Start();
+        return Start("http://127.0.0.1:" + settings.HttpPort, commands);
+    }
+
+    [Fact]
+    public void WithTheServerTheChooseLoginViewOffersGuestAccountAndFacebook()
+    {
+        string screen = WithServer("wait 2\nshow\nquit\n");
+
+        Assert.Contains("ChooseLogin(Clone)", screen);
+        Assert.Contains("guestButton  [button]", screen);
+        Assert.Contains("garvotiaLoginButton  [button]", screen);
+        Assert.Contains("fbLoginButton  [button]", screen);
+    }
+
+    [Fact]
+    public void ANewGuestReachesTheDashboardAndPlaysAHandToItsEnd()
+    {
+        string screen = WithServer("wait 2\nclick guestButton\nwait 4\nshow\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 5\nshow\nclick foldButton\nwait 5\nshow\nquit\n");
+        var shows = screen.Split("> show").Skip(1).ToArray();
+
+        Assert.Contains("gamechipsAnimatedCounter  \"10,000\"", shows[0]);
+        Assert.Contains("heroSlotPrefab(Clone)", shows[1]);
+        Assert.Contains("foldButton  [button]", shows[1]);
+        var hands = shows.Skip(1).Select(s => Regex.Match(s, "handNumberText  \"#(\\d+)\"").Groups[1].Value).ToArray();
+        Assert.NotEqual("", hands[0]);
+        Assert.NotEqual(hands[0], hands[1]);
     }
 }
