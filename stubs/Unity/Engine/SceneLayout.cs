@@ -12,7 +12,8 @@
 //   SPEC = { "name": "...", "components": ["TypeName", ...], "children": [ SPEC, ... ],
 //            "prefab": true (a template that Instantiate copies; it does not run), "inactive": true,
 //            "parent": "_otherField" (built under the object of another field of the same class),
-//            "fields": { "_field": SPEC } (for the fields of this object's components, before the table's) }
+//            "fields": { "_field": SPEC } (for the fields of this object's components, before the table's),
+//            "ref": "_field" (a field SPEC: the object another field holds, on the nearest object above) }
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,7 +74,8 @@ namespace UnityEngine
                 if (f.GetValue(owner) != null) continue;
                 var ft = f.FieldType;
                 var spec = SpecOf(type, f);
-                if (ft == typeof(string)) f.SetValue(owner, "");
+                if (spec?["ref"] != null && owner is Component c) f.SetValue(owner, Referenced(c.transform, (string)spec["ref"]));
+                else if (ft == typeof(string)) f.SetValue(owner, "");
                 else if (ft.IsArray) f.SetValue(owner, Elements(ft.GetElementType(), f.Name, (int?)spec?["count"] ?? 0, owner as Component, depth));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 {
@@ -125,6 +127,18 @@ namespace UnityEngine
                 _resources[path] = asset;
             }
             return asset is GameObject go && type != typeof(GameObject) && type != typeof(Object) ? go.GetComponent(type) : asset;
+        }
+
+        /// <summary>What the named field holds on the nearest object at or above this one that has it.</summary>
+        private static object Referenced(Transform from, string field)
+        {
+            for (var t = from; t != null; t = t.parent)
+                foreach (var comp in t.gameObject.Components)
+                {
+                    var value = comp.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(comp);
+                    if (value != null) return value;
+                }
+            return null;
         }
 
         /// <summary>"Class._field", the class named without its generic arity.</summary>
