@@ -308,7 +308,7 @@ public class TableRulesTests : IDisposable
         Assert.Equal((1, CardsActionType.SHOW, "Qs,Qh"), (cards.Seat, cards.CardsActionType, string.Join(",", cards.FaceUp)));
 
         var win = (WinElement)HandHistoryElement.Parse("<win seat=\"2\" amount=\"2000\" pot=\"0\" part=\"FULL\" handrank=\"Qs Qh Ah Kd 5c\"/>");
-        Assert.Equal((1, 2000L, "Pair of Queens"), (win.Seat, win.Amount, CardUtilities.GetHandRankCardMessage(win.HandRank)));
+        Assert.Equal((1, 2000L, "Qs,Qh,Ah,Kd,5c"), (win.Seat, win.Amount, string.Join(",", win.HandRank)));
 
         var cancel = (InfoElement)HandHistoryElement.Parse("<info action=\"CANCEL_HAND\"/>");
         Assert.Equal(InfoActionType.CANCEL_HAND, cancel.InfoActionType);
