@@ -5,7 +5,8 @@
 //   type PATH TEXT     types TEXT into the input field and ends editing
 //   wait SECONDS       lets the frames run
 //   quit
-// PATH is object names from the root down, joined by '/'; a unique tail of it is enough.
+// PATH is object names from the root down, joined by '/'; a unique tail of it is enough, and PATH#N
+// takes the Nth object of several that match, in the order `show` prints them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -84,14 +85,26 @@ namespace UnityEngine
 
         private static string PathOf(GameObject go) => go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 
-        /// <summary>The active object whose path ends with the given names; the first in screen order when several do.</summary>
+        /// <summary>The active object whose path ends with the given names; "PATH#N" takes the Nth of several, in screen order.</summary>
         public static GameObject Find(string path, TextWriter output = null)
         {
+            int nth = 0;
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
             var tail = "/" + path.Trim('/');
-            var found = GameObject.SceneObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith(tail)).ToList();
+            var found = new List<GameObject>();
+            foreach (var root in GameObject.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy).ToList()) InOrder(root, tail, found);
             if (found.Count == 0) output?.WriteLine("nothing at " + path);
-            else if (found.Count > 1) output?.WriteLine(found.Count + " objects at " + path + ": " + string.Join(", ", found.Select(PathOf).Take(5)));
+            else if (found.Count > 1 && nth == 0) output?.WriteLine(found.Count + " objects at " + path + " (add #1 … #" + found.Count + ")");
+            if (nth > 0) return nth <= found.Count ? found[nth - 1] : null;
             return found.Count == 1 ? found[0] : null;
+        }
+
+        private static void InOrder(GameObject go, string tail, List<GameObject> found)
+        {
+            if (("/" + PathOf(go)).EndsWith(tail)) found.Add(go);
+            foreach (Transform child in go.transform)
+                if (child.gameObject.activeInHierarchy) InOrder(child.gameObject, tail, found);
         }
 
         /// <summary>A touch on the object: enter, down, up, click and exit, each to the nearest handler at or
