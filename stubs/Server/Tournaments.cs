@@ -45,6 +45,9 @@ namespace PokerServer
                 Flags = new BitArray32(), Affiliates = Array.Empty<int>(),
                 Rooms = new[] { new RoomInfoShort { RoomNumber = HttpHost.TournamentRoom, Addr = 0x0100007F, Ports = new[] { (ushort)_server.Settings.TournamentPort }, Country = "", Flags = new BitArray32() } }
             };
+            // join and leave are offered while the sign-up is open
+            config.Flags[(int)TournamentFlagType.CAN_JOIN_TOURNAMENT_BUTTON] = Status == TournamentStatusType.SIGNUP;
+            config.Flags[(int)TournamentFlagType.CAN_LEAVE_TOURNAMENT_BUTTON] = Status == TournamentStatusType.SIGNUP;
             return config;
         }
 

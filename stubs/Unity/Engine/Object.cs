@@ -233,30 +233,52 @@ namespace UnityEngine
             return copy;
         }
 
+        // Instantiate copies what Unity serializes: the project's public and [SerializeField] fields (the
+        // engine's own types keep all their state), references inside the copied tree pointing into the copy,
+        // arrays, lists and [Serializable] classes copied, not shared; events start with no runtime listeners.
         private static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
             for (var type = from.GetType(); type != null && type != typeof(Component) && type != typeof(Object); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(to, Remap(f.GetValue(from), map));
+                {
+                    bool engine = type.Assembly == typeof(Object).Assembly;
+                    if (!engine && !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    if (Copy(f.GetValue(from), map, out var copy)) f.SetValue(to, copy);
+                }
         }
 
-        private static object Remap(object value, Dictionary<object, object> map)
+        private static bool Copy(object value, Dictionary<object, object> map, out object copy)
         {
-            if (value == null) return null;
-            if (value is Object && map.TryGetValue(value, out var mapped)) return mapped;
-            if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
+            copy = value;
+            switch (value)
             {
-                var copy = (Array)array.Clone();
-                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
-                return copy;
+                case null:
+                case string _:
+                case ValueType _:
+                    return true;
+                case Object o:
+                    if (map.TryGetValue(o, out var mapped)) copy = mapped;
+                    return true;
+                case Events.UnityEventBase _:
+                case Delegate _:
+                case IDictionary _:
+                    return false;
+                case Array array:
+                    var arrayCopy = (Array)array.Clone();
+                    for (int i = 0; i < arrayCopy.Length; i++) arrayCopy.SetValue(Copy(array.GetValue(i), map, out var item) ? item : null, i);
+                    copy = arrayCopy;
+                    return true;
+                case IList list when value.GetType().IsGenericType:
+                    var listCopy = (IList)Activator.CreateInstance(value.GetType());
+                    foreach (var element in list) listCopy.Add(Copy(element, map, out var e) ? e : null);
+                    copy = listCopy;
+                    return true;
             }
-            if (value is IList list && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
-            {
-                var copy = (IList)Activator.CreateInstance(value.GetType());
-                foreach (var item in list) copy.Add(Remap(item, map));
-                return copy;
-            }
-            return value;
+            var t = value.GetType();
+            if (!t.IsDefined(typeof(SerializableAttribute), false) || t.GetConstructor(Type.EmptyTypes) == null) return false;
+            copy = Activator.CreateInstance(t);
+            CopyFields(value, copy, map);
+            return true;
         }
     }
 

@@ -120,7 +120,7 @@ namespace UnityEngine
                 if (typeof(ScriptableObject).IsAssignableFrom(type))
                 {
                     asset = (Object)Activator.CreateInstance(type, true);
-                    Fill(asset, 0);
+                    Fill(asset, 0, spec["fields"] as JObject);
                 }
                 else asset = Build((JObject)spec.DeepClone(), null, true, 0);
                 asset.name = path;

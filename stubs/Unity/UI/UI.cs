@@ -197,8 +197,11 @@ namespace UnityEngine.UI
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
-        public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
+        [SerializeField] private RectTransform _content;
+        [SerializeField] private RectTransform _viewport;
+
+        public RectTransform content { get => _content; set => _content = value; }
+        public RectTransform viewport { get => _viewport; set => _viewport = value; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public float horizontalNormalizedPosition { get; set; }
