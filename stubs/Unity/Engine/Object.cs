@@ -260,6 +260,8 @@ namespace UnityEngine
                     if (map.TryGetValue(o, out var mapped)) copy = mapped;
                     return true;
                 case Events.UnityEventBase _:
+                    copy = Activator.CreateInstance(value.GetType());
+                    return true;
                 case Delegate _:
                 case IDictionary _:
                     return false;
