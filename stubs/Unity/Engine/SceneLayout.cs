@@ -71,9 +71,11 @@ namespace UnityEngine
             JObject SpecOf(Type type, FieldInfo f) => overrides?[f.Name] as JObject ?? Spec(Key(type, f.Name));
             foreach (var (type, f) in fields.OrderBy(x => SpecOf(x.type, x.field)?["parent"] != null))
             {
-                if (f.GetValue(owner) != null) continue;
                 var ft = f.FieldType;
                 var spec = SpecOf(type, f);
+                // a value the class sets itself stays, but for an empty array or list the table gives a count
+                var current = f.GetValue(owner);
+                if (current != null && !(spec?["count"] != null && current is ICollection { Count: 0 })) continue;
                 if (spec?["ref"] != null && owner is Component c) f.SetValue(owner, Referenced(c.transform, (string)spec["ref"]));
                 else if (ft == typeof(string)) f.SetValue(owner, "");
                 else if (ft.IsArray) f.SetValue(owner, Elements(ft.GetElementType(), f.Name, (int?)spec?["count"] ?? 0, owner as Component, depth));
