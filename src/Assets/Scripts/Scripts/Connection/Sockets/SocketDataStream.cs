@@ -215,13 +215,14 @@ public class SocketDataStream : DataStream
                 break;
             }
 
-            while (!_receiveDone.WaitOne(0))
+            do
             {
                 yield return null;
 
                 if (_socket == null || _pendingClosing)
                     break;
             }
+            while (!_receiveDone.WaitOne(0));
         }
     }
 
