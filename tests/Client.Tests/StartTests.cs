@@ -72,4 +72,12 @@ public class StartTests
         Assert.NotEqual("", hands[0]);
         Assert.NotEqual(hands[0], hands[1]);
     }
+
+    [Fact]
+    public void AnAccountLoginWithAnUnknownNameIsRefusedOnTheLoginView()
+    {
+        string screen = WithServer("wait 2\nclick garvotiaLoginButton\nwait 1\nclick Register(Clone)/login\nwait 1\ntype Login(Clone)/login nobody\ntype Login(Clone)/pass wrong\nclick loginButton\nwait 3\nshow\nquit\n");
+
+        Assert.Contains("errorText  \"Unknown account: nobody\"", screen);
+    }
 }
