@@ -387,8 +387,10 @@ namespace PokerServer
             {
                 SendGameLogic(peer, "vip_program_config", required.Select((r, level) => new
                 {
-                    grind_case_factor = 1f + level * 0.1f, happy_hours_percent = 10 * level, happy_hours_percent_mobile = 10 * level, mission_prize_factor = 1f + level * 0.1f,
-                    points_required = (long)r, prizes = Array.Empty<object>(), jackpot_arena = Array.Empty<object>(), progressive_bonus_factor = 1f + level * 0.1f
+                    grind_case_factor = 1f + level * 0.1f, happy_hours_percent = 100 + 10 * level, happy_hours_percent_mobile = 100 + 10 * level, mission_prize_factor = 1f + level * 0.1f,
+                    points_required = (long)r, prizes = new[] { new { type = "gc", value = 1000 * level } },
+                    jackpot_arena = level == 0 ? Array.Empty<object>() : new object[] { new { arena = level < 3 ? "bronze" : "silver", reset_frequency = 7 } },
+                    progressive_bonus_factor = 1f + level * 0.1f
                 }));
                 return;
             }
