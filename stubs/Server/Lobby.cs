@@ -252,7 +252,9 @@ namespace PokerServer
                     SendGameLogic(session.Peer, "jackpot_arena_info", new[]
                     {
                         new { arena = "bronze", is_active = true, start_timestamp = now - 3600, end_timestamp = now + 86400,
-                              rounds = new[] { new { buyin_type = "gc", buyin_value = 1000L, prizes = new[] { 6000L, 3000L }, template_id = 1 } } }
+                              // the preliminary round and the jackpot round, both played as the server's sit-and-go
+                              rounds = new[] { new { buyin_type = "gc", buyin_value = 1000L, prizes = new[] { 3000L }, template_id = Tournament.TemplateId },
+                                               new { buyin_type = "gc", buyin_value = 1000L, prizes = new[] { 6000L, 3000L, 2000L }, template_id = Tournament.TemplateId } } }
                     });
                     SendGameLogic(session.Peer, "jackpot_arena_bonus", new[] { new { arena = "bronze", bonus_ready_timestamp = now + 3600 } });
                     break;
