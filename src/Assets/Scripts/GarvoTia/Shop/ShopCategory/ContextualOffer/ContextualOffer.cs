@@ -11,10 +11,10 @@ public class ContextualOffer : MonoBehaviour
 		this._lockedStatePanel.transform.SetParent(base.transform, false);
 		this._lockedStatePanel.transform.localScale = Vector3.one;
 		this._lockedStatePanel.SetActive(true);
+		this.CreateView();
 		Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gamechips.AddListener(new ObservableField<long>.ChangedEventHandler(this.OnPlayerMoneyValueChange), true);
 		Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gold.AddListener(new ObservableField<int>.ChangedEventHandler(this.OnPlayerGoldValueChange), true);
 		Singleton<ShopService>.Instance.OnShopReady += new Action(this.OnShopReady);
-		this.CreateView();
 	}
 
 	protected virtual void OnDestroy()
