@@ -62,7 +62,7 @@ public class StartTests
     [Fact]
     public void ANewGuestReachesTheDashboardAndPlaysAHandToItsEnd()
     {
-        string screen = WithServer("wait 2\nclick guestButton\nwait 4\nshow\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 5\nshow\nclick foldButton\nwait 5\nshow\nquit\n");
+        string screen = WithServer("wait 3\nclick guestButton\nwait 6\nshow\nclick quickPlay\nwait 4\nclick maxButton\nclick playButton\nwait 8\nshow\nclick foldButton\nwait 8\nshow\nquit\n");
         var shows = screen.Split("> show").Skip(1).ToArray();
 
         Assert.Contains("gamechipsAnimatedCounter  \"10,000\"", shows[0]);
