@@ -1,6 +1,7 @@
 // Stand-in for the screen and the player's input (not a Unity API): nothing is drawn, so the screen
 // is printed as text and the player's touches are commands, one a line:
-//   show               the active objects with their texts, input fields, toggles and interactable buttons
+//   show               the active objects with their texts, input fields, toggles, interactable buttons,
+//                      and the names of the pictures loaded from the resources (a card: [Ah])
 //   click PATH         a click on the object (Button, Toggle or any pointer-click handler)
 //   type PATH TEXT     types TEXT into the input field and ends editing
 //   wait SECONDS       lets the frames run
@@ -78,6 +79,8 @@ namespace UnityEngine
             var button = go.GetComponent<Button>();
             if (button != null && button.enabled && button.IsInteractable()) shown.Add("[button]");
             else if (toggle == null && go.GetComponents<IPointerClickHandler>().Any(h => !(h is EventTrigger) && !(h is Button) && ((Behaviour)h).enabled)) shown.Add("[button]");
+            foreach (var image in go.GetComponents<Image>())
+                if (image.enabled && image.sprite != null && image.sprite.texture != null) shown.Add("[" + image.sprite.name + "]");
             foreach (var text in go.GetComponents<Text>())
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) shown.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
             return shown.Count == 0 ? null : string.Join(" ", shown);
