@@ -93,15 +93,8 @@ namespace UnityEngine
     {
         private static string _root;
 
-        /// <summary>The folder of resources: UNITY_RESOURCES, else the nearest src/Resources above the working or program folder.</summary>
-        public static string Root
-        {
-            get => _root ??= Environment.GetEnvironmentVariable("UNITY_RESOURCES") ?? FindRoot();
-            set => _root = value;
-        }
-
-        /// <summary>Makes prefabs and other objects that are not files (the layout table).</summary>
-        public static Func<string, Type, Object> ObjectLoader { get; set; } = SceneLayout.LoadResource;
+        /// <summary>The folder of resources: the nearest src/Resources above the working or program folder.</summary>
+        private static string Root => _root ??= FindRoot();
 
         private static string FindRoot()
         {
@@ -122,7 +115,7 @@ namespace UnityEngine
         {
             var dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
             var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault() : null;
-            return file != null ? FromFile(file, type) : ObjectLoader?.Invoke(path, type);
+            return file != null ? FromFile(file, type) : SceneLayout.LoadResource(path, type);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object

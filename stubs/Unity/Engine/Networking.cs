@@ -128,25 +128,15 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
-    /// <summary>Ends the scene's objects and builds the named scene again through SceneLoader (the host's layout table).</summary>
+    /// <summary>Ends the scene's objects and builds the named scene again from the layout table.</summary>
     public static class SceneManager
     {
-        public static Action<string> SceneLoader { get; set; } = SceneLayout.LoadScene;
-
-        private static string _active = "";
-
         public static void LoadScene(string sceneName)
         {
-            _active = sceneName;
             EngineLoop.RunOnMainThread(() =>
             {
                 EngineLoop.UnloadScene();
-                SceneLoader?.Invoke(sceneName);
+                SceneLayout.LoadScene(sceneName);
             });
         }
     }
