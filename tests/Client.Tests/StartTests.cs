@@ -8,11 +8,13 @@ using System.Net.Sockets;
 using Xunit;
 
 // The program started as the README starts it: host's Program.Run loads "GameMobile" and takes commands.
-public class StartTests
+public partial class StartTests
 {
     private static string Start(string xmlHost, string commands)
     {
         Environment.SetEnvironmentVariable("POKER_XML_HOST", xmlHost);
+        Environment.SetEnvironmentVariable("POKER_PAY_HOST", xmlHost);
+        Environment.SetEnvironmentVariable("POKER_MISSIONS_URL", xmlHost + "/missions/info");
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid()));
         UnityEngine.PlayerPrefs.Reload();
         var output = new StringWriter();

@@ -23,7 +23,7 @@ public class MissionService : Singleton<MissionService>
         public int slot;
     }
 
-    private static readonly string SERVICE_URL = System.Environment.GetEnvironmentVariable("POKER_MISSIONS_URL") ?? "https://poker-missions.poker-portal.example/missions/info";
+    private static string SERVICE_URL => System.Environment.GetEnvironmentVariable("POKER_MISSIONS_URL") ?? "https://poker-missions.poker-portal.example/missions/info";
     private const string _platform = "unity3d_web";
     private const string ONBOARDING_GROUP_TYPE = "onboarding";
 
