@@ -17,6 +17,9 @@ public partial class StartTests
         Environment.SetEnvironmentVariable("POKER_MISSIONS_URL", xmlHost + "/missions/info");
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid()));
         UnityEngine.PlayerPrefs.Reload();
+        // as in a new process, the login's static state starts over
+        LoginManager.GuestTransferTargetLoginType = LoginType.None;
+        typeof(LoginManager).GetField("_logoutFromGuest", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         var output = new StringWriter();
         Program.Run(new StringReader(commands), output);
         UnityEngine.EngineLoop.UnloadScene();
@@ -42,10 +45,11 @@ public partial class StartTests
         Assert.DoesNotContain("ChooseLogin(Clone)", screen);
     }
 
-    private static string WithServer(string commands)
+    private static string WithServer(string commands, Action<GameServer> prepare = null)
     {
         var settings = new Settings { HttpPort = ClosedPort(), LobbyPort = ClosedPort(), TablePort = ClosedPort(), TournamentPort = ClosedPort(), BotDelayMs = 0 };
         using var server = new GameServer(settings);
+        if (prepare != null) prepare(server);
         server.Start();
         return Start("http://127.0.0.1:" + settings.HttpPort, commands);
     }

@@ -5,6 +5,8 @@
 //   click PATH         a click on the object (Button, Toggle or any pointer-click handler)
 //   type PATH TEXT     types TEXT into the input field and ends editing
 //   wait SECONDS       lets the frames run
+//   offline / online   the device's network: reachability NotReachable, and the app's open sockets close
+//   pause / resume     the app goes to the background and comes back (OnApplicationPause(true/false))
 //   quit
 // PATH is object names from the root down, joined by '/'; a unique tail of it is enough, and PATH#N
 // takes the Nth object of several that match, in the order `show` prints them.
@@ -34,6 +36,15 @@ namespace UnityEngine
                     return parts.Length > 1 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1f;
                 case "quit":
                     return -1f;
+                case "offline":
+                case "online":
+                    Application.Offline = parts[0] == "offline";
+                    if (Application.Offline) EngineLoop.CloseSockets();
+                    return 0f;
+                case "pause":
+                case "resume":
+                    EngineLoop.SendApplicationPause(parts[0] == "pause");
+                    return 0f;
                 case "click" when parts.Length > 1:
                     Click(Find(string.Join(" ", parts.Skip(1)), output), output);
                     return 0f;
@@ -43,7 +54,7 @@ namespace UnityEngine
                     else field.Type(parts[2]);
                     return 0f;
                 default:
-                    output.WriteLine("commands: show | click PATH | type PATH TEXT | wait SECONDS | quit");
+                    output.WriteLine("commands: show | click PATH | type PATH TEXT | wait SECONDS | offline | online | pause | resume | quit");
                     return 0f;
             }
         }

@@ -160,20 +160,37 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (obj is null || obj._destroyed) return;
-            if (obj is GameObject go)
-            {
-                foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-                foreach (var c in go.Components.ToList()) DestroyComponent(c);
-                go._destroyed = true;
-                go.transform.SetParentSilently(null);
-                GameObject.Forget(go);
-            }
+            if (obj is GameObject go) DestroyTrees(new[] { go });
             else if (obj is Component c)
             {
                 if (c is Transform) DestroyNow(c.gameObject);
                 else DestroyComponent(c);
             }
             else obj._destroyed = true;
+        }
+
+        /// <summary>As Unity: OnDisable over the whole trees, then OnDestroy with every component still attached, then removal.</summary>
+        private static void DestroyTrees(IEnumerable<GameObject> roots)
+        {
+            var tree = new List<GameObject>();
+            foreach (var root in roots) Collect(root, tree);
+            var behaviours = tree.SelectMany(g => g.Components.OfType<Behaviour>()).ToList();
+            foreach (var b in behaviours) Deactivate(b);
+            foreach (var b in behaviours) if (_awoken.Remove(b)) Call(b, "OnDestroy");
+            foreach (var g in tree)
+            {
+                foreach (var c in g.Components.ToList()) DestroyComponent(c);
+                g._destroyed = true;
+                GameObject.Forget(g);
+            }
+            foreach (var root in roots) root.transform.SetParentSilently(null);
+        }
+
+        private static void Collect(GameObject go, List<GameObject> into)
+        {
+            if (go._destroyed) return;
+            into.Add(go);
+            foreach (Transform child in go.transform) Collect(child.gameObject, into);
         }
 
         private static void DestroyComponent(Component c)
@@ -193,8 +210,33 @@ namespace UnityEngine
         /// <summary>Destroys every scene object that was not kept with DontDestroyOnLoad (a scene change).</summary>
         public static void UnloadScene()
         {
-            foreach (var go in GameObject.SceneObjects().Where(g => g.transform.parent == null && !g._keepOnLoad).ToList()) DestroyNow(go);
+            DestroyTrees(GameObject.SceneObjects().Where(g => g.transform.parent == null && !g._keepOnLoad).ToList());
         }
+
+        /// <summary>OnApplicationPause(paused) to every active script, as a phone sends it when the app goes to the background and back.</summary>
+        internal static void SendApplicationPause(bool paused)
+        {
+            foreach (var b in LiveBehaviours().Where(b => b.isActiveAndEnabled))
+            {
+                MethodInfo m = null;
+                for (var t = b.GetType(); t != null && m == null; t = t.BaseType)
+                    m = t.GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { typeof(bool) }, null);
+                try { m?.Invoke(b, new object[] { paused }); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+            }
+        }
+
+        /// <summary>A lost network: closes the connected sockets that the running coroutines work on (their own or their owner's).</summary>
+        internal static void CloseSockets()
+        {
+            var states = LiveBehaviours().OfType<MonoBehaviour>().SelectMany(b => b._coroutines).SelectMany(co => co.Frames).ToList();
+            var holders = states.Concat(states.SelectMany(FieldValues)).ToList();
+            foreach (var socket in holders.SelectMany(FieldValues).OfType<System.Net.Sockets.Socket>().Distinct().ToList())
+                if (socket.Connected) socket.Close();
+        }
+
+        private static IEnumerable<object> FieldValues(object obj) => obj == null || obj is string || obj.GetType().IsPrimitive ? Enumerable.Empty<object>() :
+            obj.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(f => f.GetValue(obj)).Where(v => v != null);
 
         internal static void Send(Component target, string method)
         {
@@ -246,6 +288,8 @@ namespace UnityEngine
         }
 
         internal IEnumerator Routine { get; }
+
+        internal IEnumerable<IEnumerator> Frames => _stack;
 
         internal bool Finished { get; set; }
 

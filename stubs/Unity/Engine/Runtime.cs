@@ -38,7 +38,10 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "Poker";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability => Offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        /// <summary>The device's network is off (the console's `offline` / `online`).</summary>
+        internal static bool Offline { get; set; }
         public static int targetFrameRate { get; set; } = 30;
         public static bool runInBackground { get; set; }
         public static bool isPlaying => true;

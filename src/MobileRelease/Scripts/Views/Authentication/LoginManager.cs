@@ -126,6 +126,7 @@ public class LoginManager : Singleton<LoginManager>
 
     public void TransferGuestToSocial(ISocialProvider provider)
     {
+        _socialProvider = provider;
         provider.GetAccessToken((value) =>
         {
             TransferGuest(value);

@@ -47,7 +47,10 @@ public class ChooseLoginMethodView : MobileAuthenticationView
     {
         UpdateFade(true);
         LoginManager.Instance.SetGuestTransferTargetLoginType(LoginType.Facebook);
-        LoginManager.Instance.LogIn(new FacebookProvider());
+        if (LoginManager.GuestTransferTargetLoginType == LoginType.Facebook)
+            LoginManager.Instance.TransferGuestToSocial(new FacebookProvider());
+        else
+            LoginManager.Instance.LogIn(new FacebookProvider());
     }
 
     private void OnGuestClick()
