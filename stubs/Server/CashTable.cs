@@ -93,6 +93,17 @@ namespace PokerServer
 
         private int IndexOf(Seat seat) => Array.IndexOf(_seats, seat);
 
+        // USER_COMMAND on a tournament table: a busted player's rebuy, double rebuy or none.
+        public void Rebuy(Session session, UserCommandType command)
+        {
+            lock (_lock)
+            {
+                Seat seat = HeroSeat(session);
+                if (seat != null && Tournament != null && Tournament.Rebuy(seat, command))
+                    SendGame();
+            }
+        }
+
         public void Join(Session session)
         {
             lock (_lock)
@@ -104,6 +115,7 @@ namespace PokerServer
                 if (Tournament != null)
                 {
                     session.Peer.Send(MessageType.IGM_TOURNAMENT, w => w.WriteTournament(Tournament.Config()));
+                    session.Peer.Send(MessageType.IGM_TOURNAMENT_POKER_CONFIG, Tournament.WritePokerConfig);
                     Seat own = _seats.FirstOrDefault(s => s != null && s.Account == session.Account);
                     if (own != null) own.Session = session;
                 }
@@ -236,6 +248,7 @@ namespace PokerServer
                 game.Config.Slots[i] = new PlayerInfoMini { ID = s.Id, Nick = s.Nick };
                 game.Config.Players[i] = true;
                 game.Config.PlayersTakePartInGame[i] = s.InHand;
+                game.Query.PlayersButtons[i][8] = game.Query.PlayersButtons[i][9] = Tournament != null && Tournament.Rebuying(s);
                 game.Query.PlayersButtons[i][3] = !s.Bot && Tournament == null;
                 game.Query.PlayersButtons[i][4] = !s.Bot && !s.SitOut;
                 game.Query.PlayersButtons[i][5] = !s.Bot && s.SitOut;
@@ -328,15 +341,25 @@ namespace PokerServer
                 int waited = 0;
                 while (!_server.Stopping.IsCancellationRequested)
                 {
-                    bool absent;
-                    lock (_lock) absent = Tournament != null && _seats.Any(s => s != null && !s.Bot && s.Session == null);
-                    if (absent && waited++ < 60)
+                    bool absent, rebuying;
+                    lock (_lock)
+                    {
+                        absent = Tournament != null && _seats.Any(s => s != null && !s.Bot && s.Session == null);
+                        rebuying = Tournament != null && _seats.Any(s => s != null && Tournament.Rebuying(s));
+                    }
+                    if (absent && waited++ < 60 || rebuying)
                     {
                         await Task.Delay(500);
                         continue;
                     }
                     lock (_lock)
                     {
+                        // busted players who did not rebuy are out
+                        foreach (Seat s in _seats.Where(s => s != null && s.Stack == 0 && Tournament != null).ToList())
+                        {
+                            _seats[IndexOf(s)] = null;
+                            Tournament.Out(s, _seats.Count(o => o != null) + 1);
+                        }
                         if (Tournament != null && _seats.Count(s => s != null) < 2)
                         {
                             Tournament.Finish(_seats.First(s => s != null));
@@ -345,10 +368,14 @@ namespace PokerServer
                         if (Tournament == null && !HumansSeated) { _loop = null; return; }
                         foreach (Seat bot in _seats.Where(s => s != null && s.Bot && s.Stack < Lb * 2 && Tournament == null))
                             bot.Stack = Lb * 100;
+                        if (Tournament != null && Tournament.Begin())
+                            SendAll(MessageType.IGM_TOURNAMENT, w => w.WriteTournament(Tournament.Config()));
                         if (Tournament != null && ++_hands % 5 == 0)
                         {
                             Config.MoneyStructureSb *= 2;
                             Config.MoneyStructureLb *= 2;
+                            Tournament.Level++;
+                            SendAll(MessageType.IGM_TOURNAMENT_POKER_CONFIG, Tournament.WritePokerConfig);
                         }
                     }
                     await PlayHandAsync();
@@ -618,6 +645,7 @@ namespace PokerServer
                     a.BiggestPot = Math.Max(a.BiggestPot, won[s]);
                     if (showdown) a.BestHand = HandText(s);
                 }
+                if (Tournament == null && s.Session != null) _server.Lobby.GrindHand(s.Session, a, Lb);
                 if (Tournament != null) continue;
                 if (net > 0) a.MoneyWon += net; else a.MoneyLost -= net;
             }
@@ -631,6 +659,11 @@ namespace PokerServer
             var busted = players.Where(s => s.Stack == 0 && _seats.Contains(s) && (Tournament != null || !s.Bot)).OrderBy(s => s.Committed).ToList();
             foreach (Seat s in busted)
             {
+                if (Tournament != null && Tournament.OfferRebuy(s))
+                {
+                    SendGame();
+                    continue;
+                }
                 _seats[IndexOf(s)] = null;
                 if (Tournament != null)
                     Tournament.Out(s, _seats.Count(o => o != null) + 1);

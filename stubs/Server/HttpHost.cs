@@ -97,7 +97,7 @@ namespace PokerServer
             string Room(int number, int port, int flags) =>
                 $"<room host=\"127.0.0.1\" host_url=\"127.0.0.1\" number=\"{number}\" port=\"{port}\" players=\"{_server.Lobby.OnlineCount}\" flags=\"{flags}\"/>";
             return "<rooms>" + Room(LobbyRoom, s.LobbyPort, 256) + Room(CashRoom, s.TablePort, 1 << RoomConfig.ERTM_GAME_CHIPS)
-                + Room(TournamentRoom, s.TournamentPort, 1 << RoomConfig.ERTM_TOURNAMENT) + "</rooms>";
+                + string.Concat(Enumerable.Range(TournamentRoom, Tournaments.Rooms).Select(n => Room(n, s.TournamentPort, 1 << RoomConfig.ERTM_TOURNAMENT))) + "</rooms>";
         }
 
         private static string Esc(string text) => SecurityElement.Escape(text ?? string.Empty);

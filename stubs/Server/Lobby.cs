@@ -249,14 +249,7 @@ namespace PokerServer
                     SendGameLogic(session.Peer, "mobile_abtests", new Dictionary<string, string> { ["new_dashboard"] = a.Id % 2 == 0 ? "A" : "B" });
                     break;
                 case 58: // JACKPOT_ARENA_INFO
-                    SendGameLogic(session.Peer, "jackpot_arena_info", new[]
-                    {
-                        new { arena = "bronze", is_active = true, start_timestamp = now - 3600, end_timestamp = now + 86400,
-                              // the preliminary round and the jackpot round, both played as the server's sit-and-go
-                              rounds = new[] { new { buyin_type = "gc", buyin_value = 1000L, prizes = new[] { 3000L }, template_id = Tournament.TemplateId },
-                                               new { buyin_type = "gc", buyin_value = 1000L, prizes = new[] { 6000L, 3000L, 2000L }, template_id = Tournament.TemplateId } } }
-                    });
-                    SendGameLogic(session.Peer, "jackpot_arena_bonus", new[] { new { arena = "bronze", bonus_ready_timestamp = now + 3600 } });
+                    Server.Tournaments.SendArenaInfo(session.Peer, a);
                     break;
                 case 52: // PROG_BONUS_INFO
                     SendGameLogic(session.Peer, "progressive_bonus", new
@@ -271,10 +264,14 @@ namespace PokerServer
                     break;
                 case 4: // TOURNAMENT_JOIN
                 case 57: // TOURNAMENT_JOIN_BY_TEMPLATE
-                    Server.Tournaments.Register(session, data, (int)command == 57);
+                case 59: // JACKPOT_ARENA_FREE_ENTRY
+                    Server.Tournaments.Register(session, data, (int)command);
                     break;
                 case 5: // TOURNAMENT_LEAVE
                     Server.Tournaments.Unregister(session, data);
+                    break;
+                case 60: // TOURNAMENT_POKER_CONFIG
+                    Server.Tournaments.SendPokerConfig(session.Peer, data);
                     break;
             }
         }
@@ -293,7 +290,7 @@ namespace PokerServer
                     SendGameLogic(peer, "client_settings", a.ClientSettings);
                     break;
                 case "cash_grind_request":
-                    CashGrind(peer, a, (string)request["action"]);
+                    CashGrind(peer, a, request);
                     break;
                 case "vip_program_request":
                     Vip(peer, a, request);
@@ -333,35 +330,99 @@ namespace PokerServer
 
         private static int StakeIndex(long lb) => Array.FindIndex(Stakes, s => s.lb == lb);
 
-        private void CashGrind(Peer peer, Account a, string action)
+        // The cash grind: a milestone (ring) of three levels (cards) that the points of cash hands fill
+        // (points_per_stake of the table's stakes); the arena grind: three trophies that arena rounds fill
+        // (the arena modifiers). Each level, milestone and trophy pays its prize once, when claimed.
+        private static readonly long[] GrindLevels = { 100, 300, 600 };
+        private static readonly long[] ArenaMilestones = { 100, 200, 300 };
+        private static readonly long[] PointsPerPreliminary = { 10, 20 }, PointsPerJackpotRound = { 50, 100 };
+        private static IEnumerable<long> PointsPerStake => Stakes.Select(s => (long)(StakeIndex(s.lb) + 1) * 10);
+
+        private static long ArenaPrize(int milestone) => 5000L << milestone;
+
+        private void CashGrind(Peer peer, Account a, JToken request)
         {
-            switch (action)
+            switch ((string)request["action"])
             {
                 case "stakes_modifiers":
                     SendGameLogic(peer, "cash_grind_stakes_modifiers", new[] { new { bb_min = 0, bb_max = 50, modifier = 0.5f }, new { bb_min = 50, bb_max = 1000000, modifier = 1f } });
                     break;
                 case "arena_modifiers":
-                    SendGameLogic(peer, "arena_grind_stakes_modifiers", new { points_per_arena_preliminary = new[] { 10L, 20L }, points_per_jackpot_arena = new[] { 50L, 100L } });
+                    SendGameLogic(peer, "arena_grind_stakes_modifiers", new { points_per_arena_preliminary = PointsPerPreliminary, points_per_jackpot_arena = PointsPerJackpotRound });
+                    break;
+                case "claim_level":
+                    int level = (int?)request["level"] ?? -1;
+                    lock (a)
+                        if (level >= 0 && level < GrindLevels.Length && a.GrindPoints >= GrindLevels[level] && a.GrindLevelsClaimed.Add(level))
+                            State.Move(a, GrindLevels[level] * 10);
+                    SendGrind(peer, a);
+                    break;
+                case "claim_milestone":
+                    lock (a)
+                        if (a.GrindLevelsClaimed.Count == GrindLevels.Length && !a.GrindMilestoneClaimed)
+                        {
+                            a.GrindMilestoneClaimed = true;
+                            State.Move(a, 10000);
+                        }
+                    SendGrind(peer, a);
+                    break;
+                case "claim_arena_milestone":
+                    lock (a)
+                        if (a.ArenaMilestonesClaimed < ArenaMilestones.Length && a.ArenaPoints >= ArenaMilestones[a.ArenaMilestonesClaimed])
+                        {
+                            a.ArenaPoints -= ArenaMilestones[a.ArenaMilestonesClaimed];
+                            State.Move(a, ArenaPrize(a.ArenaMilestonesClaimed++));
+                        }
+                    SendGrind(peer, a);
                     break;
                 default:
-                    long points = a.HandsPlayed * 10L;
-                    long[] levels = { 100, 300, 600 };
-                    var milestone = levels.Select(r => new { claimed = false, points = Math.Min(points, r), points_required = r, prizes = new[] { new { type = "gc", value = r * 10 } } });
-                    SendGameLogic(peer, "cash_grind", new
-                    {
-                        collection = new[] { new { claimed = false, levels_count = levels.Length, prizes = new[] { new { type = "gc", value = 10000L } } } },
-                        milestone, points_per_stake = Stakes.Select(s => (long)(StakeIndex(s.lb) + 1) * 10),
-                        arena_collection = new[] { new { claimed = false, item = "bronze", prizes = new[] { new { type = "gc", value = 5000L } } } },
-                        arena_milestone = new { points = 0L, points_required = 100L }, points_per_arena_type = new[] { 10L, 50L }
-                    });
-                    SendGameLogic(peer, "cash_grind_basic_info", new { playerId = a.Id, milestone = 0, arena_milestone = 0 });
-                    SendGameLogic(peer, "cash_grind_status", new { add_points = 0L, level_points = levels, points_per_stake = Stakes.Select(s => (long)(StakeIndex(s.lb) + 1) * 10), modifiers = Array.Empty<object>() });
+                    SendGrind(peer, a);
+                    SendGameLogic(peer, "cash_grind_basic_info", new { playerId = a.Id, milestone = a.GrindMilestoneClaimed ? 1 : 0, arena_milestone = a.ArenaMilestonesClaimed });
+                    SendGameLogic(peer, "cash_grind_status", new { add_points = 0L, level_points = GrindLevels.Select(r => Math.Min(a.GrindPoints, r)), points_per_stake = PointsPerStake, modifiers = Array.Empty<object>() });
                     // per table count, the highest stakes the bankroll covers with 40 big blinds a table (else the lowest)
                     var autoStakes = Enumerable.Range(1, 4).Select(n => (n, s: Stakes.LastOrDefault(x => x.lb * 40 * n <= a.Money) is var fit && fit.id != 0 ? fit : Stakes[0]));
                     SendGameLogic(peer, "auto_stakes", new { cash = autoStakes.Select(x => new { tables_count = x.n, stakes_id = x.s.id, sb = x.s.sb, lb = x.s.lb }), cash_omaha = Array.Empty<object>() });
                     SendTablesSummary(peer);
                     break;
             }
+        }
+
+        private static void SendGrind(Peer peer, Account a)
+        {
+            object grind;
+            lock (a)
+            {
+                int current = a.ArenaMilestonesClaimed;
+                grind = new
+                {
+                    collection = new[] { new { claimed = a.GrindMilestoneClaimed, levels_count = GrindLevels.Length, prizes = new[] { new { type = "gc", value = 10000L } } } },
+                    milestone = GrindLevels.Select((r, i) => new { claimed = a.GrindLevelsClaimed.Contains(i), points = Math.Min(a.GrindPoints, r), points_required = r, prizes = new[] { new { type = "gc", value = r * 10 } } }).ToList(),
+                    points_per_stake = PointsPerStake,
+                    arena_collection = new[] { "bronze", "silver", "golden" }.Select((item, i) => new { claimed = i < current, item, prizes = new[] { new { type = "gc", value = ArenaPrize(i) } } }),
+                    arena_milestone = current < ArenaMilestones.Length ? new { points = Math.Min(a.ArenaPoints, ArenaMilestones[current]), points_required = ArenaMilestones[current] } : null,
+                    points_per_arena_type = new[] { PointsPerPreliminary[0], PointsPerJackpotRound[0] }
+                };
+            }
+            SendGameLogic(peer, "cash_grind", grind);
+        }
+
+        // After a cash hand: the points of the table's stakes, and cash_grind_status on the player's table
+        // connection with the points of each level.
+        public void GrindHand(Session table, Account a, long lb)
+        {
+            long add = (StakeIndex(lb) + 1) * 10L, points;
+            lock (a)
+                points = a.GrindPoints += add;
+            SendGameLogic(table.Peer, "cash_grind_status", new { add_points = add, level_points = GrindLevels.Select(r => Math.Min(points, r)), points_per_stake = PointsPerStake, modifiers = Array.Empty<object>() });
+        }
+
+        // After an arena round: its points (the bronze arena's) to each player, and the grind again.
+        public void ArenaPlayed(Account a, int round)
+        {
+            lock (a)
+                a.ArenaPoints += (round == 0 ? PointsPerPreliminary : PointsPerJackpotRound)[0];
+            if (_online.TryGetValue(a.Id, out Session session))
+                SendGrind(session.Peer, a);
         }
 
         private void SendTablesSummary(Peer peer)

@@ -14,6 +14,8 @@ namespace PokerServer
         public int LobbyPort = Read("SERVER_LOBBY_PORT", 7000);
         public int TablePort = Read("SERVER_TABLE_PORT", 7100);
         public int TournamentPort = Read("SERVER_TOURNAMENT_PORT", 7200);
+        public int EventStartMs = Read("SERVER_EVENT_START_MS", 600000);
+        public int FreeEntrySeconds = Read("SERVER_ARENA_FREE_ENTRY_S", 3600);
         public bool Maintenance = Read("SERVER_MAINTENANCE", 0) == 1;
         public int BotDelayMs = Read("SERVER_BOT_DELAY_MS", 700);
         public int SitAndGoSize = Read("SERVER_SNG_PLAYERS", 3);

@@ -13,6 +13,14 @@ namespace PokerServer
         public string Sid;
         public bool Guest;
         public string Social = string.Empty;
+        public readonly Dictionary<string, int> Tickets = new Dictionary<string, int>(); // arena tickets by arena
+        public long FreeEntryAt; // when the jackpot round's free entry is ready
+        public long VipTicketAt;
+        public long GrindPoints; // cash grind points of the current milestone's levels
+        public readonly HashSet<int> GrindLevelsClaimed = new HashSet<int>();
+        public bool GrindMilestoneClaimed;
+        public long ArenaPoints; // arena grind points towards the current arena milestone
+        public int ArenaMilestonesClaimed;
         public long Money;
         public long MoneyWon;
         public long MoneyLost;

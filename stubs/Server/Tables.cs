@@ -66,6 +66,9 @@ namespace PokerServer
             var table = (CashTable)session.Data;
             switch (type)
             {
+                case MessageType.IGM_USER_COMMAND:
+                    table.Rebuy(session, (UserCommandType)body.ReadInt32());
+                    break;
                 case MessageType.IGM_BUYIN:
                     var ticket = new TicketBuyin();
                     ticket.Deserialize(body);

@@ -178,8 +178,8 @@ public class ServerTests : IDisposable
         using var lobby = new Client(_server.Settings.LobbyPort);
         lobby.Login(login, State.Md5(password));
         BinaryReader list = lobby.Until(MessageType.IGM_TOURNAMENTS);
-        Assert.Equal(1, list.ReadInt32());
-        int tournamentId = list.ReadInt32();
+        var open = Enumerable.Range(0, list.ReadInt32()).Select(_ => { var config = new TournamentConfig(); config.Deserialize(list); return config; }).ToList();
+        int tournamentId = open.Single(c => c.TemplateID == 1).TournamentID;
         lobby.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_USER_COMMAND, (int)UserCommandType.EUCMD_TOURNAMENT_JOIN, tournamentId));
         var reservation = new SeatReservation();
         reservation.Deserialize(lobby.Until(MessageType.IGM_SEAT_RESERVATION_ASK));
@@ -193,7 +193,6 @@ public class ServerTests : IDisposable
             if (type == MessageType.IGM_TOURNAMENT_RESULTS)
             {
                 int count = body.ReadInt32();
-                if (count < 2) continue;
                 int heroPlace = Enumerable.Range(0, count).Select(_ =>
                 {
                     int place = body.ReadInt32();
