@@ -27,16 +27,20 @@ public static class PlayArenaUtilities
         foreach (JackpotArenaConfig config in configs)
         {
             bool arenaRound = config.Round == 1;
+            TournamentData tournament = Singleton<TournamentsManager>.Instance.GetTournamentDataByTemplateId(config.TemplateId);
             model.Rounds.Add(new ChooseArenaButtonModel
             {
                 TemplateId = config.TemplateId,
                 BuyinType = config.BuyinType,
                 BuyinValue = config.BuyinValue,
+                Prizes = tournament != null && tournament.PrizesList != null ? ChooseArenaController.BuildPrizeList(config.TemplateId, tournament.PrizesList) : null,
                 CanUseTickets = arenaRound,
                 TicketsCount = arenaRound ? button.TicketsCount : 0,
                 CanHaveFreeEntry = arenaRound && button.CanHaveFreeEntry,
                 FreeEntryTimestamp = button.FreeEntryTimestamp
             });
+            if (tournament != null && tournament.PrizesList == null)
+                Singleton<TournamentsManager>.Instance.RequestTournamentDetails(tournament.TournamentID);
         }
         model.OnArenaChanged?.Invoke();
         Singleton<ViewsManager>.Instance.ShowChooseArenaSubView();

@@ -14,6 +14,7 @@
 //            "parent": "_otherField" (built under the object of another field of the same class),
 //            "fields": { "_field": SPEC } (for the fields of this object's components, before the table's),
 //            "ref": "_field" (a field SPEC: the object another field holds, on the nearest object above) }
+//   A field SPEC's "element": SPEC gives each object of a GameObject array that SPEC's components and children.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,6 +89,13 @@ namespace UnityEngine
                 }
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && owner is MonoBehaviour mb) f.SetValue(owner, FieldObject(mb, type, f.Name, ft, depth, spec));
                 else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute)) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(owner, Activator.CreateInstance(ft));
+
+                if (spec?["element"] is JObject element && f.GetValue(owner) is GameObject[] items)
+                    foreach (var item in items)
+                    {
+                        foreach (var typeName in element["components"] ?? new JArray()) item.AddComponent(FindType((string)typeName));
+                        foreach (var child in element["children"] ?? new JArray()) Build((JObject)child, item.transform, false, depth);
+                    }
             }
         }
 

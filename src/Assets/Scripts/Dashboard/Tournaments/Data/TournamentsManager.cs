@@ -18,6 +18,15 @@ public class TournamentsManager : Singleton<TournamentsManager>
     private readonly Dictionary<int, HeroTournamentState> _heroTournamentStates = new Dictionary<int, HeroTournamentState>();
     private readonly Dictionary<int, TournamentRoomConnection> _tournamentRoomConnections = new Dictionary<int, TournamentRoomConnection>();
 
+    public override void OnDestroy()
+    {
+        foreach (TournamentRoomConnection connection in _tournamentRoomConnections.Values)
+        {
+            connection.Close();
+        }
+        base.OnDestroy();
+    }
+
     public List<TournamentData> GetTournaments()
     {
         return _tournaments.Values.ToList();
@@ -111,11 +120,16 @@ public class TournamentsManager : Singleton<TournamentsManager>
         }
     }
 
+    // The hero's state in a tournament comes from its room: the room of each tournament signed up for is opened.
     public void UpdateTournamentsSigned(List<int> tournamentIds)
     {
         foreach (TournamentData data in _tournaments.Values.ToList())
         {
             SetRegistered(data.TournamentID, tournamentIds.Contains(data.TournamentID));
+            if (data.Registered)
+            {
+                GetTournamentRoomConnections(data.RoomNumber);
+            }
         }
         NotifyHeroTournamentsChanged();
     }
@@ -171,13 +185,13 @@ public class TournamentsManager : Singleton<TournamentsManager>
         NotifyHeroTournamentsChanged();
     }
 
+    // A room's player list replaces the states; whether the hero is signed up stays as the lobby's list says.
     public void ClearHeroTournamentStates()
     {
         List<HeroTournamentState> states = _heroTournamentStates.Values.ToList();
         _heroTournamentStates.Clear();
         foreach (HeroTournamentState state in states)
         {
-            SetRegistered(state.TournamentID, false);
             OnHeroTournamentStateRemoved?.Invoke(state);
         }
         NotifyHeroTournamentsChanged();
