@@ -18,7 +18,7 @@ namespace PokerServer
         public string Description;
         public TournamentModeType Mode = TournamentModeType.SITANDGO;
         public long EntryFee = 1000;
-        public int Size;
+        public int Size;             // seats; 0: SERVER_SNG_PLAYERS
         public int ArenaRound = -1;  // 0 the preliminary round, 1 the jackpot round
         public long[] Prizes;        // an arena round's: the preliminary's prize, the jackpot round's wheel
         public long RebuyFee;
@@ -60,9 +60,11 @@ namespace PokerServer
 
         public long EntryFee => Template.EntryFee;
 
+        public int Size => Template.Size > 0 ? Template.Size : _server.Settings.SitAndGoSize;
+
         public bool Started => Status == TournamentStatusType.AFTER_SIGNUP || Status == TournamentStatusType.ROUND;
 
-        private long Pot => Template.Prizes == null ? EntryFee * Template.Size + Template.RebuyFee * _rebuys : _jackpot > 0 ? _jackpot : Template.Prizes.Max();
+        private long Pot => Template.Prizes == null ? EntryFee * Size + Template.RebuyFee * _rebuys : _jackpot > 0 ? _jackpot : Template.Prizes.Max();
 
         public TournamentConfig Config()
         {
@@ -73,7 +75,7 @@ namespace PokerServer
                 Description = Template.Description, GameChipsGame = true, Currency = "GC", EntryFee = (ulong)EntryFee, RebuyFee = (ulong)Template.RebuyFee,
                 PotTotal = (ulong)Pot, OpenTime = (ulong)_created, GameSignupStart = _created, GameSignupEnd = start + 86400,
                 TournamentStart = start, TournamentEnd = start + 86400, RoundCount = 1, PlayersSigned = Entrants.Count,
-                PlayersPlaying = Started ? Entrants.Count - _places.Count : 0, PlayersMin = 2, PlayersMax = Template.Size,
+                PlayersPlaying = Started ? Entrants.Count - _places.Count : 0, PlayersMin = 2, PlayersMax = Size,
                 Flags = new BitArray32(), Affiliates = Array.Empty<int>(),
                 Rooms = new[] { new RoomInfoShort { RoomNumber = Room, Addr = 0x0100007F, Ports = new[] { (ushort)_server.Settings.TournamentPort }, Country = "", Flags = new BitArray32() } }
             };
@@ -255,19 +257,21 @@ namespace PokerServer
 
         public Tournaments(GameServer server) : base(server)
         {
-            int size = server.Settings.SitAndGoSize;
             Templates = new[]
             {
-                new TournamentTemplate { Id = 1, Name = "Sit & Go", Description = size + " players, winner takes all", Size = size },
-                new TournamentTemplate { Id = 2, Name = "Bronze Arena preliminary", Description = "The winner plays the jackpot round", Size = size, ArenaRound = 0, Prizes = new[] { 3000L } },
+                new TournamentTemplate { Id = 1, Name = "Sit & Go", Description = "Winner takes all" },
+                new TournamentTemplate { Id = 2, Name = "Bronze Arena preliminary", Description = "The winner plays the jackpot round", ArenaRound = 0, Prizes = new[] { 3000L } },
                 new TournamentTemplate { Id = 3, Name = "Bronze Arena jackpot", Description = "The wheel draws the jackpot", Size = 3, ArenaRound = 1, Prizes = new[] { 2000L, 3000L, 6000L, 20000L } },
                 new TournamentTemplate { Id = 4, Name = "Daily event", Description = "Rebuys in the first two levels", Mode = TournamentModeType.EVENT, Size = CashTable.Seats, RebuyFee = 1000, RebuyLevels = 2 }
             };
-            foreach (TournamentTemplate template in Templates)
-                Open(template);
         }
 
-        public void Start() => Start(Server.Settings.TournamentPort);
+        public void Start()
+        {
+            foreach (TournamentTemplate template in Templates)
+                Open(template);
+            Start(Server.Settings.TournamentPort);
+        }
 
         private void Open(TournamentTemplate template)
         {
@@ -334,7 +338,7 @@ namespace PokerServer
                 SendArenaBonus(session.Peer, a);
             if (t.Template.Mode == TournamentModeType.EVENT)
                 return;
-            if (t.Entrants.Count >= t.Template.Size)
+            if (t.Entrants.Count >= t.Size)
                 StartTournament(t);
             else if (t.Entrants.Count == 1)
                 Task.Delay(Server.Settings.SitAndGoStartMs).ContinueWith(_ => StartTournament(t));
@@ -376,7 +380,7 @@ namespace PokerServer
                     return;
                 }
                 t.TakeSeats();
-                while (t.Entrants.Count < t.Template.Size) t.Entrants.Add(null);
+                while (t.Entrants.Count < t.Size) t.Entrants.Add(null);
                 t.Table = Server.Tables.Create(t);
             }
             foreach (Account a in t.Entrants)

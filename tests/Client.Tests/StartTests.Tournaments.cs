@@ -1,0 +1,36 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Tournaments and the Jackpot Arena, from the start.
+public partial class StartTests
+{
+    [Fact]
+    public void APlainSitAndGoEndsInItsOwnResultsWindow()
+    {
+        // heads-up, the hero all-in until one of the two is out: the tournament's own window, first place or second
+        string allIn = string.Concat(Enumerable.Repeat("click allinButton\nclick raiseButton\nwait 1\n", 6));
+        string screen = WithServer("wait 3\nclick guestButton\nwait 5\nclick buttonPrefab(Clone)#2\nwait 1\nclick bigSitAndGoButton\nwait 1\nclick registerButton\nwait 4\n"
+            + allIn + "wait 1\nshow\nquit\n", server => { server.Settings.SitAndGoSize = 2; server.Settings.SitAndGoStartMs = 500; });
+        string shown = screen.Split("> show")[1];
+
+        Assert.Matches("tournamentLoseWindowView\\(Clone\\)[^>]*placementText  \"2\"|tournamentWinFirstPlaceWindowView\\(Clone\\)[^>]*gamechipsPrizeText  \"2,000\"", shown);
+        Assert.DoesNotContain("jackpotArena", shown);
+    }
+
+    [Fact]
+    public void AWonPreliminaryRoundLeadsToTheJackpotRoundAndItsWheel()
+    {
+        // a preliminary round of one seat is won at once; its ticket enters the jackpot round, whose wheel stops on the pot the server drew
+        var shows = WithServer("wait 3\nclick guestButton\nwait 5\nclick arenaButtonPrefab(Clone)/button#1\nwait 1\nclick buttonPreliminary/button\nwait 3\nshow\n"
+            + "click playNextRoundButton/GradientButton(Clone)\nwait 2\nshow\nwait 3.5\nshow\nwait 1\nshow\nwait 1\nshow\nquit\n",
+            server => { server.Settings.SitAndGoSize = 1; server.Settings.SitAndGoStartMs = 500; }).Split("> show").Skip(1).ToArray();
+        string pot = Regex.Match(shows[1], "tournamentPrizeText  \"(\\d+)\"").Groups[1].Value;
+
+        Assert.Contains("jackpotArenaRoundWinWindowView(Clone)", shows[0]);
+        Assert.Contains("gamechipsPrizeText  \"3,000\"", shows[0]);
+        Assert.Contains("jackpotArenaPrizeView(Clone)", shows[1]);
+        Assert.Contains("maxPrizeText  \"20,000\"", shows[1]);
+        Assert.Contains(shows.Skip(2), s => Regex.IsMatch(s, "\n +prizeText  \"" + long.Parse(pot).ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + "\""));
+    }
+}
