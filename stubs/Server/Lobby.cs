@@ -333,7 +333,7 @@ namespace PokerServer
         // The cash grind: a milestone (ring) of three levels (cards) that the points of cash hands fill
         // (points_per_stake of the table's stakes); the arena grind: three trophies that arena rounds fill
         // (the arena modifiers). Each level, milestone and trophy pays its prize once, when claimed.
-        private static readonly long[] GrindLevels = { 100, 300, 600 };
+        private static readonly long[] GrindLevels = { 40, 200, 500 };
         private static readonly long[] ArenaMilestones = { 100, 200, 300 };
         private static readonly long[] PointsPerPreliminary = { 10, 20 }, PointsPerJackpotRound = { 50, 100 };
         private static IEnumerable<long> PointsPerStake => Stakes.Select(s => (long)(StakeIndex(s.lb) + 1) * 10);

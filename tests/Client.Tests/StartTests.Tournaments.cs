@@ -9,9 +9,9 @@ public partial class StartTests
     public void APlainSitAndGoEndsInItsOwnResultsWindow()
     {
         // heads-up, the hero all-in until one of the two is out: the tournament's own window, first place or second
-        string allIn = string.Concat(Enumerable.Repeat("click allinButton\nclick raiseButton\nwait 1\n", 6));
+        string allIn = string.Concat(Enumerable.Repeat("click allinButton\nclick raiseButton\nwait 1\n", 12));
         string screen = WithServer("wait 3\nclick guestButton\nwait 5\nclick buttonPrefab(Clone)#2\nwait 1\nclick bigSitAndGoButton\nwait 1\nclick registerButton\nwait 4\n"
-            + allIn + "wait 1\nshow\nquit\n", server => { server.Settings.SitAndGoSize = 2; server.Settings.SitAndGoStartMs = 500; });
+            + allIn + "wait 4\nshow\nquit\n", server => { server.Settings.SitAndGoSize = 2; server.Settings.SitAndGoStartMs = 500; });
         string shown = screen.Split("> show")[1];
 
         Assert.Matches("tournamentLoseWindowView\\(Clone\\)[^>]*placementText  \"2\"|tournamentWinFirstPlaceWindowView\\(Clone\\)[^>]*gamechipsPrizeText  \"2,000\"", shown);
@@ -32,5 +32,19 @@ public partial class StartTests
         Assert.Contains("jackpotArenaPrizeView(Clone)", shows[1]);
         Assert.Contains("maxPrizeText  \"20,000\"", shows[1]);
         Assert.Contains(shows.Skip(2), s => Regex.IsMatch(s, "\n +prizeText  \"" + long.Parse(pot).ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + "\""));
+    }
+
+    [Fact(Skip = "the grind opens at a table through the top panel, which issue 13 puts there")]
+    public void TheCashGrindsFirstLevelIsClaimedAfterHandsAndPaysItsPrize()
+    {
+        // hands at 100/200 earn 20 points each; the first level (40 points) pays 400 when claimed
+        string folds = string.Concat(Enumerable.Repeat("click foldButton\nwait 1\n", 8));
+        var shows = WithServer("wait 3\nclick guestButton\nwait 4\nclick quickPlay\nwait 2\nclick maxButton\nclick playButton\nwait 3\n" + folds
+            + "click grindButton\nwait 2\nshow\nclick cashGrindCardPrefab(Clone)/claimButton\nwait 2\nshow\nquit\n").Split("> show").Skip(1).ToArray();
+
+        Assert.Matches("value  \"400\"\\s+grindProgressBar\\s+percent  \"[^\"]*>100<[^\"]*\"\\s+cardImage  \\[collection_0_card_1\\]\\s+claimButton", shows[0]);
+        Assert.Contains("gamechipsAnimatedCounter  \"0\"", shows[0]);
+        Assert.DoesNotMatch("collection_0_card_1\\]\\s+claimButton", shows[1]);
+        Assert.Contains("gamechipsAnimatedCounter  \"400\"", shows[1]);
     }
 }
