@@ -376,7 +376,10 @@ namespace PokerServer
                 if (t.Entrants.Count == 0)
                 {
                     if (t.Template.Mode == TournamentModeType.EVENT)
+                    {
                         Schedule(t);
+                        Changed(t);
+                    }
                     return;
                 }
                 t.TakeSeats();
