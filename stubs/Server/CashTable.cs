@@ -17,6 +17,8 @@ namespace PokerServer
         public Session Session;
         public bool SitOut;
         public bool StandUp;
+        public bool LeaveNextHand;
+        public long TopUp;
         public List<int> Cards = new List<int>();
         public bool InHand;
         public bool Folded;
@@ -39,6 +41,9 @@ namespace PokerServer
         private readonly GameServer _server;
         private readonly Seat[] _seats = new Seat[Seats];
         private readonly List<Session> _watchers = new List<Session>();
+        private readonly List<Session> _waiting = new List<Session>();
+        private readonly HashSet<Session> _meters = new HashSet<Session>();
+        private readonly Dictionary<Session, (bool allow, int low, int high)> _autoRebuy = new Dictionary<Session, (bool, int, int)>();
         private readonly object _lock = new object();
         private readonly List<int> _board = new List<int>();
         private Task _loop;
@@ -49,6 +54,8 @@ namespace PokerServer
         private TaskCompletionSource<(PokerQueryType type, long money)> _answer;
         private int _hands;
         public readonly Tournament Tournament;
+        // Bots' player IDs: positive (the client takes an ID > 0 as a seated player), above every account's.
+        public const int BotIds = 1000000000;
 
         // A sit-and-go table: the entrants seated with the starting stack, blinds doubling every 5 hands.
         public CashTable(GameServer server, int id, Tournament tournament) : this(server, id, 10, 20, false)
@@ -58,7 +65,7 @@ namespace PokerServer
             for (int i = 0; i < tournament.Entrants.Count; i++)
             {
                 Account a = tournament.Entrants[i];
-                _seats[i] = new Seat { Nick = a?.Login ?? BotNames[i % BotNames.Length], Id = a?.Id ?? -i - 1, Stack = Tournament.StartStack, Account = a };
+                _seats[i] = new Seat { Nick = a?.Login ?? BotNames[i % BotNames.Length], Id = a?.Id ?? BotIds + 10 * id + i, Stack = Tournament.StartStack, Account = a };
             }
             _loop = Task.Run(LoopAsync);
         }
@@ -78,7 +85,7 @@ namespace PokerServer
             Config.Server.Created = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Config.Server.Params[TableConfig.TCFG_SERVER_QUICK_START] = true;
             foreach (int s in bots ? new[] { 1, 3, 4 } : Array.Empty<int>())
-                _seats[s] = new Seat { Nick = BotNames[(s + id) % BotNames.Length], Id = -s - 10 * id, Stack = lb * 100 };
+                _seats[s] = new Seat { Nick = BotNames[(s + id) % BotNames.Length], Id = BotIds + 10 * id + s, Stack = lb * 100 };
         }
 
         private long Sb => Config.MoneyStructureSb;
@@ -98,8 +105,7 @@ namespace PokerServer
             lock (_lock)
             {
                 _watchers.Add(session);
-                Config.ServerDetails.Players = _seats.Select(s => new PlayerInfoMini { ID = s?.Id ?? 0, Nick = s?.Nick ?? "" }).Concat(Enumerable.Range(0, 10 - Seats).Select(_ => new PlayerInfoMini())).ToArray();
-                Config.Server.PlayersID = _seats.Where(s => s != null).Select(s => s.Id).ToList();
+                Players();
                 session.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_TABLE, Config));
                 if (Tournament != null)
                 {
@@ -113,20 +119,60 @@ namespace PokerServer
             }
         }
 
-        private void AskBuyIn(Session session)
+        private void Players()
         {
+            Config.ServerDetails.Players = _seats.Select(s => new PlayerInfoMini { ID = s?.Id ?? 0, Nick = s?.Nick ?? "" }).Concat(Enumerable.Range(0, 10 - Seats).Select(_ => new PlayerInfoMini())).ToArray();
+            Config.Server.PlayersID = _seats.Where(s => s != null).Select(s => s.Id).ToList();
+            Config.Server.WaitingID = _waiting.Select(w => w.Account.Id).ToList();
+        }
+
+        // A seated player's top-up (ADD_MONEY): up to the maximum buy-in, the stack counted as money on the table.
+        private void AskBuyIn(Session session, Seat seat = null)
+        {
+            long stack = seat?.Stack ?? 0;
+            long max = Config.MoneyStructureMaxBuyin - stack;
             var ticket = new TicketBuyin
             {
-                MinRequired = Config.MoneyStructureMinBuyin, MaxAllowed = Config.MoneyStructureMaxBuyin, MoneyAvailable = session.Account.Money
+                MinRequired = seat == null ? Config.MoneyStructureMinBuyin : Math.Min(max, Math.Max(Lb, Config.MoneyStructureMinBuyin - stack)),
+                MaxAllowed = max, MoneyAvailable = session.Account.Money, MoneyOnTable = stack
             };
             session.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_BUYIN, ticket));
+        }
+
+        private void TopUp(Seat seat, long amount)
+        {
+            amount = Math.Min(amount, Config.MoneyStructureMaxBuyin - seat.Stack);
+            if (amount > 0) seat.Stack -= _server.State.Move(seat.Account, -amount);
+        }
+
+        // A seat freed: the first player on the waiting list is offered the buy-in.
+        private void SeatFreed()
+        {
+            if (_waiting.Count == 0) return;
+            Session next = _waiting[0];
+            _waiting.RemoveAt(0);
+            TableServer();
+            AskBuyIn(next);
+        }
+
+        private void TableServer()
+        {
+            Players();
+            SendAll(MessageType.IGM_TABLE_SERVER, w => { Config.Server.Serialize(w); Config.ServerDetails.Serialize(w); });
         }
 
         public void BuyIn(Session session, long requested)
         {
             lock (_lock)
             {
-                if (requested < 0 || HeroSeat(session) != null)
+                Seat own = HeroSeat(session);
+                if (own != null && requested > 0)
+                {
+                    if (own.InHand) own.TopUp += requested;
+                    else TopUp(own, requested);
+                    SendAll(MessageType.IGM_GAME_STATUS, w => w.WriteStatus(Status()));
+                }
+                if (requested < 0 || own != null)
                     return;
                 long amount = Math.Max(Config.MoneyStructureMinBuyin, Math.Min(requested, Math.Min(Config.MoneyStructureMaxBuyin, session.Account.Money)));
                 int free = Array.FindIndex(_seats, s => s == null);
@@ -137,7 +183,10 @@ namespace PokerServer
                 }
                 _server.State.Move(session.Account, -amount);
                 _seats[free] = new Seat { Nick = session.Account.Login, Id = session.Account.Id, Stack = amount, Account = session.Account, Session = session };
+                _waiting.Remove(session);
                 SendGame();
+                if (_meters.Contains(session))
+                    session.Peer.Send(MessageType.IGM_HAND_STRENGTH_METER_STATUS, w => w.Write((int)HandStrengthMeterStateType.ACTIVE));
                 _loop ??= Task.Run(LoopAsync);
             }
         }
@@ -151,11 +200,32 @@ namespace PokerServer
             }
         }
 
-        public void Button(Session session, TablePlayerActionType action)
+        // A player who is not seated: TAKE_SEAT is answered with the buy-in; at a full table the client's
+        // waiting button sends SIT_OUT (join the waiting list) and IM_BACK (leave it).
+        public void Button(Session session, TablePlayerActionType action, int value)
         {
             lock (_lock)
             {
                 Seat seat = HeroSeat(session);
+                if (action == TablePlayerActionType.HAND_STRENGTH_METER && Tournament == null)
+                {
+                    if (value != 0) _meters.Add(session); else _meters.Remove(session);
+                    session.Peer.Send(MessageType.IGM_HAND_STRENGTH_METER_STATUS, w => w.Write((int)(value != 0 ? HandStrengthMeterStateType.ACTIVE : HandStrengthMeterStateType.NOT_ACTIVE)));
+                    if (seat != null && seat.InHand && !seat.Folded) Meter(seat);
+                    return;
+                }
+                if (seat == null && Tournament == null)
+                {
+                    if (action == TablePlayerActionType.TAKE_SEAT)
+                        AskBuyIn(session);
+                    else if (action == TablePlayerActionType.SIT_OUT && !_waiting.Contains(session) && _seats.All(s => s != null))
+                        _waiting.Add(session);
+                    else if (action == TablePlayerActionType.IM_BACK)
+                        _waiting.Remove(session);
+                    else return;
+                    TableServer();
+                    return;
+                }
                 if (seat == null || (Tournament != null && action != TablePlayerActionType.SIT_OUT && action != TablePlayerActionType.IM_BACK)) return;
                 switch (action)
                 {
@@ -167,10 +237,15 @@ namespace PokerServer
                         seat.SitOut = false;
                         break;
                     case TablePlayerActionType.STAND_UP:
-                    case TablePlayerActionType.STAND_UP_NEXT_HAND:
                         seat.StandUp = true;
                         if (!seat.InHand) RemoveSeat(seat);
                         break;
+                    case TablePlayerActionType.STAND_UP_NEXT_HAND:
+                        seat.LeaveNextHand = value != 0;
+                        break;
+                    case TablePlayerActionType.ADD_MONEY:
+                        if (seat.Stack < Config.MoneyStructureMaxBuyin) AskBuyIn(session, seat);
+                        return;
                     default:
                         return;
                 }
@@ -180,11 +255,17 @@ namespace PokerServer
             }
         }
 
-        public void Chat(Session session, string text)
+        // IGM_AUTOREBUY_CONFIG: after a hand, a stack under low% of the maximum buy-in is filled to high% of it.
+        public void AutoRebuy(Session session, bool allow, int low, int high)
+        {
+            lock (_lock) _autoRebuy[session] = (allow, low, high);
+        }
+
+        public void Chat(Session session, int channel, string text)
         {
             var chat = new TicketChat
             {
-                SourceRID = session.Account.Id, SourceID = session.Account.Id, SourceNick = session.Account.Login, SourceLeague = "", Text = text,
+                SourceRID = session.Account.Id, SourceID = session.Account.Id, SourceNick = session.Account.Login, SourceLeague = "", Text = text, TargetID = channel,
                 Time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), TargetNick = ""
             };
             lock (_lock) SendAll(MessageType.IGM_CHAT, w => w.WriteChat(chat));
@@ -196,6 +277,9 @@ namespace PokerServer
             lock (_lock)
             {
                 _watchers.Remove(session);
+                _waiting.Remove(session);
+                _meters.Remove(session);
+                _autoRebuy.Remove(session);
                 Seat seat = HeroSeat(session);
                 if (seat != null && Tournament != null)
                 {
@@ -217,17 +301,21 @@ namespace PokerServer
         {
             _server.State.Move(seat.Account, seat.Stack);
             _seats[IndexOf(seat)] = null;
+            SeatFreed();
         }
 
         private bool HumansSeated => _seats.Any(s => s != null && !s.Bot);
 
         private void SendGame() => SendAll(MessageType.IGM_GAME, w => w.WriteGame(Game()));
 
-        // PlayersButtons of a human's seat (GameTableLogic.UpdateFromGameInterfaceQuery): 3 stand up, 4 sit out, 5 I'm back.
+        // PlayersButtons of a human's seat (GameTableLogic.UpdateFromGameInterfaceQuery): 3 stand up, 4 sit out, 5 I'm back,
+        // and at a cash table 7 top-up, 27 hand strength meter, 28 stand up next hand; MiscButtons (those not
+        // seated) 12 join and 13 leave the waiting list when the table is full.
         private GameInterface Game()
         {
             var game = new GameInterface();
             game.Config.GameMode = GameInterface.GameModeType.GAME;
+            game.Query.MiscButtons[12] = game.Query.MiscButtons[13] = Tournament == null && _seats.All(s => s != null);
             for (int i = 0; i < GameInterface.SlotCount; i++)
             {
                 Seat s = i < Seats ? _seats[i] : null;
@@ -239,6 +327,8 @@ namespace PokerServer
                 game.Query.PlayersButtons[i][3] = !s.Bot && Tournament == null;
                 game.Query.PlayersButtons[i][4] = !s.Bot && !s.SitOut;
                 game.Query.PlayersButtons[i][5] = !s.Bot && s.SitOut;
+                game.Query.PlayersButtons[i][7] = !s.Bot && Tournament == null && s.Stack < Config.MoneyStructureMaxBuyin;
+                game.Query.PlayersButtons[i][27] = game.Query.PlayersButtons[i][28] = !s.Bot && Tournament == null;
             }
             game.Status = Status();
             return game;
@@ -246,9 +336,11 @@ namespace PokerServer
 
         private GameInterfaceStatus Status()
         {
-            var status = new GameInterfaceStatus { SideToMove = _toAct, LastMoveStartTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
+            // no one to act: seat 10, none at the table (as the client's hidden dealer button); Money counts the
+            // hand's bets, which the client subtracts (BOARD_DATA BetsHand)
+            var status = new GameInterfaceStatus { SideToMove = _toAct >= 0 ? _toAct : GameInterface.SlotCount, LastMoveStartTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
             for (int i = 0; i < Seats; i++)
-                status.Money[i] = _seats[i]?.Stack ?? 0;
+                status.Money[i] = _seats[i] == null ? 0 : _seats[i].Stack + _seats[i].Committed;
             return status;
         }
 
@@ -280,24 +372,52 @@ namespace PokerServer
 
         private long Pot => _seats.Where(s => s != null).Sum(s => s.Committed);
 
-        private void Board(int toAct)
+        // The pots of the bets the players made (main pot first, then side pots): consecutive contribution
+        // levels that the same live players can win are one pot.
+        private static List<(long amount, List<Seat> eligible)> Pots(List<Seat> players, Func<Seat, long> contribution)
         {
+            var live = players.Where(s => !s.Folded).ToList();
+            var pots = new List<(long amount, List<Seat> eligible)>();
+            long previous = 0;
+            foreach (long level in players.Select(contribution).Where(c => c > 0).Distinct().OrderBy(c => c))
+            {
+                long part = players.Sum(s => Math.Min(contribution(s), level) - Math.Min(contribution(s), previous));
+                previous = level;
+                var eligible = live.Where(s => contribution(s) >= level).ToList();
+                if (pots.Count > 0 && (eligible.Count == 0 || pots[^1].eligible.SequenceEqual(eligible)))
+                    pots[^1] = (pots[^1].amount + part, pots[^1].eligible);
+                else
+                    pots.Add((part, eligible.Count > 0 ? eligible : live));
+            }
+            return pots;
+        }
+
+        // BOARD_DATA as GameTableLogic reads it: each seat's bet of this street in BetsStreetStacks, the pots of
+        // the earlier streets in PotHand; at the showdown every live hand face up; to a seated player who is
+        // not to act, the pre-actions.
+        private void Board(int toAct, bool showdown = false)
+        {
+            var inHand = _seats.Where(s => s != null && s.InHand).ToList();
+            var pots = Pots(inHand, s => s.Committed - s.Bet);
             foreach (Session watcher in _watchers)
             {
-                var board = new PokerBoardData { Dealer = _button, Step = _step, PotDead = Pot };
+                var board = new PokerBoardData { Dealer = _button, Step = _step };
                 board.CommunityCards.Cards.AddRange(_board);
+                for (int i = 0; i < pots.Count; i++)
+                    board.PotHand[i] = pots[i].amount;
                 for (int i = 0; i < GameInterface.SlotCount; i++)
                 {
                     Seat s = i < Seats ? _seats[i] : null;
                     board.PlayerCards[i] = new CardsLine32();
                     if (s == null) continue;
                     if (s.InHand && !s.Folded)
-                        board.PlayerCards[i].Cards.AddRange(s.Session == watcher ? s.Cards : s.Cards.Select(_ => -1));
-                    board.SlotMoney[i] = s.Stack;
+                        board.PlayerCards[i].Cards.AddRange(s.Session == watcher || showdown ? s.Cards : s.Cards.Select(_ => -1));
+                    board.BetsStreetStacks[i, 0] = s.Bet;
                     board.BetsHand[i] = s.Committed;
                     board.BetsLast[i] = s.Bet;
                 }
                 Seat actor = toAct >= 0 ? _seats[toAct] : null;
+                Seat own = HeroSeat(watcher);
                 if (actor != null && actor.Session == watcher)
                 {
                     long call = Math.Min(CurrentBet - actor.Bet, actor.Stack);
@@ -311,6 +431,16 @@ namespace PokerServer
                     board.CallCost = call;
                     board.RaiseTo = Math.Min(MinRaiseTo, actor.Bet + actor.Stack);
                     board.RaiseToMax = actor.Bet + actor.Stack;
+                }
+                else if (own != null && own.CanAct && toAct >= 0)
+                {
+                    long call = Math.Min(CurrentBet - own.Bet, own.Stack);
+                    board.ActionsPossible[0] = true;
+                    board.ActionsPossible[1] = true;
+                    board.ActionsPossible[2] = call == 0;
+                    board.ActionsPossible[4] = call > 0;
+                    board.ActionsPossible[5] = true;
+                    board.CallCost = call;
                 }
                 watcher.Peer.Send(MessageType.IGM_BOARD_DATA, w => w.WriteBoard(board));
             }
@@ -414,6 +544,7 @@ namespace PokerServer
                     History($"<cards action=\"DEAL\" seat=\"{IndexOf(s) + 1}\" faceup=\"{CardText(s.Cards)}\"/>", s.Session);
                 deck.RemoveRange(0, d);
                 History("<round name=\"PREFLOP\"/>");
+                Meters();
                 _toAct = Next(bb, s => s.CanAct);
             }
             string[] streets = { "PREFLOP", "FLOP", "TURN", "RIVER" };
@@ -429,6 +560,7 @@ namespace PokerServer
                         _board.AddRange(deck.Take(count));
                         deck.RemoveRange(0, count);
                         History($"<round name=\"{streets[street]}\" cards=\"{CardText(_board)}\"/>");
+                        Meters();
                         _toAct = Next(_button, s => s.CanAct);
                     }
                 }
@@ -437,6 +569,9 @@ namespace PokerServer
             }
             lock (_lock)
                 Finish(players, deck);
+            await Task.Delay(_server.Settings.HandEndMs, _server.Stopping);
+            lock (_lock)
+                EndHand(players);
         }
 
         private void Post(int seat, long amount, string action)
@@ -531,7 +666,6 @@ namespace PokerServer
             s.Committed += amount;
             History($"<actiongame seat=\"{seat + 1}\" action=\"{action}\" amount=\"{amount}\"/>");
             if (amount > 0) MoneyMove(0, Pot, seat, amount);
-            SendAll(MessageType.IGM_GAME_STATUS, w => w.WriteStatus(Status()));
         }
 
         public static HandRank Best(IEnumerable<int> cards)
@@ -578,34 +712,27 @@ namespace PokerServer
             {
                 while (_board.Count < 5) { _board.Add(deck[0]); deck.RemoveAt(0); }
                 History($"<round name=\"SHOWDOWN\" cards=\"{CardText(_board)}\"/>");
+                foreach (Seat s in players) s.Bet = 0;
+                Board(-1, true);
                 foreach (Seat s in live)
-                    History($"<cards action=\"SHOW\" seat=\"{IndexOf(s) + 1}\" faceup=\"{CardText(s.Cards)}\" handrank=\"{SecurityElement.Escape(HandText(s))}\"/>");
+                    History($"<cards action=\"SHOW\" seat=\"{IndexOf(s) + 1}\" faceup=\"{CardText(s.Cards)}\" handrank=\"{HandText(s)}\"/>");
             }
             var ranks = live.ToDictionary(s => s, s => showdown ? Best(s.Cards.Concat(_board)) : null);
             var won = new Dictionary<Seat, long>();
-            var levels = players.Select(s => s.Committed).Where(c => c > 0).Distinct().OrderBy(c => c).ToList();
-            long previous = 0;
-            int potNumber = 0;
-            foreach (long level in levels)
+            var pots = Pots(players, s => s.Committed);
+            for (int pot = 0; pot < pots.Count; pot++)
             {
-                long part = players.Sum(s => Math.Min(s.Committed, level) - Math.Min(s.Committed, previous));
-                previous = level;
-                var eligible = live.Where(s => s.Committed >= level).ToList();
-                if (part == 0) continue;
-                if (eligible.Count == 0) eligible = live;
+                var (part, eligible) = pots[pot];
                 var winners = showdown ? eligible.Where(s => eligible.All(o => ranks[s].CompareTo(ranks[o]) >= 0)).ToList() : eligible;
                 for (int i = 0; i < winners.Count; i++)
                 {
+                    Seat s = winners[i];
                     long share = part / winners.Count + (i < part % winners.Count ? 1 : 0);
-                    won[winners[i]] = won.GetValueOrDefault(winners[i]) + share;
+                    won[s] = won.GetValueOrDefault(s) + share;
+                    s.Stack += share;
+                    History($"<win seat=\"{IndexOf(s) + 1}\" amount=\"{share}\" pot=\"{pot}\" part=\"FULL\"" + (showdown ? $" handrank=\"{HandText(s)}\"" : "") + "/>");
+                    MoneyMove(1, 0, IndexOf(s), share);
                 }
-                potNumber++;
-            }
-            foreach (var (s, amount) in won)
-            {
-                s.Stack += amount;
-                History($"<win seat=\"{IndexOf(s) + 1}\" amount=\"{amount}\" pot=\"0\" part=\"FULL\"" + (showdown ? $" handrank=\"{SecurityElement.Escape(HandText(s))}\"" : "") + "/>");
-                MoneyMove(1, 0, IndexOf(s), amount);
             }
             foreach (Seat s in players.Where(s => !s.Bot))
             {
@@ -621,11 +748,24 @@ namespace PokerServer
                 if (Tournament != null) continue;
                 if (net > 0) a.MoneyWon += net; else a.MoneyLost -= net;
             }
+            SendAll(MessageType.IGM_GAME_STATUS, w => w.WriteStatus(Status()));
+        }
+
+        // After SERVER_HAND_END_MS with the showdown on the table: top-ups, </hand>, leaving and busted seats.
+        private void EndHand(List<Seat> players)
+        {
+            foreach (Seat s in players.Where(s => s.Account != null && Tournament == null))
+            {
+                if (s.Session != null && _autoRebuy.TryGetValue(s.Session, out var auto) && auto.allow && s.Stack * 100 < Config.MoneyStructureMaxBuyin * auto.low)
+                    s.TopUp = Math.Max(s.TopUp, Config.MoneyStructureMaxBuyin * auto.high / 100 - s.Stack);
+                TopUp(s, s.TopUp);
+                s.TopUp = 0;
+            }
             foreach (Seat s in players) s.InHand = false;
             _toAct = -1;
             SendAll(MessageType.IGM_GAME_STATUS, w => w.WriteStatus(Status()));
             History("</hand>");
-            foreach (Seat s in _seats.Where(s => s != null && !s.Bot && s.StandUp).ToList())
+            foreach (Seat s in _seats.Where(s => s != null && !s.Bot && (s.StandUp || s.LeaveNextHand)).ToList())
                 RemoveSeat(s);
             SendGame();
             var busted = players.Where(s => s.Stack == 0 && _seats.Contains(s) && (Tournament != null || !s.Bot)).OrderBy(s => s.Committed).ToList();
@@ -639,11 +779,32 @@ namespace PokerServer
             }
         }
 
-        private string HandText(Seat s)
+        // The best five cards, as the client reads a handrank (CardsElement, WinElement).
+        private string HandText(Seat s) => string.Concat(Best(s.Cards.Concat(_board)).HandRankCards.Select(c => c.ToString()));
+
+        private void Meters()
         {
-            var set = new CardSet();
-            set.AddRange(Best(s.Cards.Concat(_board)).HandRankCards);
-            return CardUtilities.GetHandRankCardMessage(set);
+            foreach (Seat s in _seats.Where(s => s != null && s.Session != null && s.InHand && _meters.Contains(s.Session)))
+                Meter(s);
+        }
+
+        // IGM_HAND_STRENGTH_METER_UPDATE: the hands of one opponent, of all the cards not seen, that the
+        // player's cards and the board beat or tie; the client shows Values[2], the percentage.
+        private void Meter(Seat seat)
+        {
+            var known = seat.Cards.Concat(_board).ToList();
+            HandRank own = Best(known);
+            var rest = Enumerable.Range(0, 52).Except(known).ToList();
+            int wins = 0, ties = 0, total = 0;
+            for (int a = 0; a < rest.Count; a++)
+                for (int b = a + 1; b < rest.Count; b++, total++)
+                {
+                    int compared = own.CompareTo(Best(_board.Append(rest[a]).Append(rest[b])));
+                    if (compared > 0) wins++;
+                    else if (compared == 0) ties++;
+                }
+            int percent = (wins * 2 + ties) * 50 / total;
+            seat.Session.Peer.Send(MessageType.IGM_HAND_STRENGTH_METER_UPDATE, w => { w.Write(3); w.Write(wins); w.Write(ties); w.Write(percent); });
         }
     }
 }

@@ -430,7 +430,7 @@ namespace PokerServer
                 stakes = Stakes.LastOrDefault(s => s.lb * 40 <= a.Money);
             if (stakes.id == 0 || a.Money < stakes.lb * 20)
             {
-                session.Peer.Send(MessageType.IGM_MESSAGE_DIALOG, w => { w.Write(0); w.WriteUTFString("Not enough chips for this table"); w.Write(-1); });
+                session.Peer.Send(MessageType.IGM_MESSAGE_DIALOG, w => { w.Write(2); w.WriteUTFString("Not enough chips for this table"); w.Write(0); });
                 return;
             }
             CashTable table = Server.Tables.Create(stakes.sb, stakes.lb);

@@ -16,6 +16,7 @@ namespace PokerServer
         public int TournamentPort = Read("SERVER_TOURNAMENT_PORT", 7200);
         public bool Maintenance = Read("SERVER_MAINTENANCE", 0) == 1;
         public int BotDelayMs = Read("SERVER_BOT_DELAY_MS", 700);
+        public int HandEndMs = Read("SERVER_HAND_END_MS", 2000);
         public int SitAndGoSize = Read("SERVER_SNG_PLAYERS", 3);
         public int SitAndGoStartMs = Read("SERVER_SNG_START_MS", 5000);
 

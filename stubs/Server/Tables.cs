@@ -79,11 +79,13 @@ namespace PokerServer
                     break;
                 case MessageType.IGM_BUTTON_CLICKED:
                     body.ReadInt32();
-                    table.Button(session, (TablePlayerActionType)body.ReadInt32());
+                    table.Button(session, (TablePlayerActionType)body.ReadInt32(), body.ReadInt32());
                     break;
                 case MessageType.IGM_CHAT_CS:
-                    body.ReadInt32();
-                    table.Chat(session, body.ReadUTFString());
+                    table.Chat(session, body.ReadInt32(), body.ReadUTFString());
+                    break;
+                case MessageType.IGM_AUTOREBUY_CONFIG:
+                    table.AutoRebuy(session, body.ReadBoolean(), body.ReadInt32(), body.ReadInt32());
                     break;
             }
         }

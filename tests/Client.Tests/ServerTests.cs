@@ -139,7 +139,7 @@ public class ServerTests : IDisposable
         table.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_BUYIN, new TicketBuyin { MoneyRequested = buyIn }));
 
         long botChips = 3 * 100 * reservation.TableConfig.MoneyStructureLb;
-        long[] stacks = null;
+        long[] stacks = null, bets = null;
         while (true)
         {
             var (type, body) = table.Read();
@@ -147,6 +147,7 @@ public class ServerTests : IDisposable
             {
                 var board = new PokerBoardData();
                 board.Deserialize(body);
+                bets = board.BetsHand;
                 if (board.AnswerCategory != PokerAnswerCategory.GAME) continue;
                 Assert.Single(board.PlayerCards, c => c.Cards.Count == 2 && c.Cards.All(id => id >= 0 && id < 52));
                 var query = new PokerQuery { Step = board.Step, AnswerCategory = board.AnswerCategory, QueryType = board.ActionsPossible[2] ? PokerQueryType.CHECK : PokerQueryType.CALL };
@@ -166,7 +167,7 @@ public class ServerTests : IDisposable
             }
         }
 
-        Assert.Equal(botChips + buyIn, stacks.Sum());
+        Assert.Equal(botChips + buyIn, stacks.Zip(bets, (money, bet) => money - bet).Sum());
         Assert.Equal(State.StartMoney - buyIn, _server.State.Find(login).Money);
         Assert.Equal(1, _server.State.Find(login).HandsPlayed);
     }
