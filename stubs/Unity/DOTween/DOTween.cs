@@ -190,7 +190,7 @@ namespace DG.Tweening
                 {
                     if (at <= position && at > _lastPosition) { try { callback(); } catch (Exception e) { Debug.LogException(e); } }
                 }
-                else if (position >= at && tween.Active)
+                else if (tween != null && position >= at && tween.Active)
                 {
                     tween.Goto(Math.Max(0f, position - at - tween.Delay));
                 }

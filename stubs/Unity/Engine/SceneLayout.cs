@@ -4,7 +4,7 @@
 // Unity's serializer leaves them, strings are "" and arrays and lists empty, and the layout table (Resources "Layout": JSON) names what a scene holds and
 // what a field holds where the code reaches it through a base type or a prefab:
 //   { "scenes": { "GameMobile": [ SPEC, ... ] }, "fields": { "Class._field": SPEC, ... },
-//     "companions": { "TypeName": ["TypeName", ...] },  (components a prefab always puts beside that one)
+//     "companions": { "TypeName": ["TypeName", ...] },  (components a prefab always puts beside that one, or one of its base classes)
 //     "resources": { "Path": SPEC } }  (prefabs and assets Resources.Load finds, that are not files)
 //   A field SPEC's "count" gives an array or list that many blank elements.
 //   A "fields" key may hold '*' wildcards ("*.*Prefab"); a SPEC without name or components takes
@@ -53,8 +53,9 @@ namespace UnityEngine
             {
                 var type = FindType((string)typeName);
                 if (go.GetComponent(type) == null) go.AddComponent(type);
-                foreach (var companion in Table["companions"]?[type.Name] ?? new JArray())
-                    if (go.GetComponent(FindType((string)companion)) == null) go.AddComponent(FindType((string)companion));
+                for (var t = type; t != null; t = t.BaseType)
+                    foreach (var companion in Table["companions"]?[t.Name.Split('`')[0]] ?? new JArray())
+                        if (go.GetComponent(FindType((string)companion)) == null) go.AddComponent(FindType((string)companion));
             }
             foreach (var child in spec["children"] ?? new JArray()) Build((JObject)child, go.transform, false, depth);
             foreach (var comp in go.Components.OfType<MonoBehaviour>().ToList()) Fill(comp, depth, spec["fields"] as JObject);

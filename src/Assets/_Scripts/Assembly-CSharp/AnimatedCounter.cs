@@ -36,6 +36,8 @@ public class AnimatedCounter : MonoBehaviour
             _startValue = _currentValue;
             _targetValue = value;
             _elapsed = 0f;
+            if (value == _currentValue)
+                UpdateText();
         }
     }
 

@@ -695,7 +695,7 @@ public class GameTableLogic
 	{
 		foreach (PlayerSlotLogic playerSlotLogic in this._playerSlotLogics)
 		{
-			if (!playerSlotLogic.IsSlotOccupied())
+			if (playerSlotLogic.SlotID < (int)this.SlotCount && !playerSlotLogic.IsSlotOccupied())
 			{
 				return false;
 			}
