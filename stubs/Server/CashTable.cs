@@ -533,6 +533,7 @@ namespace PokerServer
                 History($"<hand id=\"{_handId}\" tablename=\"{SecurityElement.Escape(Config.TableName)}\" seats=\"{Seats}\" game=\"3000\" betting=\"NL\" stakes=\"{Sb}/{Lb}\" button=\"{_button + 1}\" flags=\"{(Tournament != null ? "t" : "")}\" gamestart=\"{DateTime.UtcNow:yyyy-MM-ddTHH:mm:ss}\">");
                 foreach (Seat s in players)
                     History($"<setup seat=\"{IndexOf(s) + 1}\" nick=\"{SecurityElement.Escape(s.Nick)}\" amount=\"{s.Stack}\"/>");
+                History("<round name=\"PREFLOP\"/>");
                 int sb = players.Count == 2 ? _button : Next(_button, s => s.InHand);
                 int bb = Next(sb, s => s.InHand);
                 Post(sb, Sb, "POST_SB");
@@ -543,7 +544,6 @@ namespace PokerServer
                 foreach (Seat s in players.Where(s => s.Session != null))
                     History($"<cards action=\"DEAL\" seat=\"{IndexOf(s) + 1}\" faceup=\"{CardText(s.Cards)}\"/>", s.Session);
                 deck.RemoveRange(0, d);
-                History("<round name=\"PREFLOP\"/>");
                 Meters();
                 _toAct = Next(bb, s => s.CanAct);
             }
