@@ -618,6 +618,7 @@ namespace PokerServer
                     a.BiggestPot = Math.Max(a.BiggestPot, won[s]);
                     if (showdown) a.BestHand = HandText(s);
                 }
+                _server.Lobby.SendStatus(a);
                 if (Tournament != null) continue;
                 if (net > 0) a.MoneyWon += net; else a.MoneyLost -= net;
             }

@@ -24,7 +24,7 @@ namespace PokerServer
         {
             ("chips_small", "normal", 20000, 0), ("chips_medium", "normal", 60000, 10),
             ("chips_large", "normal", 150000, 20), ("gold_small", "gold", 50, 0),
-            ("first_time_offer", "first_time_offer", 100000, 100)
+            ("first_time_offer", "first_time_offer", 60000, 100)
         };
 
         private readonly GameServer _server;
@@ -233,7 +233,7 @@ namespace PokerServer
                 $"<item id=\"{i.id}\" in_app_type=\"{i.type}\" amount=\"{i.amount}\" bonus_percent=\"{i.bonus}\" timestamp_start_next=\"{now + 86400}\" timestamp_end_current=\"{now + 3600}\"/>")) + "</items>";
         }
 
-        // A receipt pays once: its signed data must name a shop item and not have been seen before.
+        // A receipt pays once (the pack and its VIP points): its signed data must name a shop item and not have been seen before.
         private string Receipt(NameValueCollection query, NameValueCollection form)
         {
             string Answer(string order, string status, string text) =>
@@ -249,6 +249,14 @@ namespace PokerServer
                 if (!_orders.Add(signed))
                     return Answer("", "failed", "Receipt used already");
             State.Move(account, item.amount * (100 + item.bonus) / 100);
+            lock (account)
+            {
+                account.VipPoints += Lobby.VipPointsOf(item.type == "gold" ? "gift_points" : "gc", item.amount);
+                if (item.type == "first_time_offer")
+                    account.OfferBought = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            }
+            _server.Lobby.SendStatus(account);
+            _server.Lobby.SendGameLogicTo(account, "confirm_payment", new { item = item.id });
             return Answer("O" + _orders.Count, "ok", item.amount + " chips");
         }
 

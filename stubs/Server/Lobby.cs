@@ -188,11 +188,17 @@ namespace PokerServer
                 session.Peer.Send(type, body);
         }
 
+        public void SendGameLogicTo(Account account, string command, object payload)
+        {
+            if (_online.TryGetValue(account.Id, out Session session))
+                SendGameLogic(session.Peer, command, payload);
+        }
+
         public void Start() => Start(Server.Settings.LobbyPort);
 
         public static string MissionDescription(string id) => id switch
         {
-            "play_hands" => "Play 10 hands",
+            "play_hands" => "Play 3 hands",
             "win_hands" => "Win 3 hands",
             _ => "Win a hand at showdown"
         };
@@ -259,11 +265,20 @@ namespace PokerServer
                     SendGameLogic(session.Peer, "jackpot_arena_bonus", new[] { new { arena = "bronze", bonus_ready_timestamp = now + 3600 } });
                     break;
                 case 52: // PROG_BONUS_INFO
+                case 53: // PROG_BONUS_CLAIM: the day's prize of the week (the seventh day's up to its value), then the next day a day later
+                    long[] week = Enumerable.Range(1, 7).Select(d => d * 1000L).ToArray();
+                    lock (a)
+                        if ((int)command == 53 && now >= a.BonusReadyAt)
+                        {
+                            State.Move(a, a.BonusDays == 6 ? 1 + State.Next((int)week[6]) : week[a.BonusDays]);
+                            a.BonusDays = (a.BonusDays + 1) % week.Length;
+                            a.BonusReadyAt = now + 86400;
+                        }
                     SendGameLogic(session.Peer, "progressive_bonus", new
                     {
                         points = a.HandsPlayed, points_to_stay = 10, points_to_advance = 50, current_level = a.HandsPlayed / 50, previous_level = 0,
-                        days_claimed = 0, bonus_ready = true, bonus_ready_timestamp = now,
-                        week_prizes = Enumerable.Range(1, 7).Select(d => new { type = d == 7 ? "random" : "gc", value = d * 1000 })
+                        days_claimed = a.BonusDays, bonus_ready = now >= a.BonusReadyAt, bonus_ready_timestamp = Math.Max(now, a.BonusReadyAt),
+                        week_prizes = week.Select((value, d) => new { type = d == 6 ? "random" : "gc", value })
                     });
                     break;
                 case 3: // QUICK_START
@@ -320,15 +335,59 @@ namespace PokerServer
                     break;
                 case "get_subscribe_offer":
                 case "claim_subscribe_offer_installment":
-                    SendGameLogic(peer, "subscribe_offer", new { installment_amount = 5000L, installment_count = 7, installment_frequency = 86400L, status = "not_bought" });
+                    SubscribeOffer(peer, a, command == "claim_subscribe_offer_installment");
                     break;
                 case "crm_promotion_request":
-                    SendGameLogic(peer, "crm_promotion_info", "{\"promotions\":[]}");
+                    SendGameLogic(peer, "crm_promotion_info", new JObject { ["promotions"] = new JArray(Promotions().Where(p => !a.CrmClaimed.Contains((int)p["id"])
+                        && !((string)p["type"] == "first_time_offer" && a.OfferBought > 0))) });
                     break;
                 case "crm_promotion_claim":
-                    SendGameLogic(peer, "crm_promotion_claim", new { promotion_id = (int?)request["promotion_id"] ?? 0, status = "not_found" });
+                    int promotionId = (int?)request["promotion_id"] ?? 0;
+                    JToken promotion = Promotions().FirstOrDefault(p => (int)p["id"] == promotionId);
+                    string claim = promotion == null ? "not_found" : "claimed";
+                    lock (a)
+                        if (promotion != null && a.CrmClaimed.Add(promotionId))
+                        {
+                            State.Move(a, promotion["prizes"]?.Where(p => (string)p["type"] == "gc").Sum(p => (long)p["value"]) ?? 0);
+                            claim = "ok";
+                        }
+                    SendGameLogic(peer, "crm_promotion_claim", new { promotion_id = promotionId, status = claim });
                     break;
             }
+        }
+
+        // The operator's promotions (SERVER_CRM_FILE, read at each request), as CrmService reads them, each with the
+        // prizes a claim pays; those ended are left out.
+        private IEnumerable<JToken> Promotions()
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return JObject.Parse(File.ReadAllText(Server.Settings.CrmFile))["promotions"]
+                .Where(p => ((long?)p["end_timestamp"] ?? 0) == 0 || (long)p["end_timestamp"] > now);
+        }
+
+        // The first-time offer: ready until bought; then one installment a period, each claimed once.
+        private void SubscribeOffer(Peer peer, Account a, bool claim)
+        {
+            const long amount = 5000, period = 86400;
+            const int count = 7;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            object offer;
+            lock (a)
+            {
+                int current = a.OfferBought == 0 ? -1 : (int)Math.Min((now - a.OfferBought) / period, count - 1);
+                if (claim && current >= 0 && a.InstallmentsClaimed.Add(current))
+                    State.Move(a, amount);
+                offer = new
+                {
+                    installment_amount = amount, installment_count = count, installment_frequency = period,
+                    status = a.OfferBought == 0 ? "ready" : a.InstallmentsClaimed.Count == count ? "finished" : "active",
+                    claimed = a.OfferBought > 0, current_installment = current,
+                    installment_claimed = Enumerable.Range(0, count).Select(a.InstallmentsClaimed.Contains),
+                    next_installment_timestamp = a.OfferBought == 0 ? 0 : a.OfferBought + (current + 1) * period,
+                    prizes = new[] { new { type = "gift_points", value = 50L } }
+                };
+            }
+            SendGameLogic(peer, "subscribe_offer", offer);
         }
 
         private static int StakeIndex(long lb) => Array.FindIndex(Stakes, s => s.lb == lb);
@@ -381,45 +440,97 @@ namespace PokerServer
             {
                 string currency = (string)request["currency"] ?? "USD";
                 var values = request["values"]?.Select(v => (long)v).ToArray() ?? new[] { 199L, 499L };
-                SendGameLogic(peer, "vip_bundles", values.Select(v => new { currency, value = v, vip_points = (int)(v / 10), prizes = new[] { new { type = "gc", value = v * 100 } } }));
+                SendGameLogic(peer, "vip_bundles", values.Select(v => new { currency, value = v, vip_points = VipPointsOf(currency, v), prizes = Array.Empty<object>() }));
                 return;
             }
-            int[] required = { 0, 100, 500, 2000 };
             if ((string)request["action"] == "config")
             {
-                SendGameLogic(peer, "vip_program_config", required.Select((r, level) => new
+                SendGameLogic(peer, "vip_program_config", VipRequired.Select((r, level) => new
                 {
                     grind_case_factor = 1f + level * 0.1f, happy_hours_percent = 100 + 10 * level, happy_hours_percent_mobile = 100 + 10 * level, mission_prize_factor = 1f + level * 0.1f,
-                    points_required = (long)r, prizes = new[] { new { type = "gc", value = 1000 * level } },
+                    points_required = (long)r, prizes = new[] { new { type = "gc", value = VipPrize(level) } },
                     jackpot_arena = level == 0 ? Array.Empty<object>() : new object[] { new { arena = level < 3 ? "bronze" : "silver", reset_frequency = 7 } },
                     progressive_bonus_factor = 1f + level * 0.1f
                 }));
                 return;
             }
-            int points = a.HandsPlayed;
-            int current = required.Count(r => points >= r) - 1;
+            if ((string)request["action"] == "claim")
+                lock (a)
+                {
+                    int reached = VipLevel(a);
+                    long prize = Enumerable.Range(a.VipLevelPaid + 1, Math.Max(0, reached - a.VipLevelPaid)).Sum(VipPrize);
+                    a.VipLevelPaid = Math.Max(a.VipLevelPaid, reached);
+                    State.Move(a, prize);
+                }
+            SendVip(peer, a);
+        }
+
+        // A point a hand, and the VIP points of missions and packs; the prizes of the levels reached stay until claimed.
+        private static readonly int[] VipRequired = { 0, 3, 30, 300 };
+
+        private static long VipPrize(int level) => 1000L * level;
+
+        private static int VipLevel(Account a) => VipRequired.Count(r => a.HandsPlayed + a.VipPoints >= r) - 1;
+
+        private void SendVip(Peer peer, Account a)
+        {
+            int points = a.HandsPlayed + a.VipPoints, current = VipLevel(a);
             SendGameLogic(peer, "vip_program", new
             {
-                current_level = current, points, points_required = current + 1 < required.Length ? required[current + 1] : required[current],
-                points_total = points, prizes = Array.Empty<object>()
+                current_level = current, points, points_required = VipRequired[Math.Min(current + 1, VipRequired.Length - 1)], points_total = points,
+                prizes = Enumerable.Range(a.VipLevelPaid + 1, Math.Max(0, current - a.VipLevelPaid)).Select(level => new { type = "gc", value = VipPrize(level) })
             });
         }
 
-        private void Missions(Peer peer, Account a, string request, int slot)
+        // A claim pays the mission's prize and VIP points; a claimed or aborted mission's slot waits an hour for
+        // the next mission, and an abort blocks the next one for as long.
+        private void Missions(Peer peer, Account a, string request = "info", int slot = -1)
         {
-            int[] targets = { 10, 3, 1 };
-            int[] counters = { a.HandsPlayed, a.HandsWon, a.HandsWon };
-            long deadline = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400;
-            var missions = MissionIds.Select((id, i) => new
+            int[] targets = { 3, 3, 1 };
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            object status;
+            lock (a)
             {
-                id, slot = i, type = id, group = "daily", counter = Math.Min(counters[i], targets[i]), target = targets[i], deadline_timestamp = deadline,
-                prize_type = "gc", prize_value = 1000 * (i + 1), vip_points = 5
-            }).ToList();
-            var claimed = missions.FirstOrDefault(m => request == "claim" && m.slot == slot && m.counter >= m.target);
-            if (claimed != null && a.MissionsClaimed.Add(claimed.id))
-                State.Move(a, claimed.prize_value);
-            missions.RemoveAll(m => a.MissionsClaimed.Contains(m.id));
-            SendGameLogic(peer, "missions_status", new { abort_block_timestamp = 0L, missions });
+                for (int i = 0; i < MissionIds.Length; i++)
+                    if (!a.Missions.TryGetValue(i, out MissionSlot m) || now >= m.Deadline)
+                        a.Missions[i] = new MissionSlot { Played = a.HandsPlayed, Won = a.HandsWon, Deadline = now + 86400 };
+                int Counter(int i) => Math.Min(i == 0 ? a.HandsPlayed - a.Missions[i].Played : a.HandsWon - a.Missions[i].Won, targets[i]);
+                if (a.Missions.TryGetValue(slot, out MissionSlot asked) && !asked.Waiting
+                    && (request == "claim" && Counter(slot) >= targets[slot] || request == "abort" && now > a.MissionAbortBlock))
+                {
+                    if (request == "claim")
+                    {
+                        a.VipPoints += 5;
+                        State.Move(a, 1000 * (slot + 1));
+                        SendVip(peer, a);
+                    }
+                    else
+                        a.MissionAbortBlock = now + 3600;
+                    asked.Waiting = true;
+                    asked.Deadline = now + 3600;
+                }
+                status = new
+                {
+                    abort_block_timestamp = a.MissionAbortBlock,
+                    missions = MissionIds.Select((id, i) => a.Missions[i].Waiting
+                        ? new { id, slot = i, type = id, group = "waiting", counter = 0, target = targets[i], deadline_timestamp = a.Missions[i].Deadline, prize_type = "gc", prize_value = 0, vip_points = 0 }
+                        : new { id, slot = i, type = id, group = "daily", counter = Counter(i), target = targets[i], deadline_timestamp = a.Missions[i].Deadline, prize_type = "gc", prize_value = 1000 * (i + 1), vip_points = 5 })
+                };
+            }
+            SendGameLogic(peer, "missions_status", status);
+        }
+
+        // A pack's VIP points: one a thousand chips, one a ten gold.
+        public static int VipPointsOf(string currency, long value) => (int)(currency == "gc" ? value / 1000 : value / 10);
+
+        // After a hand or a purchase: the missions' counters and the VIP points moved.
+        public void SendStatus(Account account)
+        {
+            if (_online.TryGetValue(account.Id, out Session session))
+            {
+                Missions(session.Peer, account);
+                SendVip(session.Peer, account);
+            }
         }
 
         private void QuickStart(Session session, int stakeId, int gameType, long buyIn)

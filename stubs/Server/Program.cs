@@ -18,6 +18,7 @@ namespace PokerServer
         public int BotDelayMs = Read("SERVER_BOT_DELAY_MS", 700);
         public int SitAndGoSize = Read("SERVER_SNG_PLAYERS", 3);
         public int SitAndGoStartMs = Read("SERVER_SNG_START_MS", 5000);
+        public string CrmFile = Environment.GetEnvironmentVariable("SERVER_CRM_FILE") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "crm.json");
 
         private static int Read(string name, int value)
         {

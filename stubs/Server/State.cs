@@ -21,8 +21,26 @@ namespace PokerServer
         public long BiggestPot;
         public string BestHand = string.Empty;
         public string ClientSettings = "{}";
-        public readonly HashSet<string> MissionsClaimed = new HashSet<string>();
+        public readonly Dictionary<int, MissionSlot> Missions = new Dictionary<int, MissionSlot>();
+        public long MissionAbortBlock;
         public readonly HashSet<int> Tournaments = new HashSet<int>();
+        public int VipPoints; // besides a point a hand: the VIP points of missions and packs
+        public int VipLevelPaid;
+        public int BonusDays;
+        public long BonusReadyAt;
+        public readonly HashSet<int> CrmClaimed = new HashSet<int>();
+        public long OfferBought; // when the first-time offer was bought
+        public readonly HashSet<int> InstallmentsClaimed = new HashSet<int>();
+    }
+
+    // A mission slot: its mission counts the hands played and won since its start, until its deadline;
+    // claimed or aborted, the slot waits until the deadline for the next mission.
+    public class MissionSlot
+    {
+        public int Played;
+        public int Won;
+        public long Deadline;
+        public bool Waiting;
     }
 
     // Everything the server knows, in memory: accounts, their money and play results.
