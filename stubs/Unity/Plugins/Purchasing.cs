@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a billing stand-in. It knows the products the
-// client adds and answers every purchase unpaid (PaymentDeclined). Only a test's own call to
-// UnityPurchasing.PayNextPurchaseForTest makes one purchase pay, with a receipt of the "fake" store.
+// client adds, priced in the order added on a ladder of store prices, and answers every purchase unpaid
+// (PaymentDeclined). Only a test's own call to UnityPurchasing.PayNextPurchaseForTest makes one purchase
+// pay, with a Google Play receipt: its Payload holds the signed data (order, product, payload) and a signature.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,12 +138,18 @@ namespace UnityEngine.Purchasing
     {
         private readonly IStoreListener _listener;
         private readonly HashSet<Product> _pending = new HashSet<Product>();
+        private static readonly decimal[] Prices = { 0.99m, 1.99m, 4.99m, 9.99m, 19.99m, 49.99m, 99.99m };
         private int _transactions;
 
         public StandInStore(IStoreListener listener, List<Product> products)
         {
             _listener = listener;
-            products.ForEach(p => p.metadata.localizedTitle = p.definition.id);
+            for (int i = 0; i < products.Count; i++)
+            {
+                products[i].metadata.localizedTitle = products[i].definition.id;
+                products[i].metadata.localizedPrice = Prices[Math.Min(i, Prices.Length - 1)];
+                products[i].metadata.localizedPriceString = "$" + products[i].metadata.localizedPrice.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+            }
             this.products = new ProductCollection(products);
         }
 
@@ -159,7 +166,9 @@ namespace UnityEngine.Purchasing
                 else
                 {
                     _pending.Add(product);
-                    product.receipt = JsonConvert.SerializeObject(new { Store = "fake", TransactionID = "T" + ++_transactions, Payload = payload ?? "" });
+                    string order = "GPA.STANDIN-" + ++_transactions;
+                    string signedData = JsonConvert.SerializeObject(new { orderId = order, packageName = Application.identifier, productId, purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), purchaseState = 0, developerPayload = payload ?? "" });
+                    product.receipt = JsonConvert.SerializeObject(new { Store = "GooglePlay", TransactionID = order, Payload = JsonConvert.SerializeObject(new { json = signedData, signature = "stand-in" }) });
                     if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete) _pending.Remove(product);
                 }
             });
