@@ -14,6 +14,8 @@ public static class GameLogicJackpotArenaInfoCommand
 
     private static void UpdateJackpotArenaInfo(List<JackpotArenaInfo> jackpotArenaInfo)
     {
+        Singleton<DashboardModelsContainer>.Instance.JackpotArenaModel.JackpotArenaTypes.Clear();
+        Singleton<DashboardModelsContainer>.Instance.JackpotArenaModel.JackpotArenaTypeConfig.Clear();
         foreach (JackpotArenaInfo arenaInfo in jackpotArenaInfo)
         {
             List<JackpotArenaConfig> configs = new List<JackpotArenaConfig>();

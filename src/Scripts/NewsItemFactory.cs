@@ -1,19 +1,18 @@
 using UnityEngine;
 public class NewsItemFactory : Singleton<NewsItemFactory>
 {
-	[SerializeField] private NewsView _newsView;
 	[SerializeField] private CrmView _crmView;
 	[SerializeField] private FirstTimeOfferView _firstTimeOfferView;
 	[HideInInspector] public ObservableField<int> NewsCount = new ObservableField<int>(0);
 	public void AddView (INewsItemView itemView) 
 	{
-		_newsView.AddItem (itemView);
+		NewsView.AddItem (itemView);
 		NewsCount.Value++;
 		ShowNewsView ();
 	}
 	public void RemoveView (INewsItemView itemView)
 	{
-		_newsView.RemoveItem (itemView);
+		NewsView.RemoveItem (itemView);
 		NewsCount.Value--;
 		if (NewsCount.Value <= 0)
 		{
@@ -33,6 +32,11 @@ public class NewsItemFactory : Singleton<NewsItemFactory>
 		FirstTimeOfferView view = Instantiate(_firstTimeOfferView);
 		view.Model = model;
 		return view;
+	}
+
+	private NewsView NewsView
+	{
+		get { return ViewsManager.Instance.Configurator.NewsView.GetComponent<NewsView> (); }
 	}
 
 	private void ShowNewsView ()

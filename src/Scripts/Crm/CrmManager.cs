@@ -32,10 +32,6 @@ public class CrmManager : Singleton<CrmManager>
                 Utilities.OpenLinkInNewWindow(buttonData.Url);
                 break;
         }
-        if (source == WINDOW)
-        {
-            Singleton<WindowsManager>.Instance.CloseWindow();
-        }
     }
 
     private void ShowPromotions(List<CrmService.Promotion> promotions)
