@@ -146,17 +146,15 @@ public class ShopView : View<ShopModel, EmptyController<ShopModel>>
 
     private void CreateFirstTimeSubOfferView()
     {
-        RemoveFirstTimeOfferView();
-
-        _firstTimeOfferParent.gameObject.SetActive(true);
-
         if (_firstTimeSubOfferTile == null)
         {
+            RemoveFirstTimeOfferView();
             _firstTimeSubOfferTile = Instantiate(_firstTimeSubOfferView.gameObject).GetComponent<FirstTimeSubOfferShopTile>();
             _firstTimeSubOfferTile.transform.SetParent(_firstTimeOfferParent);
             _firstTimeSubOfferTile.transform.localScale = Vector3.one;
         }
 
+        _firstTimeOfferParent.gameObject.SetActive(true);
         _firstTimeSubOfferTile.UpdateData();
     }
 
