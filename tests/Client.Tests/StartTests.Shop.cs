@@ -1,0 +1,99 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using PokerServer;
+using Xunit;
+
+// Missions, VIP, shop, CRM promotions, the progressive bonus and news, from the start.
+public partial class StartTests
+{
+    private const string Guest = "wait 3\nclick guestButton\nwait 6\n";
+    private const string Account = "wait 2\nclick garvotiaLoginButton\nwait 1\nclick Register(Clone)/login\nwait 1\ntype Login(Clone)/login Tester\ntype Login(Clone)/pass secret\nclick loginButton\nwait 6\n";
+    private const string SitDown = "click quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 3\n";
+    private const string FoldAHand = "click actionsPanel/foldButton\nclick checkFoldWindowView(Clone)/foldButton\nwait 1.5\n";
+
+    // The server of the test knows the account "Tester" (password "secret"); each run starts the client against it.
+    private static string[] WithAccount(params string[] runs)
+    {
+        var settings = new Settings { HttpPort = ClosedPort(), LobbyPort = ClosedPort(), TablePort = ClosedPort(), TournamentPort = ClosedPort(), BotDelayMs = 0 };
+        using var server = new GameServer(settings);
+        server.State.Create("Tester", "secret", false);
+        server.Start();
+        return runs.Select(r => Start("http://127.0.0.1:" + settings.HttpPort, r)).ToArray();
+    }
+
+    private static long Chips(string show) => long.Parse(Regex.Match(show, "gamechipsAnimatedCounter  \"([\\d,]+)\"").Groups[1].Value.Replace(",", ""));
+
+    [Fact]
+    public void AMissionProgressedByHandsIsClaimedAndItsSlotWaits()
+    {
+        string[] runs = WithAccount(Account + SitDown + FoldAHand + FoldAHand + FoldAHand + FoldAHand + "quit\n",
+            Account + "click missionsButton\nwait 1\nshow\nclick missionCardViewPrefab(Clone)/claimButton\nwait 2\nshow\nquit\n");
+        var shows = runs[1].Split("> show").Skip(1).ToArray();
+
+        Assert.Matches("description  \"Play 3 hands\"\\s+prizeItem\\s+value  \"1,000\"\\s+progressBar\\s+percent  \"3/3\"\\s+claimButton  \\[button\\]", shows[0]);
+        Assert.Equal(Chips(shows[0]) + 1000, Chips(shows[1]));
+        Assert.DoesNotContain("claimButton", shows[1]);
+        Assert.Contains("nextMissionTimer  \"Next mission in 59m", shows[1]);
+    }
+
+    [Fact]
+    public void AVipLevelReachedByHandsIsClaimedOnce()
+    {
+        string screen = WithServer(Guest + SitDown + FoldAHand + FoldAHand + FoldAHand + FoldAHand
+            + "click heroSlotPrefab(Clone)/slotAvatarButton\nwait 1\nclick vipProgramButton\nwait 2\nshow\nclick claimLevelPrizes\nwait 2\nshow\nquit\n");
+        var shows = screen.Split("> show").Skip(1).ToArray();
+
+        Assert.Matches("Vip\\(Clone\\)\\s+vipLevel  \"2\"\\s+vipPoints  \"[^\"]+\"\\s+claimLevelPrizes  \\[button\\]\\s+levelBonus  \"1,000\"", shows[0]);
+        Assert.DoesNotContain("claimLevelPrizes", shows[1]);
+    }
+
+    [Fact]
+    public void APurchaseIsCreditedByTheServerOnlyWhenTheStorePaysIt()
+    {
+        UnityEngine.Purchasing.UnityPurchasing.PayNextPurchaseForTest();
+        string screen = WithServer(Guest + "click shopBigButton\nwait 2\nshow\nclick gamechipsTilePrefab(Clone)/button#1\nwait 3\nshow\n"
+            + "click gamechipsTilePrefab(Clone)/button#1\nwait 3\nshow\nquit\n");
+        var shows = screen.Split("> show").Skip(1).ToArray();
+
+        Assert.Matches("gamechipsTilePrefab\\(Clone\\)\\s+button  \\[button\\]\\s+price  \"\\$0.99\"\\s+newValue  \"20,000\"", shows[0]);
+        Assert.Equal(10000, Chips(shows[0]));
+        Assert.Equal(30000, Chips(shows[1]));
+        Assert.Equal(30000, Chips(shows[2]));
+    }
+
+    [Fact]
+    public void TheCrmWindowOpensTheShopAndTheNewsCardsClaimPaysOnce()
+    {
+        string screen = WithServer(Guest + "show\nclick groups2/buttonsPanel/buttonPrefab(Clone)/GradientButton(Clone)#1\nwait 2\nshow\n"
+            + "click downwardScrollSnap/backButton\nwait 1\nclick buttonPrefab(Clone)#1\nwait 2\nclick groups0/buttonsPanel/buttonPrefab(Clone)/GradientButton(Clone)\nwait 2\n"
+            + "click groups0/buttonsPanel/buttonPrefab(Clone)/GradientButton(Clone)\nwait 2\nshow\nquit\n");
+        var shows = screen.Split("> show").Skip(1).ToArray();
+
+        Assert.Matches("crmWindowView\\(Clone\\)\\s+closeButton  \\[button\\]\\s+header  \"Chips sale\"\\s+groups2\\s+shortDescription  \"More chips for your money\"", shows[0]);
+        Assert.DoesNotContain("crmWindowView", shows[1]);
+        Assert.Contains("Shop(Clone)", shows[1]);
+        Assert.Matches("crmView\\(Clone\\)\\s+groups0\\s+shortDescription  \"A welcome gift\"", shows[2]);
+        Assert.Equal(15000, Chips(shows[2]));
+    }
+
+    [Fact]
+    public void TheProgressiveBonusPaysTheDaysPrizeAndCountsDownToTheNext()
+    {
+        string screen = WithServer(Guest + "click shopBigButton\nwait 2\nshow\nclick progressiveBonusTilePrefab(Clone)/claimButton\nwait 2\nshow\nquit\n");
+        var shows = screen.Split("> show").Skip(1).ToArray();
+
+        Assert.Matches("progressiveBonusTilePrefab\\(Clone\\)\\s+claimButton  \\[button\\]\\s+dayText  \"Day 1\"\\s+prizeValue  \"1,000\"", shows[0]);
+        Assert.Equal(11000, Chips(shows[1]));
+        Assert.Matches("dayText  \"Day 2\"\\s+prizeValue  \"2,000\"\\s+countdownGroup\\s+countdown  \"Next bonus in 23h 59m\"", shows[1]);
+    }
+
+    [Fact]
+    public void TheNewsTabShowsTheCrmCardAndTheFirstTimeOffer()
+    {
+        string screen = WithServer(Guest + "click buttonPrefab(Clone)#1\nwait 2\nshow\nquit\n");
+
+        Assert.Matches("buttonPrefab\\(Clone\\)\\s+localizableText  \"News\"", screen);
+        Assert.Matches("News\\(Clone\\)\\s+content\\s+crmView\\(Clone\\)", screen);
+        Assert.Matches("firstTimeOfferView\\(Clone\\)\\s+gamechipsValue  \"120,000\"\\s+goldValue  \"50\"\\s+oldGamechipsView  \"60,000\"\\s+bonusGamechipsValue  \"35,000\"\\s+buyValue  \"\\$19.99\"", screen);
+    }
+}
