@@ -163,9 +163,11 @@ namespace PokerServer
         public static readonly string[] MissionIds = { "play_hands", "win_hands", "win_showdown" };
         public static readonly (int id, long sb, long lb)[] Stakes = { (1, 50, 100), (2, 100, 200), (3, 250, 500), (4, 500, 1000), (5, 1000, 2000) };
         private readonly ConcurrentDictionary<int, Session> _online = new ConcurrentDictionary<int, Session>();
+        private readonly JToken _promotions;
 
         public Lobby(GameServer server) : base(server)
         {
+            _promotions = JObject.Parse(File.ReadAllText(server.Settings.CrmFile))["promotions"];
             server.State.MoneyChanged += account =>
             {
                 if (_online.TryGetValue(account.Id, out Session session))
@@ -356,13 +358,12 @@ namespace PokerServer
             }
         }
 
-        // The operator's promotions (SERVER_CRM_FILE, read at each request), as CrmService reads them, each with the
+        // The operator's promotions (SERVER_CRM_FILE, read at the start), as CrmService reads them, each with the
         // prizes a claim pays; those ended are left out.
         private IEnumerable<JToken> Promotions()
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            return JObject.Parse(File.ReadAllText(Server.Settings.CrmFile))["promotions"]
-                .Where(p => ((long?)p["end_timestamp"] ?? 0) == 0 || (long)p["end_timestamp"] > now);
+            return _promotions.Where(p => ((long?)p["end_timestamp"] ?? 0) == 0 || (long)p["end_timestamp"] > now);
         }
 
         // The first-time offer: ready until bought; then one installment a period, each claimed once.
