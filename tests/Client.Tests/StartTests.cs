@@ -20,6 +20,8 @@ public partial class StartTests
         var output = new StringWriter();
         Program.Run(new StringReader(commands), output);
         UnityEngine.EngineLoop.UnloadScene();
+        UnityEngine.EngineLoop.Frame(); // the scene reload that the lobby's closing queued runs here, and ends too
+        UnityEngine.EngineLoop.UnloadScene();
         return output.ToString();
     }
 
