@@ -19,6 +19,7 @@ namespace PokerServer
         public int HandEndMs = Read("SERVER_HAND_END_MS", 2000);
         public int SitAndGoSize = Read("SERVER_SNG_PLAYERS", 3);
         public int SitAndGoStartMs = Read("SERVER_SNG_START_MS", 5000);
+        public string CrmFile = Environment.GetEnvironmentVariable("SERVER_CRM_FILE") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "crm.json");
 
         private static int Read(string name, int value)
         {
