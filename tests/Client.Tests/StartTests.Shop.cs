@@ -6,7 +6,6 @@ using Xunit;
 // Missions, VIP, shop, CRM promotions, the progressive bonus and news, from the start.
 public partial class StartTests
 {
-    private const string Guest = "wait 3\nclick guestButton\nwait 6\n";
     private const string Account = "wait 2\nclick garvotiaLoginButton\nwait 1\nclick Register(Clone)/login\nwait 1\ntype Login(Clone)/login Tester\ntype Login(Clone)/pass secret\nclick loginButton\nwait 6\n";
     private const string SitDown = "click quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 3\n";
     private const string FoldAHand = "click actionsPanel/foldButton\nclick checkFoldWindowView(Clone)/foldButton\nwait 1.5\n";
@@ -21,7 +20,7 @@ public partial class StartTests
         return runs.Select(r => Start("http://127.0.0.1:" + settings.HttpPort, r)).ToArray();
     }
 
-    private static long Chips(string show) => long.Parse(Regex.Match(show, "gamechipsAnimatedCounter  \"([\\d,]+)\"").Groups[1].Value.Replace(",", ""));
+    private static long Gamechips(string show) => long.Parse(Regex.Match(show, "gamechipsAnimatedCounter  \"([\\d,]+)\"").Groups[1].Value.Replace(",", ""));
 
     [Fact]
     public void AMissionProgressedByHandsIsClaimedAndItsSlotWaits()
@@ -31,7 +30,7 @@ public partial class StartTests
         var shows = runs[1].Split("> show").Skip(1).ToArray();
 
         Assert.Matches("description  \"Play 3 hands\"\\s+prizeItem\\s+value  \"1,000\"\\s+progressBar\\s+percent  \"3/3\"\\s+claimButton  \\[button\\]", shows[0]);
-        Assert.Equal(Chips(shows[0]) + 1000, Chips(shows[1]));
+        Assert.Equal(Gamechips(shows[0]) + 1000, Gamechips(shows[1]));
         Assert.DoesNotContain("claimButton", shows[1]);
         Assert.Contains("nextMissionTimer  \"Next mission in 59m", shows[1]);
     }
@@ -56,9 +55,9 @@ public partial class StartTests
         var shows = screen.Split("> show").Skip(1).ToArray();
 
         Assert.Matches("gamechipsTilePrefab\\(Clone\\)\\s+button  \\[button\\]\\s+price  \"\\$0.99\"\\s+newValue  \"20,000\"", shows[0]);
-        Assert.Equal(10000, Chips(shows[0]));
-        Assert.Equal(30000, Chips(shows[1]));
-        Assert.Equal(30000, Chips(shows[2]));
+        Assert.Equal(10000, Gamechips(shows[0]));
+        Assert.Equal(30000, Gamechips(shows[1]));
+        Assert.Equal(30000, Gamechips(shows[2]));
     }
 
     [Fact]
@@ -73,7 +72,7 @@ public partial class StartTests
         Assert.DoesNotContain("crmWindowView", shows[1]);
         Assert.Contains("Shop(Clone)", shows[1]);
         Assert.Matches("crmView\\(Clone\\)\\s+groups0\\s+shortDescription  \"A welcome gift\"", shows[2]);
-        Assert.Equal(15000, Chips(shows[2]));
+        Assert.Equal(15000, Gamechips(shows[2]));
     }
 
     [Fact]
@@ -83,7 +82,7 @@ public partial class StartTests
         var shows = screen.Split("> show").Skip(1).ToArray();
 
         Assert.Matches("progressiveBonusTilePrefab\\(Clone\\)\\s+claimButton  \\[button\\]\\s+dayText  \"Day 1\"\\s+prizeValue  \"1,000\"", shows[0]);
-        Assert.Equal(11000, Chips(shows[1]));
+        Assert.Equal(11000, Gamechips(shows[1]));
         Assert.Matches("dayText  \"Day 2\"\\s+prizeValue  \"2,000\"\\s+countdownGroup\\s+countdown  \"Next bonus in 23h 59m\"", shows[1]);
     }
 
