@@ -163,11 +163,10 @@ namespace PokerServer
         public static readonly string[] MissionIds = { "play_hands", "win_hands", "win_showdown" };
         public static readonly (int id, long sb, long lb)[] Stakes = { (1, 50, 100), (2, 100, 200), (3, 250, 500), (4, 500, 1000), (5, 1000, 2000) };
         private readonly ConcurrentDictionary<int, Session> _online = new ConcurrentDictionary<int, Session>();
-        private readonly JToken _promotions;
+        private JToken _promotions;
 
         public Lobby(GameServer server) : base(server)
         {
-            _promotions = JObject.Parse(File.ReadAllText(server.Settings.CrmFile))["promotions"];
             server.State.MoneyChanged += account =>
             {
                 if (_online.TryGetValue(account.Id, out Session session))
@@ -196,7 +195,11 @@ namespace PokerServer
                 SendGameLogic(session.Peer, command, payload);
         }
 
-        public void Start() => Start(Server.Settings.LobbyPort);
+        public void Start()
+        {
+            _promotions = JObject.Parse(File.ReadAllText(Server.Settings.CrmFile))["promotions"];
+            Start(Server.Settings.LobbyPort);
+        }
 
         public static string MissionDescription(string id) => id switch
         {

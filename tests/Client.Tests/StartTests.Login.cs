@@ -57,7 +57,7 @@ public partial class StartTests
     public void AGuestWhoConnectsAnAccountKeepsTheGuestsMoney(string connect)
     {
         // the sit-and-go's entry (1,000) leaves the guest 9,000; a new account would have 10,000
-        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick buttonPrefab(Clone)#2\nwait 1\nclick smallSitAndGoButton\nwait 1\nclick registerButton\nwait 2\n" +
+        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick buttonPrefab(Clone)#3\nwait 1\nclick smallSitAndGoButton\nwait 1\nclick registerButton\nwait 2\n" +
             "click specialButtonPrefab(Clone)/button\nwait 3\n" + connect + "show\nquit\n", server => server.Settings.SitAndGoStartMs = 600000);
 
         Assert.Contains("gamechipsAnimatedCounter  \"9,000\"", screen);

@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
 using PokerServer;
 using Xunit;
@@ -65,7 +68,17 @@ public partial class StartTests
     {
         string screen = WithServer(Guest + "show\nclick groups2/buttonsPanel/buttonPrefab(Clone)/GradientButton(Clone)#1\nwait 2\nshow\n"
             + "click downwardScrollSnap/backButton\nwait 1\nclick buttonPrefab(Clone)#1\nwait 2\nclick groups0/buttonsPanel/buttonPrefab(Clone)/GradientButton(Clone)\nwait 2\n"
-            + "click groups0/buttonsPanel/buttonPrefab(Clone)/GradientButton(Clone)\nwait 2\nshow\nquit\n");
+            + "click groups0/buttonsPanel/buttonPrefab(Clone)/GradientButton(Clone)\nwait 2\nshow\nquit\n", server =>
+            {
+                // the operator's file: the default's news card, and a window
+                server.Settings.CrmFile = Path.GetTempFileName();
+                var promotions = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "crm.json")));
+                ((JArray)promotions["promotions"]).Add(JObject.Parse(@"{""id"": 2, ""type"": ""window"", ""layout"": ""left_aligned"", ""header"": ""Chips sale"",
+                    ""short_description"": ""More chips for your money"", ""long_description"": ""Every pack in the shop gives a bonus this week."",
+                    ""background_url"": """", ""start_timestamp"": 0, ""end_timestamp"": 0, ""timer_visible"": false,
+                    ""buttons"": [{""label"": ""Shop"", ""color"": ""GOLD"", ""action"": ""shop""}, {""label"": ""IDS_CLOSE"", ""color"": ""GRAY"", ""action"": ""close""}]}"));
+                File.WriteAllText(server.Settings.CrmFile, promotions.ToString());
+            });
         var shows = screen.Split("> show").Skip(1).ToArray();
 
         Assert.Matches("crmWindowView\\(Clone\\)\\s+closeButton  \\[button\\]\\s+header  \"Chips sale\"\\s+groups2\\s+shortDescription  \"More chips for your money\"", shows[0]);

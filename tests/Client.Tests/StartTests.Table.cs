@@ -17,7 +17,7 @@ public partial class StartTests
     [Fact]
     public void TheDashboardShowsTheTopPanelsCountersAndSwitchesTabs()
     {
-        var shows = Shows(WithServer(Guest + "show\nclick buttonPrefab(Clone)#2\nwait 2\nshow\nquit\n"));
+        var shows = Shows(WithServer(Guest + "show\nclick buttonPrefab(Clone)#3\nwait 2\nshow\nquit\n"));
 
         Assert.Contains("topPanelCanvasScaler", shows[0]);
         Assert.Contains("gamechipsAnimatedCounter  \"10,000\"", shows[0]);
