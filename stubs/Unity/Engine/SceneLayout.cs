@@ -6,7 +6,8 @@
 //   { "scenes": { "GameMobile": [ SPEC, ... ] }, "fields": { "Class._field": SPEC, ... },
 //     "companions": { "TypeName": ["TypeName", ...] },  (components a prefab always puts beside that one)
 //     "resources": { "Path": SPEC } }  (prefabs and assets Resources.Load finds, that are not files)
-//   A field SPEC's "count" gives an array or list that many blank elements.
+//   A field SPEC's "count" gives an array or list that many blank elements ("inactive": each element
+//   inactive); its "value" is a serialized string, enum (by name) or number ("value": "IDS_KEY").
 //   A "fields" key may hold '*' wildcards ("*.*Prefab"); a SPEC without name or components takes
 //   the field's name and type.
 //   SPEC = { "name": "...", "components": ["TypeName", ...], "children": [ SPEC, ... ],
@@ -73,12 +74,17 @@ namespace UnityEngine
             {
                 var ft = f.FieldType;
                 var spec = SpecOf(type, f);
+                if (spec?["value"] != null)
+                {
+                    f.SetValue(owner, spec["value"].ToObject(ft));
+                    continue;
+                }
                 // a value the class sets itself stays, but for an empty array or list the table gives a count
                 var current = f.GetValue(owner);
                 if (current != null && !(spec?["count"] != null && current is ICollection { Count: 0 })) continue;
                 if (spec?["ref"] != null && owner is Component c) f.SetValue(owner, Referenced(c.transform, (string)spec["ref"]));
                 else if (ft == typeof(string)) f.SetValue(owner, "");
-                else if (ft.IsArray) f.SetValue(owner, Elements(ft.GetElementType(), f.Name, (int?)spec?["count"] ?? 0, owner as Component, depth));
+                else if (ft.IsArray) f.SetValue(owner, Elements(ft.GetElementType(), f.Name, (int?)spec?["count"] ?? 0, owner as Component, depth, (bool?)spec?["inactive"] == true));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     var list = (IList)Activator.CreateInstance(ft);
@@ -92,7 +98,7 @@ namespace UnityEngine
         }
 
         /// <summary>An array the layout gives "count" blank elements (sprites, or children carrying a component).</summary>
-        private static Array Elements(Type elementType, string fieldName, int count, Component owner, int depth)
+        private static Array Elements(Type elementType, string fieldName, int count, Component owner, int depth, bool inactive)
         {
             var array = Array.CreateInstance(elementType, count);
             for (int i = 0; i < count; i++)
@@ -100,7 +106,7 @@ namespace UnityEngine
                 Object element;
                 if ((typeof(Component).IsAssignableFrom(elementType) || elementType == typeof(GameObject)) && owner != null)
                 {
-                    var go = Build(new JObject { ["name"] = fieldName.TrimStart('_') + i, ["components"] = elementType == typeof(GameObject) ? new JArray() : new JArray(elementType.FullName) }, owner.transform, false, depth + 1);
+                    var go = Build(new JObject { ["name"] = fieldName.TrimStart('_') + i, ["inactive"] = inactive, ["components"] = elementType == typeof(GameObject) ? new JArray() : new JArray(elementType.FullName) }, owner.transform, false, depth + 1);
                     element = elementType == typeof(GameObject) ? go : go.GetComponent(elementType);
                 }
                 else element = typeof(Object).IsAssignableFrom(elementType) && !elementType.IsAbstract ? (Object)Activator.CreateInstance(elementType, true) : null;
