@@ -91,6 +91,11 @@ namespace PokerServer
 
         private Seat HeroSeat(Session session) => _seats.FirstOrDefault(s => s != null && s.Session == session);
 
+        public bool Seated(Session session)
+        {
+            lock (_lock) return HeroSeat(session) != null;
+        }
+
         private int IndexOf(Seat seat) => Array.IndexOf(_seats, seat);
 
         public void Join(Session session)

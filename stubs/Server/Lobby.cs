@@ -163,9 +163,11 @@ namespace PokerServer
         public static readonly string[] MissionIds = { "play_hands", "win_hands", "win_showdown" };
         public static readonly (int id, long sb, long lb)[] Stakes = { (1, 50, 100), (2, 100, 200), (3, 250, 500), (4, 500, 1000), (5, 1000, 2000) };
         private readonly ConcurrentDictionary<int, Session> _online = new ConcurrentDictionary<int, Session>();
+        public readonly Friends Friends;
 
         public Lobby(GameServer server) : base(server)
         {
+            Friends = new Friends(server);
             server.State.MoneyChanged += account =>
             {
                 if (_online.TryGetValue(account.Id, out Session session))
@@ -212,13 +214,14 @@ namespace PokerServer
             session.Peer.Send(MessageType.IGM_REGISTRATION_END);
             _online[session.Account.Id] = session;
             Server.Tournaments.SendList(session.Peer, session.Account);
-            session.Peer.Send(MessageType.IGM_ONLINE_FRIENDS, w => { w.Write(0); w.Write(0); });
+            Friends.LoggedIn(session);
             return true;
         }
 
         protected override void Closed(Session session)
         {
             _online.TryRemove(new KeyValuePair<int, Session>(session.Account.Id, session));
+            Friends.LoggedOut(session);
         }
 
         protected override void Handle(Session session, MessageType type, BinaryReader body)
@@ -235,6 +238,10 @@ namespace PokerServer
                     break;
                 case MessageType.IGM_QUICK_START:
                     QuickStart(session, body.ReadInt32(), body.ReadInt32(), body.ReadInt64());
+                    break;
+                case MessageType.IGM_INVITE_PLAYER_TO_GAME:
+                    body.ReadInt32();
+                    Friends.Invite(session, body.ReadInt32(), body.ReadInt32());
                     break;
             }
         }
@@ -275,6 +282,11 @@ namespace PokerServer
                     break;
                 case 5: // TOURNAMENT_LEAVE
                     Server.Tournaments.Unregister(session, data);
+                    break;
+                case 51: // RESERVE_RANDOM_SEAT at the table with that ID
+                    CashTable table = Server.Tables.Find(data);
+                    if (table != null)
+                        session.Peer.Send(MessageType.IGM_SEAT_RESERVATION_ASK, w => w.WriteSeatReservation(Friends.Reservation(table)));
                     break;
             }
         }

@@ -79,6 +79,12 @@ namespace PokerServer
                     || (a.Email.Length > 0 && string.Equals(a.Email, loginOrEmail, StringComparison.OrdinalIgnoreCase)));
         }
 
+        public List<Account> All()
+        {
+            lock (_accounts)
+                return _accounts.Values.ToList();
+        }
+
         public Account FindSocial(string social)
         {
             lock (_accounts)

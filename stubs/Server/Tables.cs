@@ -36,6 +36,8 @@ namespace PokerServer
 
         public void Remove(CashTable table) => _tables.TryRemove(table.Config.Server.GID, out _);
 
+        public CashTable Find(int tableId) => _tables.Values.FirstOrDefault(t => t.Config.Server.TableID == tableId);
+
         public int PlayersAt(long lb) => _tables.Values.Where(t => t.Config.MoneyStructureLb == lb).Sum(t => t.SeatedCount);
 
         public void SendTournamentTemplate(Peer peer)
@@ -58,6 +60,7 @@ namespace PokerServer
             session.Data = table;
             SendSession(session, HttpHost.CashRoom);
             table.Join(session);
+            Server.Lobby.Friends.Joined(session, table);
             return true;
         }
 
@@ -69,7 +72,10 @@ namespace PokerServer
                 case MessageType.IGM_BUYIN:
                     var ticket = new TicketBuyin();
                     ticket.Deserialize(body);
+                    bool seated = table.Seated(session);
                     table.BuyIn(session, ticket.MoneyRequested);
+                    if (!seated && table.Seated(session) && table.Tournament == null)
+                        Server.Lobby.Friends.SatDown(session.Account, table);
                     break;
                 case MessageType.IGM_POKER_QUERY:
                     int step = body.ReadInt32();
@@ -91,6 +97,7 @@ namespace PokerServer
         protected override void Closed(Session session)
         {
             var table = (CashTable)session.Data;
+            Server.Lobby.Friends.Left(session);
             if (table != null && table.Leave(session))
                 Remove(table);
         }

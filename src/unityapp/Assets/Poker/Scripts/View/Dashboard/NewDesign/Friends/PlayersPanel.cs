@@ -2,7 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// Buddies (or table players) page of Career: one row per player, online players first, the selected player marked.
+/// <summary>
+/// Buddies (or table players) page of Career: one row per player, online players first, the selected player marked;
+/// a player known by ID only gets the nick from PlayerManager. As the table's buddies panel, a row invites that buddy to the current table.
+/// </summary>
 public class PlayersPanel : View<PlayersPanelModel, EmptyController<PlayersPanelModel>>
 {
     [SerializeField]
@@ -69,11 +72,33 @@ public class PlayersPanel : View<PlayersPanelModel, EmptyController<PlayersPanel
             {
                 nick.text = buddy.Nick;
                 nick.color = buddy.ID == Model.SelectedPlayerID ? _selectedColor : _normalColor;
+                if (string.IsNullOrEmpty(buddy.Nick))
+                {
+                    Singleton<PlayerManager>.Instance.RequestBasicPlayerInfoAsync(buddy.ID, info =>
+                    {
+                        if (nick != null)
+                            nick.text = info.Nick;
+                    });
+                }
+            }
+            Button button = row.GetComponent<Button>();
+            if (button != null)
+            {
+                int playerId = buddy.ID;
+                button.interactable = Model.PanelType == PlayersPanelType.TABLE_BUDDIES_PANEL;
+                button.onClick.AddListener(() => InviteToTable(playerId));
             }
             _rows.Add(row);
         }
         if (_emptyListInfo != null)
             _emptyListInfo.SetActive(buddies.Count == 0);
+    }
+
+    private void InviteToTable(int playerId)
+    {
+        string tableGID = Singleton<TableManager>.Instance.CurrentTableGID;
+        Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendInviteToTableMessage(playerId, Singleton<TableManager>.Instance.TableIDFromTableGID(tableGID));
+        Singleton<ViewsManager>.Instance.ShowTables();
     }
 
     private void ClearRows()

@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Messages;
+using PokerServer;
+using Xunit;
+
+// Friends, notifications, career, the deck, the tutorial, reconnect and resume, from the start. The second
+// player, "bob", is a plain socket client speaking the wire format through the server's Peer.
+public partial class StartTests
+{
+    private static Peer Bob(GameServer server, int port, TableConfig table)
+    {
+        var peer = new Peer(new TcpClient("127.0.0.1", port));
+        var config = new ConnectionConfig { AccessLogin = "bob", AccessPassword = State.Md5("secret1") };
+        peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_ACCESS, config, (byte)0, table));
+        return peer;
+    }
+
+    [Fact]
+    public async Task AFriendOnlineIsInvitedFromTheTablesInviteSlot()
+    {
+        Task<SeatReservationAttract> invitation = null;
+        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 3\nclick inviteButton\nwait 1\nshow\nclick rowPrefab(Clone)\nwait 2\nquit\n", server =>
+        {
+            server.State.Create("bob", "secret1", false);
+            invitation = Task.Run(async () =>
+            {
+                await Task.Delay(500);
+                using var bob = Bob(server, server.Settings.LobbyPort, new TableConfig());
+                using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+                while (true)
+                {
+                    var (type, body) = await bob.ReadAsync(timeout.Token);
+                    if (type != MessageType.IGM_SEAT_RESERVATION_ATTRACT) continue;
+                    var attract = new SeatReservationAttract();
+                    attract.Deserialize(body);
+                    return attract;
+                }
+            });
+        });
+
+        Assert.Contains("rowPrefab(Clone)  [button]", screen);
+        Assert.Contains("Nick  \"bob\"", screen);
+        SeatReservationAttract received = await invitation;
+        Assert.Equal(AttractionSourceType.ATTRACT_INVITED_PLAYER_TO_TABLE, received.AttractionType);
+        Assert.Contains("stakesText  \"" + received.TableConfig.MoneyStructureSb + "/" + received.TableConfig.MoneyStructureLb + "\"", screen);
+    }
+
+    [Fact]
+    public async Task AFriendSittingAtACashTableIsANotificationThatJoinsTheTable()
+    {
+        Task<Peer> seated = null;
+        var shows = WithServer("wait 3\nclick guestButton\nwait 6\nshow\nclick socialNotification(Clone)\nwait 4\nshow\nquit\n", server =>
+        {
+            server.State.Create("bob", "secret1", false);
+            seated = Task.Run(async () =>
+            {
+                while (server.Lobby.OnlineCount == 0) await Task.Delay(100);
+                CashTable table = server.Tables.Create(50, 100);
+                var bob = Bob(server, server.Settings.TablePort, table.Config);
+                bob.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_BUYIN, new TicketBuyin { MoneyRequested = 5000 }));
+                return bob;
+            });
+        }).Split("> show").Skip(1).ToArray();
+        (await seated).Dispose();
+
+        Assert.Contains("bob</color></b> is playing at a <b><color=#D3F8FFFF>50/100</color></b> table.", shows[0]);
+        Assert.Contains("buyInWindowView(Clone)", shows[1]);
+        Assert.Contains("stakesText  \"50/100\"", shows[1]);
+    }
+}
