@@ -1,5 +1,5 @@
-// Stand-in for the Pushwoosh plug-in: keeps the scheduled local notifications in a list (no
-// device here shows them); registration answers with a local token.
+// Stand-in for the Pushwoosh plug-in: keeps the scheduled local notifications in a list and writes
+// each to the log (no device here shows them); registration answers with a local token.
 using System;
 using System.Collections.Generic;
 
@@ -28,7 +28,11 @@ public class Pushwoosh
         else OnRegisteredForPushNotifications?.Invoke("local-" + ApplicationCode);
     }
 
-    public void ScheduleLocalNotification(string text, int seconds) => ScheduledLocalNotifications.Add(new KeyValuePair<string, int>(text, seconds));
+    public void ScheduleLocalNotification(string text, int seconds)
+    {
+        ScheduledLocalNotifications.Add(new KeyValuePair<string, int>(text, seconds));
+        UnityEngine.Debug.Log("Pushwoosh: local notification in " + seconds + " s: " + text);
+    }
 
     public void ClearLocalNotifications() => ScheduledLocalNotifications.Clear();
 
