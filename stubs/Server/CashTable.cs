@@ -96,6 +96,11 @@ namespace PokerServer
             lock (_lock) return HeroSeat(session) != null;
         }
 
+        public Seat SeatOf(int playerId)
+        {
+            lock (_lock) return _seats.FirstOrDefault(s => s != null && s.Id == playerId);
+        }
+
         private int IndexOf(Seat seat) => Array.IndexOf(_seats, seat);
 
         public void Join(Session session)
@@ -621,11 +626,13 @@ namespace PokerServer
                 {
                     a.HandsWon++;
                     a.BiggestPot = Math.Max(a.BiggestPot, won[s]);
-                    if (showdown) a.BestHand = HandText(s);
+                    if (showdown) a.BestHand = string.Concat(Best(s.Cards.Concat(_board)).HandRankCards.Select(c => c.ToString()));
                 }
                 if (Tournament != null) continue;
                 if (net > 0) a.MoneyWon += net; else a.MoneyLost -= net;
             }
+            foreach (Seat s in players.Where(s => !s.Bot))
+                _server.Lobby.SendStats(s.Account);
             foreach (Seat s in players) s.InHand = false;
             _toAct = -1;
             SendAll(MessageType.IGM_GAME_STATUS, w => w.WriteStatus(Status()));

@@ -148,7 +148,7 @@ namespace PokerServer
                 case "player_info":
                 case "players_results":
                     var players = (q.GetValues("playerId") ?? Array.Empty<string>())
-                        .Select(p => int.TryParse(p, out int pid) ? State.Get(pid) : null).Where(a => a != null)
+                        .Select(p => int.TryParse(p, out int pid) ? State.Get(pid) ?? (action == "player_info" ? _server.Tables.Bot(pid) : null) : null).Where(a => a != null)
                         .Select(a => "<player>" + Tag("playerId", a.Id) + (action == "player_info"
                             ? Tag("nick", a.Login) + Tag("avatar_url", "")
                             : Tag("poker_best_winning_hand", a.BestHand)) + "</player>");

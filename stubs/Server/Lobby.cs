@@ -215,6 +215,7 @@ namespace PokerServer
             _online[session.Account.Id] = session;
             Server.Tournaments.SendList(session.Peer, session.Account);
             Friends.LoggedIn(session);
+            SendStats(session.Peer, session.Account, "player_stats_poker");
             return true;
         }
 
@@ -319,10 +320,7 @@ namespace PokerServer
                 case "get_player_stats_poker":
                     int playerId = (int?)request["playerId"] ?? a.Id;
                     Account who = State.Get(playerId) ?? a;
-                    object stats = new[] { new { games_present = who.HandsPlayed, games_showdown_won = who.HandsWon, cash_games_played = who.HandsPlayed,
-                        cash_games_biggest_pot_won = who.BiggestPot, cash_games_money_won = who.MoneyWon } };
-                    SendGameLogic(peer, who == a ? "player_stats_poker" : "other_player_stats_poker",
-                        new { playerId = who.Id, lifetime_stats = stats, session_stats = stats, tournament_stats = Array.Empty<object>(), jackpot_arena_stats = Array.Empty<object>() });
+                    SendStats(peer, who, who == a ? "player_stats_poker" : "other_player_stats_poker");
                     break;
                 case "get_mutual_friends_count":
                     SendGameLogic(peer, "mutual_friends_count", new { playerId = (int?)request["playerId"] ?? 0, mutual_friends_count = 0, common_friends_count = 0 });
@@ -341,6 +339,21 @@ namespace PokerServer
                     SendGameLogic(peer, "crm_promotion_claim", new { promotion_id = (int?)request["promotion_id"] ?? 0, status = "not_found" });
                     break;
             }
+        }
+
+        // The player's own statistics, also pushed after login and after each hand.
+        public void SendStats(Account account)
+        {
+            if (_online.TryGetValue(account.Id, out Session session))
+                SendStats(session.Peer, account, "player_stats_poker");
+        }
+
+        private static void SendStats(Peer peer, Account who, string command)
+        {
+            object stats = new[] { new { games_present = who.HandsPlayed, games_showdown_won = who.HandsWon, cash_games_played = who.HandsPlayed,
+                cash_games_biggest_pot_won = who.BiggestPot, cash_games_money_won = who.MoneyWon, biggest_bankroll = who.BiggestBankroll } };
+            SendGameLogic(peer, command,
+                new { playerId = who.Id, lifetime_stats = stats, session_stats = stats, tournament_stats = Array.Empty<object>(), jackpot_arena_stats = Array.Empty<object>() });
         }
 
         private static int StakeIndex(long lb) => Array.FindIndex(Stakes, s => s.lb == lb);

@@ -19,6 +19,7 @@ namespace PokerServer
         public int HandsPlayed;
         public int HandsWon;
         public long BiggestPot;
+        public long BiggestBankroll = State.StartMoney;
         public string BestHand = string.Empty;
         public string ClientSettings = "{}";
         public readonly HashSet<string> MissionsClaimed = new HashSet<string>();
@@ -109,6 +110,7 @@ namespace PokerServer
                     delta = -account.Money;
                 account.Money += delta;
                 money = account.Money;
+                account.BiggestBankroll = Math.Max(account.BiggestBankroll, money);
             }
             MoneyChanged?.Invoke(account);
             return delta;

@@ -38,6 +38,9 @@ namespace PokerServer
 
         public CashTable Find(int tableId) => _tables.Values.FirstOrDefault(t => t.Config.Server.TableID == tableId);
 
+        // A bot seated at a table, as an account of its own: player_info names bots too.
+        public Account Bot(int playerId) => _tables.Values.Select(t => t.SeatOf(playerId)).Where(s => s != null && s.Bot).Select(s => new Account { Id = s.Id, Login = s.Nick }).FirstOrDefault();
+
         public int PlayersAt(long lb) => _tables.Values.Where(t => t.Config.MoneyStructureLb == lb).Sum(t => t.SeatedCount);
 
         public void SendTournamentTemplate(Peer peer)

@@ -71,4 +71,14 @@ public partial class StartTests
         Assert.Contains("buyInWindowView(Clone)", shows[1]);
         Assert.Contains("stakesText  \"50/100\"", shows[1]);
     }
+
+    [Fact]
+    public void TheCareerProfileShowsTheStatisticsAfterAHand()
+    {
+        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 3\nclick foldButton\nwait 2\n" +
+            "click heroSlotPrefab(Clone)/slotAvatarButton\nwait 1\nshow\nquit\n");
+
+        Assert.Matches("handsPlayed  \"[1-9]\"", screen);
+        Assert.Contains("biggestBankroll  \"10,000\"", screen);
+    }
 }
