@@ -81,4 +81,15 @@ public partial class StartTests
         Assert.Matches("handsPlayed  \"[1-9]\"", screen);
         Assert.Contains("biggestBankroll  \"10,000\"", screen);
     }
+
+    [Theory]
+    [InlineData("", "_4c")]
+    [InlineData("click settingsButton\nwait 1\nclick anchor3/settingButtonPrefab(Clone)/button\nwait 1\n", "")]
+    public void TheHerosCardsComeFromTheFourColourDeckWhileTheSettingIsOn(string settings, string suffix)
+    {
+        string screen = WithServer("wait 3\nclick guestButton\nwait 4\n" + settings + "click quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 4\nshow\nquit\n");
+
+        Assert.Matches("cardImage  \\[[2-9TJQKA][cdhs]" + suffix + "\\]", screen);
+        Assert.Equal(suffix == "", !screen.Contains("_4c]"));
+    }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Card sprites, loaded from Resources/Deck/&lt;FULL|MINI&gt;/&lt;card&gt;, the card named as in hand-history text
-/// ("Ah"); the face-down card is "back".
+/// ("Ah"), with "_4c" for the four-colour deck while the client settings ask for it; the face-down card is "back".
 /// </summary>
 public class DeckManager : Singleton<DeckManager>
 {
@@ -12,7 +12,8 @@ public class DeckManager : Singleton<DeckManager>
     public Sprite GetCardSprite(Card card, CardSizeType cardSizeType)
     {
         bool faceDown = card.Rank == Card.RankType.X || card.Suit == Card.SuitType.X;
-        string path = "Deck/" + cardSizeType + "/" + (faceDown ? "back" : card.ToString());
+        string face = card.ToString() + (Singleton<ClientSettingsService>.Instance.Deck4Color.Value ? "_4c" : string.Empty);
+        string path = "Deck/" + cardSizeType + "/" + (faceDown ? "back" : face);
         Sprite sprite;
         if (!_sprites.TryGetValue(path, out sprite))
         {
