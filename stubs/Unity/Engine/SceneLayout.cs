@@ -14,7 +14,8 @@
 //            "prefab": true (a template that Instantiate copies; it does not run), "inactive": true,
 //            "parent": "_otherField" (built under the object of another field of the same class),
 //            "fields": { "_field": SPEC } (for the fields of this object's components, before the table's),
-//            "ref": "_field" (a field SPEC: the object another field holds, on the nearest object above) }
+//            "ref": "_field" (a field SPEC: the object another field holds, on the nearest object above;
+//                   or "TypeName": the nearest component of that type at or above) }
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -137,12 +138,13 @@ namespace UnityEngine
             return asset is GameObject go && type != typeof(GameObject) && type != typeof(Object) ? go.GetComponent(type) : asset;
         }
 
-        /// <summary>What the named field holds on the nearest object at or above this one that has it.</summary>
+        /// <summary>What the named field holds (or the component of the named type) on the nearest object at or above this one that has it.</summary>
         private static object Referenced(Transform from, string field)
         {
             for (var t = from; t != null; t = t.parent)
                 foreach (var comp in t.gameObject.Components)
                 {
+                    if (comp.GetType().Name == field || comp.GetType().FullName == field) return comp;
                     var value = comp.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(comp);
                     if (value != null) return value;
                 }

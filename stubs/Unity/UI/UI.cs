@@ -107,9 +107,10 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         private bool _isOn;
+        [SerializeField] private ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public ToggleGroup group { get; set; }
+        public ToggleGroup group { get => m_Group; set => m_Group = value; }
         public Graphic graphic { get; set; }
 
         public bool isOn
