@@ -92,4 +92,16 @@ public partial class StartTests
         Assert.Matches("cardImage  \\[[2-9TJQKA][cdhs]" + suffix + "\\]", screen);
         Assert.Equal(suffix == "", !screen.Contains("_4c]"));
     }
+
+    [Fact]
+    public void TheJackpotArenasMoreInfoOpensTheTutorialWhoseStepsEndInClose()
+    {
+        var shows = WithServer("wait 3\nclick guestButton\nwait 5\nclick moreInfoButton\nwait 1\nshow\nclick nextStepButton\nwait 1\nclick nextStepButton\nwait 1\nshow\n" +
+            "click indicatorsNextStepCanvasGroup\nwait 1\nshow\nquit\n").Split("> show").Skip(1).ToArray();
+
+        Assert.Contains("Step1  \"The Jackpot Arena: win the preliminary round to play for the jackpot.\"", shows[0]);
+        Assert.Contains("indicatorsNextStepLocalizableText  \"Next\"", shows[0]);
+        Assert.Contains("indicatorsNextStepLocalizableText  \"Close\"", shows[1]);
+        Assert.DoesNotContain("tutorialWindowView", shows[2]);
+    }
 }
