@@ -89,7 +89,7 @@ namespace UnityEngine
             if (toggle != null && toggle.enabled) shown.Add(toggle.isOn ? "[x]" : "[ ]");
             var button = go.GetComponent<Button>();
             if (button != null && button.enabled && button.IsInteractable()) shown.Add("[button]");
-            else if (toggle == null && go.GetComponents<IPointerClickHandler>().Any(h => !(h is EventTrigger) && !(h is Button) && ((Behaviour)h).enabled)) shown.Add("[button]");
+            else if (button == null && toggle == null && go.GetComponents<IPointerClickHandler>().Any(h => !(h is EventTrigger) && !(h is Button) && ((Behaviour)h).enabled)) shown.Add("[button]");
             foreach (var image in go.GetComponents<Image>())
                 if (image.enabled && image.sprite != null && image.sprite.texture != null) shown.Add("[" + image.sprite.name + "]");
             foreach (var text in go.GetComponents<Text>())
