@@ -41,6 +41,7 @@ namespace PokerServer
         private readonly List<Session> _watchers = new List<Session>();
         private readonly object _lock = new object();
         private readonly List<int> _board = new List<int>();
+        private readonly List<(PokerHandHistoryElement element, Account only)> _history = new List<(PokerHandHistoryElement, Account)>();
         private Task _loop;
         private int _button = -1;
         private int _step;
@@ -101,6 +102,14 @@ namespace PokerServer
             lock (_lock) return _seats.FirstOrDefault(s => s != null && s.Id == playerId);
         }
 
+        // A cash seat kept, sitting out, for a player whose connection dropped.
+        private Seat Kept(Account account) => Tournament == null ? _seats.FirstOrDefault(s => s != null && s.Account == account && s.Session == null) : null;
+
+        public bool Keeps(Account account)
+        {
+            lock (_lock) return Kept(account) != null;
+        }
+
         private int IndexOf(Seat seat) => Array.IndexOf(_seats, seat);
 
         public void Join(Session session)
@@ -118,8 +127,34 @@ namespace PokerServer
                     if (own != null) own.Session = session;
                 }
                 session.Peer.Send(MessageType.IGM_GAME, w => w.WriteGame(Game()));
-                if (Tournament == null)
+                if (Tournament == null && !Rejoin(session))
                     AskBuyIn(session);
+            }
+        }
+
+        // Back on a kept seat (still sitting out): the hand so far as FULL_HAND_HISTORY, its own cards included.
+        private bool Rejoin(Session session)
+        {
+            Seat kept = Kept(session.Account);
+            if (kept == null)
+                return false;
+            kept.Session = session;
+            var history = new PokerHandHistory();
+            history.Elements.AddRange(_history.Where(h => h.only == null || h.only == session.Account).Select(h => h.element));
+            if (history.Elements.Count > 0)
+                session.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_POKER_FULL_HAND_HISTORY, history));
+            return true;
+        }
+
+        private void Release(Seat seat)
+        {
+            lock (_lock)
+            {
+                if (seat.Session != null || !_seats.Contains(seat))
+                    return;
+                seat.StandUp = true;
+                if (!seat.InHand) RemoveSeat(seat);
+                if (_watchers.Count == 0 && !HumansSeated) _server.Tables.Remove(this);
             }
         }
 
@@ -212,6 +247,14 @@ namespace PokerServer
                     seat.Session = null;
                     if (_toAct == IndexOf(seat)) _answer?.TrySetResult((PokerQueryType.CHECK, 0));
                 }
+                else if (seat != null && !session.Disconnected)
+                {
+                    seat.Session = null;
+                    seat.SitOut = true;
+                    if (_toAct == IndexOf(seat)) _answer?.TrySetResult((PokerQueryType.FOLD, 0));
+                    Task.Delay(_server.Settings.SeatKeepMs).ContinueWith(_ => Release(seat));
+                    return false;
+                }
                 else if (seat != null)
                 {
                     seat.StandUp = true;
@@ -272,6 +315,8 @@ namespace PokerServer
         private void History(string text, Session only = null)
         {
             var element = new PokerHandHistoryElement { ID = _handId, Time = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Text = text };
+            if (text.StartsWith("<hand ")) _history.Clear();
+            _history.Add((element, only?.Account));
             if (only != null)
                 only.Peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_POKER_HAND_HISTORY, element));
             else

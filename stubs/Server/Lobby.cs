@@ -82,6 +82,7 @@ namespace PokerServer
                                 peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_PING, id, count - 1));
                             break;
                         case MessageType.IGM_DISCONNECT:
+                            if (session != null) session.Disconnected = true;
                             return;
                         default:
                             try
@@ -154,6 +155,7 @@ namespace PokerServer
         public Account Account;
         public ConnectionConfig Config;
         public object Data;
+        public bool Disconnected;
     }
 
     // The virtual lobby: registration (ROOM, SESSION, PLAYER, REGISTRATION_END), the game-logic
@@ -216,7 +218,32 @@ namespace PokerServer
             Server.Tournaments.SendList(session.Peer, session.Account);
             Friends.LoggedIn(session);
             SendStats(session.Peer, session.Account, "player_stats_poker");
+            AskReconnect(session);
             return true;
+        }
+
+        // RECONNECT_ASK: a ticket (PlayerInfo, GID, address, ports, times) for each cash table keeping the player's seat.
+        private void AskReconnect(Session session)
+        {
+            var kept = Server.Tables.Keeping(session.Account);
+            if (kept.Count == 0)
+                return;
+            session.Peer.Send(MessageType.IGM_RECONNECT_ASK, w =>
+            {
+                w.Write(kept.Count);
+                foreach (CashTable table in kept)
+                {
+                    PlayerInfo info = Info(session.Account, HttpHost.CashRoom);
+                    info.TableNumber = info.TableID = table.Config.Server.TableID;
+                    info.Serialize(w);
+                    w.WriteUTFString(table.Config.Server.GID);
+                    w.Write(0x0100007Fu);
+                    w.Write(1);
+                    w.Write((ushort)Server.Settings.TablePort);
+                    w.Write(0UL);
+                    w.Write(0u);
+                }
+            });
         }
 
         protected override void Closed(Session session)

@@ -18,6 +18,7 @@ namespace PokerServer
         public int BotDelayMs = Read("SERVER_BOT_DELAY_MS", 700);
         public int SitAndGoSize = Read("SERVER_SNG_PLAYERS", 3);
         public int SitAndGoStartMs = Read("SERVER_SNG_START_MS", 5000);
+        public int SeatKeepMs = Read("SERVER_SEAT_KEEP_MS", 60000);
 
         private static int Read(string name, int value)
         {

@@ -38,6 +38,8 @@ namespace PokerServer
 
         public CashTable Find(int tableId) => _tables.Values.FirstOrDefault(t => t.Config.Server.TableID == tableId);
 
+        public System.Collections.Generic.List<CashTable> Keeping(Account account) => _tables.Values.Where(t => t.Keeps(account)).ToList();
+
         // A bot seated at a table, as an account of its own: player_info names bots too.
         public Account Bot(int playerId) => _tables.Values.Select(t => t.SeatOf(playerId)).Where(s => s != null && s.Bot).Select(s => new Account { Id = s.Id, Login = s.Nick }).FirstOrDefault();
 

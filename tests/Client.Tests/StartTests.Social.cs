@@ -104,4 +104,25 @@ public partial class StartTests
         Assert.Contains("indicatorsNextStepLocalizableText  \"Close\"", shows[1]);
         Assert.DoesNotContain("tutorialWindowView", shows[2]);
     }
+
+    [Fact]
+    public void AfterALostNetworkTheServerKeepsTheSeatAndTheClientReconnectsToIt()
+    {
+        var shows = WithServer("wait 3\nclick guestButton\nwait 4\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 2\noffline\nwait 2\nonline\nclick refresh\nwait 6\nshow\n" +
+            "click backButton\nwait 3\nshow\nquit\n").Split("> show").Skip(1).ToArray();
+
+        Assert.Contains("heroSlotPrefab(Clone)", shows[0]);
+        Assert.Contains("actionText  \"Sitting out\"", shows[0]);
+        Assert.DoesNotContain("buyInWindowView", shows[0]);
+        Assert.Contains("foldButton  [button]", shows[1]);
+    }
+
+    [Fact]
+    public void ResumingAfterALongPauseReloadsTheSceneAndLogsInAgain()
+    {
+        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick settingsButton\nwait 1\npause\nwait 21\nresume\nwait 6\nshow\nquit\n");
+
+        Assert.DoesNotContain("Settings(Clone)", screen);
+        Assert.Contains("gamechipsAnimatedCounter  \"10,000\"", screen);
+    }
 }
