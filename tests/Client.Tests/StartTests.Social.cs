@@ -112,7 +112,7 @@ public partial class StartTests
             "click backButton\nwait 3\nshow\nquit\n").Split("> show").Skip(1).ToArray();
 
         Assert.Contains("heroSlotPrefab(Clone)", shows[0]);
-        Assert.Contains("actionText  \"Sitting out\"", shows[0]);
+        Assert.Matches("tableActionsPanel\\s*standUpButton  \\[button\\]\\s*backButton  \\[button\\]", shows[0]);
         Assert.DoesNotContain("buyInWindowView", shows[0]);
         Assert.Contains("foldButton  [button]", shows[1]);
     }
