@@ -82,6 +82,7 @@ namespace PokerServer
                                 peer.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_PING, id, count - 1));
                             break;
                         case MessageType.IGM_DISCONNECT:
+                            if (session != null) session.Disconnected = true;
                             return;
                         default:
                             try
@@ -154,6 +155,7 @@ namespace PokerServer
         public Account Account;
         public ConnectionConfig Config;
         public object Data;
+        public bool Disconnected;
     }
 
     // The virtual lobby: registration (ROOM, SESSION, PLAYER, REGISTRATION_END), the game-logic
@@ -164,9 +166,11 @@ namespace PokerServer
         public static readonly (int id, long sb, long lb)[] Stakes = { (1, 50, 100), (2, 100, 200), (3, 250, 500), (4, 500, 1000), (5, 1000, 2000) };
         private readonly ConcurrentDictionary<int, Session> _online = new ConcurrentDictionary<int, Session>();
         private JToken _promotions;
+        public readonly Friends Friends;
 
         public Lobby(GameServer server) : base(server)
         {
+            Friends = new Friends(server);
             server.State.MoneyChanged += account =>
             {
                 if (_online.TryGetValue(account.Id, out Session session))
@@ -223,13 +227,40 @@ namespace PokerServer
             session.Peer.Send(MessageType.IGM_REGISTRATION_END);
             _online[session.Account.Id] = session;
             Server.Tournaments.SendList(session.Peer, session.Account);
-            session.Peer.Send(MessageType.IGM_ONLINE_FRIENDS, w => { w.Write(0); w.Write(0); });
+            Friends.LoggedIn(session);
+            SendStats(session.Peer, session.Account, "player_stats_poker");
+            AskReconnect(session);
             return true;
+        }
+
+        // RECONNECT_ASK: a ticket (PlayerInfo, GID, address, ports, times) for each cash table keeping the player's seat.
+        private void AskReconnect(Session session)
+        {
+            var kept = Server.Tables.Keeping(session.Account);
+            if (kept.Count == 0)
+                return;
+            session.Peer.Send(MessageType.IGM_RECONNECT_ASK, w =>
+            {
+                w.Write(kept.Count);
+                foreach (CashTable table in kept)
+                {
+                    PlayerInfo info = Info(session.Account, HttpHost.CashRoom);
+                    info.TableNumber = info.TableID = table.Config.Server.TableID;
+                    info.Serialize(w);
+                    w.WriteUTFString(table.Config.Server.GID);
+                    w.Write(0x0100007Fu);
+                    w.Write(1);
+                    w.Write((ushort)Server.Settings.TablePort);
+                    w.Write(0UL);
+                    w.Write(0u);
+                }
+            });
         }
 
         protected override void Closed(Session session)
         {
             _online.TryRemove(new KeyValuePair<int, Session>(session.Account.Id, session));
+            Friends.LoggedOut(session);
         }
 
         protected override void Handle(Session session, MessageType type, BinaryReader body)
@@ -246,6 +277,10 @@ namespace PokerServer
                     break;
                 case MessageType.IGM_QUICK_START:
                     QuickStart(session, body.ReadInt32(), body.ReadInt32(), body.ReadInt64());
+                    break;
+                case MessageType.IGM_INVITE_PLAYER_TO_GAME:
+                    body.ReadInt32();
+                    Friends.Invite(session, body.ReadInt32(), body.ReadInt32());
                     break;
             }
         }
@@ -296,6 +331,11 @@ namespace PokerServer
                 case 5: // TOURNAMENT_LEAVE
                     Server.Tournaments.Unregister(session, data);
                     break;
+                case 51: // RESERVE_RANDOM_SEAT at the table with that ID
+                    CashTable table = Server.Tables.Find(data);
+                    if (table != null)
+                        session.Peer.Send(MessageType.IGM_SEAT_RESERVATION_ASK, w => w.WriteSeatReservation(Friends.Reservation(table)));
+                    break;
             }
         }
 
@@ -327,10 +367,7 @@ namespace PokerServer
                 case "get_player_stats_poker":
                     int playerId = (int?)request["playerId"] ?? a.Id;
                     Account who = State.Get(playerId) ?? a;
-                    object stats = new[] { new { games_present = who.HandsPlayed, games_showdown_won = who.HandsWon, cash_games_played = who.HandsPlayed,
-                        cash_games_biggest_pot_won = who.BiggestPot, cash_games_money_won = who.MoneyWon } };
-                    SendGameLogic(peer, who == a ? "player_stats_poker" : "other_player_stats_poker",
-                        new { playerId = who.Id, lifetime_stats = stats, session_stats = stats, tournament_stats = Array.Empty<object>(), jackpot_arena_stats = Array.Empty<object>() });
+                    SendStats(peer, who, who == a ? "player_stats_poker" : "other_player_stats_poker");
                     break;
                 case "get_mutual_friends_count":
                     SendGameLogic(peer, "mutual_friends_count", new { playerId = (int?)request["playerId"] ?? 0, mutual_friends_count = 0, common_friends_count = 0 });
@@ -392,6 +429,21 @@ namespace PokerServer
                 };
             }
             SendGameLogic(peer, "subscribe_offer", offer);
+        }
+
+        // The player's own statistics, also pushed after login and after each hand.
+        public void SendStats(Account account)
+        {
+            if (_online.TryGetValue(account.Id, out Session session))
+                SendStats(session.Peer, account, "player_stats_poker");
+        }
+
+        private static void SendStats(Peer peer, Account who, string command)
+        {
+            object stats = new[] { new { games_present = who.HandsPlayed, games_showdown_won = who.HandsWon, cash_games_played = who.HandsPlayed,
+                cash_games_biggest_pot_won = who.BiggestPot, cash_games_money_won = who.MoneyWon, biggest_bankroll = who.BiggestBankroll } };
+            SendGameLogic(peer, command,
+                new { playerId = who.Id, lifetime_stats = stats, session_stats = stats, tournament_stats = Array.Empty<object>(), jackpot_arena_stats = Array.Empty<object>() });
         }
 
         private static int StakeIndex(long lb) => Array.FindIndex(Stakes, s => s.lb == lb);

@@ -20,6 +20,7 @@ namespace PokerServer
         public int SitAndGoSize = Read("SERVER_SNG_PLAYERS", 3);
         public int SitAndGoStartMs = Read("SERVER_SNG_START_MS", 5000);
         public string CrmFile = Environment.GetEnvironmentVariable("SERVER_CRM_FILE") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "crm.json");
+        public int SeatKeepMs = Read("SERVER_SEAT_KEEP_MS", 60000);
 
         private static int Read(string name, int value)
         {

@@ -19,6 +19,7 @@ namespace PokerServer
         public int HandsPlayed;
         public int HandsWon;
         public long BiggestPot;
+        public long BiggestBankroll = State.StartMoney;
         public string BestHand = string.Empty;
         public string ClientSettings = "{}";
         public readonly Dictionary<int, MissionSlot> Missions = new Dictionary<int, MissionSlot>();
@@ -97,6 +98,12 @@ namespace PokerServer
                     || (a.Email.Length > 0 && string.Equals(a.Email, loginOrEmail, StringComparison.OrdinalIgnoreCase)));
         }
 
+        public List<Account> All()
+        {
+            lock (_accounts)
+                return _accounts.Values.ToList();
+        }
+
         public Account FindSocial(string social)
         {
             lock (_accounts)
@@ -121,6 +128,7 @@ namespace PokerServer
                     delta = -account.Money;
                 account.Money += delta;
                 money = account.Money;
+                account.BiggestBankroll = Math.Max(account.BiggestBankroll, money);
             }
             MoneyChanged?.Invoke(account);
             return delta;
