@@ -18,8 +18,11 @@ namespace PokerServer
         public int FreeEntrySeconds = Read("SERVER_ARENA_FREE_ENTRY_S", 3600);
         public bool Maintenance = Read("SERVER_MAINTENANCE", 0) == 1;
         public int BotDelayMs = Read("SERVER_BOT_DELAY_MS", 700);
+        public int HandEndMs = Read("SERVER_HAND_END_MS", 2000);
         public int SitAndGoSize = Read("SERVER_SNG_PLAYERS", 3);
         public int SitAndGoStartMs = Read("SERVER_SNG_START_MS", 5000);
+        public string CrmFile = Environment.GetEnvironmentVariable("SERVER_CRM_FILE") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "crm.json");
+        public int SeatKeepMs = Read("SERVER_SEAT_KEEP_MS", 60000);
 
         private static int Read(string name, int value)
         {

@@ -27,10 +27,29 @@ namespace PokerServer
         public int HandsPlayed;
         public int HandsWon;
         public long BiggestPot;
+        public long BiggestBankroll = State.StartMoney;
         public string BestHand = string.Empty;
         public string ClientSettings = "{}";
-        public readonly HashSet<string> MissionsClaimed = new HashSet<string>();
+        public readonly Dictionary<int, MissionSlot> Missions = new Dictionary<int, MissionSlot>();
+        public long MissionAbortBlock;
         public readonly HashSet<int> Tournaments = new HashSet<int>();
+        public int VipPoints; // besides a point a hand: the VIP points of missions and packs
+        public int VipLevelPaid;
+        public int BonusDays;
+        public long BonusReadyAt;
+        public readonly HashSet<int> CrmClaimed = new HashSet<int>();
+        public long OfferBought; // when the first-time offer was bought
+        public readonly HashSet<int> InstallmentsClaimed = new HashSet<int>();
+    }
+
+    // A mission slot: its mission counts the hands played and won since its start, until its deadline;
+    // claimed or aborted, the slot waits until the deadline for the next mission.
+    public class MissionSlot
+    {
+        public int Played;
+        public int Won;
+        public long Deadline;
+        public bool Waiting;
     }
 
     // Everything the server knows, in memory: accounts, their money and play results.
@@ -87,6 +106,12 @@ namespace PokerServer
                     || (a.Email.Length > 0 && string.Equals(a.Email, loginOrEmail, StringComparison.OrdinalIgnoreCase)));
         }
 
+        public List<Account> All()
+        {
+            lock (_accounts)
+                return _accounts.Values.ToList();
+        }
+
         public Account FindSocial(string social)
         {
             lock (_accounts)
@@ -111,6 +136,7 @@ namespace PokerServer
                     delta = -account.Money;
                 account.Money += delta;
                 money = account.Money;
+                account.BiggestBankroll = Math.Max(account.BiggestBankroll, money);
             }
             MoneyChanged?.Invoke(account);
             return delta;

@@ -479,7 +479,7 @@ namespace PokerServer
         // silver from level 3), once every seven days.
         private void VipTicket(Account a)
         {
-            int level = new[] { 100, 500, 2000 }.Count(r => a.HandsPlayed >= r);
+            int level = Lobby.VipLevel(a);
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             if (level == 0 || now < a.VipTicketAt + 7 * 86400) return;
             a.VipTicketAt = now;

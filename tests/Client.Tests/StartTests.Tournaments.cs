@@ -10,7 +10,7 @@ public partial class StartTests
     {
         // heads-up, the hero all-in until one of the two is out: the tournament's own window, first place or second
         string allIn = string.Concat(Enumerable.Repeat("click allinButton\nclick raiseButton\nwait 1\n", 12));
-        string screen = WithServer("wait 3\nclick guestButton\nwait 5\nclick buttonPrefab(Clone)#2\nwait 1\nclick bigSitAndGoButton\nwait 1\nclick registerButton\nwait 4\n"
+        string screen = WithServer("wait 3\nclick guestButton\nwait 5\nclick buttonPrefab(Clone)#3\nwait 1\nclick bigSitAndGoButton\nwait 1\nclick registerButton\nwait 4\n"
             + allIn + "wait 4\nshow\nquit\n", server => { server.Settings.SitAndGoSize = 2; server.Settings.SitAndGoStartMs = 500; });
         string shown = screen.Split("> show")[1];
 
@@ -34,7 +34,7 @@ public partial class StartTests
         Assert.Contains(shows.Skip(2), s => Regex.IsMatch(s, "\n +prizeText  \"" + long.Parse(pot).ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + "\""));
     }
 
-    [Fact(Skip = "the grind opens at a table through the top panel, which issue 13 puts there")]
+    [Fact]
     public void TheCashGrindsFirstLevelIsClaimedAfterHandsAndPaysItsPrize()
     {
         // hands at 100/200 earn 20 points each; the first level (40 points) pays 400 when claimed

@@ -4,16 +4,18 @@
 // Unity's serializer leaves them, strings are "" and arrays and lists empty, and the layout table (Resources "Layout": JSON) names what a scene holds and
 // what a field holds where the code reaches it through a base type or a prefab:
 //   { "scenes": { "GameMobile": [ SPEC, ... ] }, "fields": { "Class._field": SPEC, ... },
-//     "companions": { "TypeName": ["TypeName", ...] },  (components a prefab always puts beside that one)
+//     "companions": { "TypeName": ["TypeName", ...] },  (components a prefab always puts beside that one, or one of its base classes)
 //     "resources": { "Path": SPEC } }  (prefabs and assets Resources.Load finds, that are not files)
-//   A field SPEC's "count" gives an array or list that many blank elements.
+//   A field SPEC's "count" gives an array or list that many blank elements ("inactive": each element
+//   inactive); its "value" is a serialized string, enum (by name) or number ("value": "IDS_KEY").
 //   A "fields" key may hold '*' wildcards ("*.*Prefab"); a SPEC without name or components takes
 //   the field's name and type.
 //   SPEC = { "name": "...", "components": ["TypeName", ...], "children": [ SPEC, ... ],
 //            "prefab": true (a template that Instantiate copies; it does not run), "inactive": true,
 //            "parent": "_otherField" (built under the object of another field of the same class),
 //            "fields": { "_field": SPEC } (for the fields of this object's components, before the table's),
-//            "ref": "_field" (a field SPEC: the object another field holds, on the nearest object above) }
+//            "ref": "_field" (a field SPEC: the object another field holds, on the nearest object above;
+//                   or "TypeName": the nearest component of that type at or above) }
 //   A field SPEC's "element": SPEC gives each object of a GameObject array that SPEC's components and children.
 using System;
 using System.Collections;
@@ -54,8 +56,9 @@ namespace UnityEngine
             {
                 var type = FindType((string)typeName);
                 if (go.GetComponent(type) == null) go.AddComponent(type);
-                foreach (var companion in Table["companions"]?[type.Name] ?? new JArray())
-                    if (go.GetComponent(FindType((string)companion)) == null) go.AddComponent(FindType((string)companion));
+                for (var t = type; t != null; t = t.BaseType)
+                    foreach (var companion in Table["companions"]?[t.Name.Split('`')[0]] ?? new JArray())
+                        if (go.GetComponent(FindType((string)companion)) == null) go.AddComponent(FindType((string)companion));
             }
             foreach (var child in spec["children"] ?? new JArray()) Build((JObject)child, go.transform, false, depth);
             foreach (var comp in go.Components.OfType<MonoBehaviour>().ToList()) Fill(comp, depth, spec["fields"] as JObject);
@@ -74,12 +77,17 @@ namespace UnityEngine
             {
                 var ft = f.FieldType;
                 var spec = SpecOf(type, f);
+                if (spec?["value"] != null)
+                {
+                    f.SetValue(owner, spec["value"].ToObject(ft));
+                    continue;
+                }
                 // a value the class sets itself stays, but for an empty array or list the table gives a count
                 var current = f.GetValue(owner);
                 if (current != null && !(spec?["count"] != null && current is ICollection { Count: 0 })) continue;
                 if (spec?["ref"] != null && owner is Component c) f.SetValue(owner, Referenced(c.transform, (string)spec["ref"]));
                 else if (ft == typeof(string)) f.SetValue(owner, "");
-                else if (ft.IsArray) f.SetValue(owner, Elements(ft.GetElementType(), f.Name, (int?)spec?["count"] ?? 0, owner as Component, depth));
+                else if (ft.IsArray) f.SetValue(owner, Elements(ft.GetElementType(), f.Name, (int?)spec?["count"] ?? 0, owner as Component, depth, (bool?)spec?["inactive"] == true));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     var list = (IList)Activator.CreateInstance(ft);
@@ -100,7 +108,7 @@ namespace UnityEngine
         }
 
         /// <summary>An array the layout gives "count" blank elements (sprites, or children carrying a component).</summary>
-        private static Array Elements(Type elementType, string fieldName, int count, Component owner, int depth)
+        private static Array Elements(Type elementType, string fieldName, int count, Component owner, int depth, bool inactive)
         {
             var array = Array.CreateInstance(elementType, count);
             for (int i = 0; i < count; i++)
@@ -108,7 +116,7 @@ namespace UnityEngine
                 Object element;
                 if ((typeof(Component).IsAssignableFrom(elementType) || elementType == typeof(GameObject)) && owner != null)
                 {
-                    var go = Build(new JObject { ["name"] = fieldName.TrimStart('_') + i, ["components"] = elementType == typeof(GameObject) ? new JArray() : new JArray(elementType.FullName) }, owner.transform, false, depth + 1);
+                    var go = Build(new JObject { ["name"] = fieldName.TrimStart('_') + i, ["inactive"] = inactive, ["components"] = elementType == typeof(GameObject) ? new JArray() : new JArray(elementType.FullName) }, owner.transform, false, depth + 1);
                     element = elementType == typeof(GameObject) ? go : go.GetComponent(elementType);
                 }
                 else element = typeof(Object).IsAssignableFrom(elementType) && !elementType.IsAbstract ? (Object)Activator.CreateInstance(elementType, true) : null;
@@ -139,12 +147,13 @@ namespace UnityEngine
             return asset is GameObject go && type != typeof(GameObject) && type != typeof(Object) ? go.GetComponent(type) : asset;
         }
 
-        /// <summary>What the named field holds on the nearest object at or above this one that has it.</summary>
+        /// <summary>What the named field holds (or the component of the named type) on the nearest object at or above this one that has it.</summary>
         private static object Referenced(Transform from, string field)
         {
             for (var t = from; t != null; t = t.parent)
                 foreach (var comp in t.gameObject.Components)
                 {
+                    if (comp.GetType().Name == field || comp.GetType().FullName == field) return comp;
                     var value = comp.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(comp);
                     if (value != null) return value;
                 }
