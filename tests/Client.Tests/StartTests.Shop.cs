@@ -42,7 +42,8 @@ public partial class StartTests
     public void AVipLevelReachedByHandsIsClaimedOnce()
     {
         string screen = WithServer(Guest + SitDown + FoldAHand + FoldAHand + FoldAHand + FoldAHand
-            + "click heroSlotPrefab(Clone)/slotAvatarButton\nwait 1\nclick vipProgramButton\nwait 2\nshow\nclick claimLevelPrizes\nwait 2\nshow\nquit\n");
+            + "click heroSlotPrefab(Clone)/slotAvatarButton\nwait 1\nclick vipProgramButton\nwait 2\nshow\nclick claimLevelPrizes\nwait 2\nshow\nquit\n",
+            server => server.Settings.HandEndMs = 0);
         var shows = screen.Split("> show").Skip(1).ToArray();
 
         Assert.Matches("Vip\\(Clone\\)\\s+vipLevel  \"2\"\\s+vipPoints  \"[^\"]+\"\\s+claimLevelPrizes  \\[button\\]\\s+levelBonus  \"1,000\"", shows[0]);

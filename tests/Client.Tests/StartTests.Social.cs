@@ -109,7 +109,7 @@ public partial class StartTests
     public void AfterALostNetworkTheServerKeepsTheSeatAndTheClientReconnectsToIt()
     {
         var shows = WithServer("wait 3\nclick guestButton\nwait 4\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 2\noffline\nwait 2\nonline\nclick refresh\nwait 6\nshow\n" +
-            "click backButton\nwait 3\nshow\nquit\n").Split("> show").Skip(1).ToArray();
+            "click tableActionsPanel/backButton\nwait 5\nshow\nquit\n").Split("> show").Skip(1).ToArray();
 
         Assert.Contains("heroSlotPrefab(Clone)", shows[0]);
         Assert.Matches("tableActionsPanel\\s*standUpButton  \\[button\\]\\s*backButton  \\[button\\]", shows[0]);

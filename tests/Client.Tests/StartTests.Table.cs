@@ -65,7 +65,7 @@ public partial class StartTests
         var shows = Shows(screen);
 
         var showdown = shows.FirstOrDefault(s => s.Split("\n                Seat").Skip(2)
-            .Any(seat => seat.Contains("cardsTexasRenderer") && Regex.IsMatch(seat, "cardImage  \\[[2-9TJQKA][shdc]\\]")));
+            .Any(seat => seat.Contains("cardsTexasRenderer") && Regex.IsMatch(seat, "cardImage  \\[[2-9TJQKA][shdc](_4c)?\\]")));
         Assert.NotNull(showdown);
         Assert.Contains("mainPotText", string.Concat(shows));
         Assert.Matches("wins \\d+ from the main pot with (One pair|Two pairs|Three|Straight|Flush|Full|Four|High|Royal)", screen);
