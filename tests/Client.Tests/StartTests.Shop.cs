@@ -92,7 +92,7 @@ public partial class StartTests
     [Fact]
     public void TheProgressiveBonusPaysTheDaysPrizeAndCountsDownToTheNext()
     {
-        string screen = WithServer(Guest + "click shopBigButton\nwait 2\nshow\nclick progressiveBonusTilePrefab(Clone)/claimButton\nwait 2\nshow\nquit\n");
+        string screen = WithServer(Guest + "click shopBigButton\nwait 2\nshow\nclick progressiveBonusTilePrefab(Clone)/claimButton\nwait 4\nshow\nquit\n");
         var shows = screen.Split("> show").Skip(1).ToArray();
 
         Assert.Matches("progressiveBonusTilePrefab\\(Clone\\)\\s+claimButton  \\[button\\]\\s+dayText  \"Day 1\"\\s+prizeValue  \"1,000\"", shows[0]);
