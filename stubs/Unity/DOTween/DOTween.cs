@@ -211,12 +211,6 @@ namespace DG.Tweening
             return Register(new Tweener(null, duration, () => start = getter(), t => setter((int)Math.Round(start + (endValue - start) * t))));
         }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-        {
-            float start = 0;
-            return Register(new Tweener(null, duration, () => start = getter(), t => setter(start + (endValue - start) * t)));
-        }
-
         public static int Kill(object target, bool complete = false)
         {
             int count = 0;
@@ -285,8 +279,6 @@ namespace DG.Tweening
 
         public static Sequence Append(this Sequence s, Tween t) { s.Add(s.End, t, null); return s; }
 
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.Add(atPosition, t, null); return s; }
-
         public static Sequence AppendInterval(this Sequence s, float interval) { s.Add(s.End + interval, null, null); return s; }
 
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.Add(s.End, null, callback); return s; }
@@ -297,8 +289,6 @@ namespace DG.Tweening
         public static void Kill(this Tween t, bool complete = false) => t.DoKill(complete);
 
         public static bool IsPlaying(this Tween t) => DOTween.IsRunning(t);
-
-        public static T Play<T>(this T t) where T : Tween => t;
     }
 
     public static class ShortcutExtensions

@@ -9,13 +9,9 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        public TextAsset() { }
-
         public TextAsset(string text) => this.text = text;
 
         public string text { get; }
-
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text ?? "");
     }
 
     public class Texture : Object
@@ -32,14 +28,8 @@ namespace UnityEngine
             this.height = height;
         }
 
-        /// <summary>Keeps the image's bytes; nothing is decoded or drawn here.</summary>
-        public bool LoadImage(byte[] data)
-        {
-            Data = data;
-            return data != null && data.Length > 0;
-        }
-
-        public byte[] Data { get; private set; }
+        /// <summary>Nothing is decoded or drawn here.</summary>
+        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
     }
 
     public class Sprite : Object
@@ -49,10 +39,6 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
     }
-
-    public class Material : Object { }
-
-    public class Font : Object { }
 
     public class AudioClip : Object
     {
@@ -65,16 +51,11 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play() => isPlaying = clip != null;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-    }
+    public class AudioListener : Behaviour { }
 
     public class Canvas : Behaviour
     {
@@ -85,7 +66,6 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool blocksRaycasts { get; set; } = true;
-        public bool interactable { get; set; } = true;
     }
 
     /// <summary>Loads what the code asks for from the folder of resources (src/Resources by default).</summary>
@@ -108,8 +88,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
         {
@@ -180,13 +158,8 @@ namespace UnityEngine
         public readonly Type[] Types;
 
         public RequireComponent(Type requiredComponent) => Types = new[] { requiredComponent };
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) => Types = new[] { requiredComponent, requiredComponent2 };
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public int order { get; set; }
-    }
+    public sealed class CreateAssetMenuAttribute : Attribute { }
 }

@@ -132,7 +132,7 @@ namespace UnityEngine
                 output?.WriteLine(go.name + " takes no click");
                 return;
             }
-            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = target };
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             foreach (var h in target.GetComponents<IPointerEnterHandler>()) EngineLoop.Safe(() => h.OnPointerEnter(data));
             foreach (var h in target.GetComponents<IPointerDownHandler>()) EngineLoop.Safe(() => h.OnPointerDown(data));
             foreach (var h in target.GetComponents<IPointerUpHandler>()) EngineLoop.Safe(() => h.OnPointerUp(data));

@@ -84,11 +84,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour target, string method, float time, float rate) =>
             _invokes.Add(new Invoke { Target = target, Method = method, Due = Time.time + time, Rate = rate });
 
-        internal static void CancelInvokes(MonoBehaviour target, string method) =>
-            _invokes.RemoveAll(i => i.Target == target && (method == null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour target, string method) => _invokes.Any(i => i.Target == target && i.Method == method);
-
         internal static void ComponentAdded(Component comp)
         {
             if (comp is Behaviour b && comp.gameObject.activeInHierarchy) Activate(b);
@@ -207,10 +202,10 @@ namespace UnityEngine
             if (!(c is Transform)) c.gameObject?.Components.RemoveAll(x => ReferenceEquals(x, c));
         }
 
-        /// <summary>Destroys every scene object that was not kept with DontDestroyOnLoad (a scene change).</summary>
+        /// <summary>Destroys every scene object (a scene change).</summary>
         public static void UnloadScene()
         {
-            DestroyTrees(GameObject.SceneObjects().Where(g => g.transform.parent == null && !g._keepOnLoad).ToList());
+            DestroyTrees(GameObject.SceneObjects().Where(g => g.transform.parent == null).ToList());
         }
 
         /// <summary>OnApplicationPause(paused) to every active script, as a phone sends it when the app goes to the background and back.</summary>
@@ -365,19 +360,8 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate) => _predicate = predicate;
-
-        public override bool keepWaiting => !_predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
-
-        public float progress => isDone ? 1f : 0f;
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
-        public bool isDone => _task != null && _task.IsCompleted;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 
@@ -78,10 +77,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly Task _task;
-
-        public WWW(string url) : this(url, null, null) { }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {

@@ -40,18 +40,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = (T)Clone(original, null);
-            if (copy is Component c) c.transform.position = position;
-            if (copy is GameObject g) g.transform.position = position;
-            return copy;
-        }
-
-        public static Object Instantiate(Object original) => Clone(original, null);
-
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent);
-
         private static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -68,12 +56,6 @@ namespace UnityEngine
         {
             if (obj == null) return;
             EngineLoop.ScheduleDestroy(obj, Time.time + t);
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target is Component c ? c.gameObject : target as GameObject;
-            if (go != null) go.transform.root.gameObject._keepOnLoad = true;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -93,7 +75,6 @@ namespace UnityEngine
     {
         private static readonly List<GameObject> _all = new List<GameObject>();
         internal readonly List<Component> Components = new List<Component>();
-        internal bool _keepOnLoad;
         internal bool _isTemplate;
         private bool _activeSelf = true;
 
@@ -122,8 +103,6 @@ namespace UnityEngine
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy => _activeSelf && !_destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-        public string tag { get; set; } = "Untagged";
 
         public void SetActive(bool value)
         {
@@ -196,8 +175,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public static GameObject Find(string name) => SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
         internal static GameObject CloneTree(GameObject source, Transform parent)
         {
@@ -292,25 +269,17 @@ namespace UnityEngine
 
         public Transform transform => _gameObject?.transform;
 
-        public string tag => gameObject.tag;
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
 
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-
-        public void SendMessage(string methodName) => EngineLoop.Send(this, methodName);
     }
 
     public class Behaviour : Component
@@ -345,12 +314,6 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine == null) return;
@@ -369,20 +332,10 @@ namespace UnityEngine
         }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-
-        public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
-
-        public void CancelInvoke() => EngineLoop.CancelInvokes(this, null);
-
-        public void CancelInvoke(string methodName) => EngineLoop.CancelInvokes(this, methodName);
-
-        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
-
         internal Object CloneAsset() => (Object)MemberwiseClone();
     }
 }

@@ -44,7 +44,6 @@ namespace UnityEngine
         internal static bool Offline { get; set; }
         public static int targetFrameRate { get; set; } = 30;
         public static bool runInBackground { get; set; }
-        public static bool isPlaying => true;
 
         public static string persistentDataPath
         {
@@ -97,14 +96,9 @@ namespace UnityEngine
         public static TextWriter Output { get; set; } = Console.Error;
 
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
 
         private static void Write(LogType type, object message)
         {
@@ -179,19 +173,14 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static Texture2D Current { get; private set; }
-
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => Current = texture;
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 
     public class TouchScreenKeyboard
     {
-        public string text { get; set; }
-        public bool active { get; set; }
-
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure) =>
-            new TouchScreenKeyboard { text = text, active = true };
+            new TouchScreenKeyboard();
     }
 }

@@ -26,19 +26,11 @@ namespace UnityEngine
             set => localRotation = Quaternion.Euler(value);
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
         public Vector3 position
         {
             get => _parent == null ? localPosition : _parent.position + localPosition;
             set => localPosition = _parent == null ? value : value - _parent.position;
         }
-
-        public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
         public Transform parent
         {
@@ -107,32 +99,9 @@ namespace UnityEngine
             foreach (var child in new List<Transform>(_children)) child.SetParent(null);
         }
 
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (var part in n.Split('/'))
-            {
-                current = current._children.Find(c => c.name == part);
-                if (current == null) return null;
-            }
-            return current;
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (var t = this; t != null; t = t._parent) if (t == other) return true;
-            return false;
-        }
-
         public void Rotate(float xAngle, float yAngle, float zAngle) => localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
-
-        public void Translate(Vector3 translation) => localPosition += translation;
-
         public IEnumerator GetEnumerator() => new List<Transform>(_children).GetEnumerator();
-
-        internal List<Transform> Children => _children;
     }
 
     public class RectTransform : Transform

@@ -19,14 +19,9 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type)
-        {
-            this.id = id;
-            this.type = type;
-        }
+        internal ProductDefinition(string id) => this.id = id;
 
         public string id { get; }
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
@@ -56,8 +51,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(List<Product> products) => _products = products;
 
         public Product WithID(string id) => _products.FirstOrDefault(p => p.definition.id == id);
-
-        public Product[] all => _products.ToArray();
     }
 
     public class PurchaseEventArgs
@@ -108,7 +101,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            Products.Add(new ProductDefinition(id, type));
+            Products.Add(new ProductDefinition(id));
             return this;
         }
     }

@@ -22,7 +22,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public Vector2 scrollDelta { get; set; }
         public InputButton button { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public struct RaycastResult
@@ -44,10 +43,6 @@ namespace UnityEngine.EventSystems
 
         public int pixelDragThreshold { get; set; } = 10;
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-
         /// <summary>Nothing is drawn, so a ray hits nothing.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
     }
@@ -60,7 +55,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler

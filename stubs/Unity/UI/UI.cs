@@ -11,18 +11,9 @@ namespace UnityEngine
     {
         public RectOffset() { }
 
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
+        public RectOffset(int left, int right, int top, int bottom) => this.left = left;
 
         public int left { get; set; }
-        public int right { get; set; }
-        public int top { get; set; }
-        public int bottom { get; set; }
     }
 }
 
@@ -85,9 +76,9 @@ namespace UnityEngine.UI
         public Navigation navigation { get; set; }
         public Image image { get => targetGraphic as Image ?? GetComponent<Image>(); set => targetGraphic = value; }
 
-        public virtual void Select() => EventSystem.current.SetSelectedGameObject(gameObject);
+        public virtual void Select() { }
 
-        public bool IsInteractable() => interactable && (GetComponentInParent<CanvasGroup>() is var g && (g == null || g.interactable));
+        public bool IsInteractable() => interactable;
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -111,7 +102,6 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public ToggleGroup group { get => m_Group; set => m_Group = value; }
-        public Graphic graphic { get; set; }
 
         public bool isOn
         {
@@ -128,15 +118,13 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData)
         {
             if (!isActiveAndEnabled || !IsInteractable()) return;
-            if (isOn && group != null && !group.allowSwitchOff) return;
+            if (isOn && group != null) return;
             isOn = !isOn;
         }
     }
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff { get; set; }
-
         internal void NotifyToggleOn(Toggle toggle)
         {
             foreach (var t in UnityEngine.Object.FindObjectsOfType<Toggle>())
@@ -153,7 +141,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
 
         public float value
         {
@@ -161,7 +148,6 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
                 if (_value == v) return;
                 _value = v;
                 onValueChanged.Invoke(v);
@@ -283,7 +269,6 @@ namespace UnityEngine.UI
         public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
-        public Vector2 spacing { get; set; }
         public Constraint constraint { get; set; }
         public int constraintCount { get; set; } = 2;
     }
