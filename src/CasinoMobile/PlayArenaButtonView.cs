@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// Arena tile of the Play tab: prize pool, tickets, free-entry countdown, open or closed; a placeholder tile
-/// (no arena info yet) takes no clicks. When the free entry's time comes it asks for fresh bonus info.
 public class PlayArenaButtonView : View<PlayArenaButtonModel, EmptyController<PlayArenaButtonModel>>
 {
     [SerializeField]
@@ -83,7 +81,7 @@ public class PlayArenaButtonView : View<PlayArenaButtonModel, EmptyController<Pl
 
     private void Click()
     {
-        OnClick?.Invoke();
+        if (OnClick != null) OnClick();
     }
 
     private void UpdateTimers(long serverTime)
@@ -96,7 +94,7 @@ public class PlayArenaButtonView : View<PlayArenaButtonModel, EmptyController<Pl
         }
         else if (_waitingForFreeEntry)
         {
-            OnRequestBonusRefresh?.Invoke();
+            if (OnRequestBonusRefresh != null) OnRequestBonusRefresh();
         }
         _waitingForFreeEntry = waiting;
     }

@@ -42,7 +42,7 @@ public static class PlayArenaUtilities
             if (tournament != null && tournament.PrizesList == null)
                 Singleton<TournamentsManager>.Instance.RequestTournamentDetails(tournament.TournamentID);
         }
-        model.OnArenaChanged?.Invoke();
+        if (model.OnArenaChanged != null) model.OnArenaChanged();
         Singleton<ViewsManager>.Instance.ShowChooseArenaSubView();
     }
 }

@@ -1,7 +1,5 @@
 using System;
 
-/// The Play tab's buttons: quick play opens the default stakes table; Hold'em (primary) and Omaha
-/// (secondary) fill ChooseStakesModel from the tables summary and the stored settings and open Choose Stakes.
 public class PlayController : Controller<PlayModel>
 {
     private const int MAX_TABLES = 4;
@@ -38,7 +36,7 @@ public class PlayController : Controller<PlayModel>
         model.OpenTablesCount = Math.Min(MAX_TABLES, Math.Max(1, settings.OpenTablesCount.Value));
         model.Stakes = gameType == GameType.POKER_OMAHA ? settings.StakesOmaha.Value : settings.StakesHoldem.Value;
         model.AutoStakes = settings.AutoStakes.Value;
-        model.OnGameTypeChange?.Invoke();
+        if (model.OnGameTypeChange != null) model.OnGameTypeChange();
         Singleton<ViewsManager>.Instance.ShowChooseStakesSubView();
     }
 }

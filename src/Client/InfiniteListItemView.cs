@@ -14,7 +14,7 @@ public class InfiniteListItemView<TModel, TController> : View<TModel, TControlle
 
     public void OnDrag(PointerEventData eventData)
     {
-        OnDragCallback?.Invoke(eventData);
+        if (OnDragCallback != null) OnDragCallback(eventData);
     }
 
     protected virtual void OnRectTransformDimensionsChange()

@@ -7,6 +7,6 @@ public class OnTransformChildrenChangedListener : MonoBehaviour
 
     private void OnTransformChildrenChanged()
     {
-        TransformChildrenChanged?.Invoke();
+        if (TransformChildrenChanged != null) TransformChildrenChanged();
     }
 }

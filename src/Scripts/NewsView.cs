@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// Container of the News tab's cards (CRM promotions, first-time offer).
 public class NewsView : MonoBehaviour
 {
     [SerializeField]

@@ -1,6 +1,5 @@
 using System;
 
-// Received bytes not yet handled; Buffer starts at the first unread byte.
 public class ByteArrayBuffer
 {
 	private byte[] _data = new byte[1024];

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-// Callbacks waiting for a key's value: a key is sent once (GetRequestsToSend, then ClearRequests)
-// however many callers wait for it; DispatchRequest hands the value to all of them.
 public class RequestCache<TKey, TValue>
 {
     private readonly Dictionary<TKey, List<Action<TValue>>> _waiting = new Dictionary<TKey, List<Action<TValue>>>();

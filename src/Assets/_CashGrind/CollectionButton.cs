@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// A milestone tile of the grind collection (cash or Jackpot Arena): locked, or unlocked with its progress.
 public class CollectionButton : MonoBehaviour
 {
     public enum CollectionButtonType

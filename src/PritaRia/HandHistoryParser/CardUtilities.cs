@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>
-/// Five-card poker hands: which class a hand is, its cards in comparing order, and its text.
-/// </summary>
 public static class CardUtilities
 {
     private static readonly string[] RankNames =

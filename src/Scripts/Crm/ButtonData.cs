@@ -1,4 +1,3 @@
-// A button of a CRM promotion: its label (IDS key), colour and what a click does.
 public class ButtonData
 {
     public string Label;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-// Shows the CRM promotions: a news card, a window, or the first-time offer; and runs their buttons.
 public class CrmManager : Singleton<CrmManager>
 {
     private const string FIRST_TIME_OFFER = "first_time_offer";

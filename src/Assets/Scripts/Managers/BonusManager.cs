@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-// Bonuses the server grants (BONUS_RECEIVED → BonusReceivedMessageHandler). Those that arrive before the lobby
-// is ready (Initialize) wait and are handed on, in order, once it is.
 public class BonusManager : Singleton<BonusManager>
 {
     public Action<BonusInfo> OnBonusReceived;

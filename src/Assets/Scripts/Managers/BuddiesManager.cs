@@ -1,4 +1,3 @@
-// The hero's online friends (filled by the OnlineFriend* message handlers) for the current game.
 public class BuddiesManager : Singleton<BuddiesManager>
 {
     public ObservableList<Buddy> BuddiesList = new ObservableList<Buddy>();

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Game actions the table view asks for outside a hand, and leaving the application.
 public class GameController : Singleton<GameController>
 {
     public void ReserveSeat(string tableGID, int seatId)

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
-/// Button that follows the pointer through NORMAL, HIGHLIGHTED, PRESSED and DISABLED and shows each
-/// state through ApplyState. OnImmediateClick fires on press, OnClick on release over the button.
 public abstract class BaseButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
 {
     public enum ButtonState

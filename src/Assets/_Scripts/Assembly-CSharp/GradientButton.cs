@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// Button with a colour gradient background, an icon and two text panels, styled by GradientButtonStyle
-/// for its size and pointer state. Loaded as the "GradientButton" resource by GradientButtonInstantiator.
 public class GradientButton : BaseButton
 {
     public enum GradientButtonColor

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// On/off switch with a sliding knob. A click goes to OnClick when a view listens (the view then sets IsOn);
-/// without listeners the switch flips itself.
 public class SliderToggle : MonoBehaviour
 {
     [SerializeField]

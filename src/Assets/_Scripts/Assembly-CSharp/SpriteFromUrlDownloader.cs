@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
-/// Image whose sprite comes from an image URL (downloaded once per URL); a null or empty URL restores the default sprite.
 public class SpriteFromUrlDownloader : Image
 {
     private static readonly Dictionary<string, Sprite> _cache = new Dictionary<string, Sprite>();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// Shows a long text (a nickname) in a window of _visibleLength characters that slides along it and back.
 public class TextScroller : MonoBehaviour
 {
     [SerializeField]

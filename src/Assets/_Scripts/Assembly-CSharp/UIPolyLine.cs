@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// Graphic drawn as polygons: each shape is an outline of points (in the rect's unit space) drawn in
-/// `color`, filled with `fill`, and scaled per axis from the rect's pivot.
 public class UIPolyLine : MaskableGraphic
 {
     [Serializable]

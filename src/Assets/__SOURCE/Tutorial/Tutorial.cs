@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// A tutorial prefab: its pages (Steps) laid out in one row by its GridLayoutGroup.
 [RequireComponent(typeof(GridLayoutGroup))]
 public class Tutorial : MonoBehaviour
 {

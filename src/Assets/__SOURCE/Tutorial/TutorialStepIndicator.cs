@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// Dot of the tutorial's page indicator, with separation lines to its neighbours; reports clicks and hovers by index.
 public class TutorialStepIndicator : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerExitHandler
 {
     [SerializeField]
@@ -57,8 +56,8 @@ public class TutorialStepIndicator : MonoBehaviour, IPointerClickHandler, IPoint
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (_interactable)
-            OnIndicatorClick?.Invoke(Index);
+        if (_interactable && OnIndicatorClick != null)
+            OnIndicatorClick(Index);
     }
 
     public void OnPointerEnter(PointerEventData eventData)
@@ -78,6 +77,6 @@ public class TutorialStepIndicator : MonoBehaviour, IPointerClickHandler, IPoint
             return;
         Highlighted = highlighted;
         _highlightedImage.SetActive(highlighted);
-        OnIndicatorHighlighted?.Invoke(Index);
+        if (OnIndicatorHighlighted != null) OnIndicatorHighlighted(Index);
     }
 }

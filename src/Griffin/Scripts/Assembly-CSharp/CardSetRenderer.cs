@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
-/// <summary>
-/// Shows a CardSet: one CardRenderer per anchor in CardTransformParents, made from the card prefab.
-/// </summary>
 public class CardSetRenderer : MonoBehaviour
 {
     private const float DEAL_DELAY = 0.1f;

@@ -1,8 +1,5 @@
 using System;
 
-/// <summary>
-/// Stakes and tournament of the current table, for the table info panel.
-/// </summary>
 [Serializable]
 public class TableInfoModel : Model
 {

@@ -1,4 +1,3 @@
-// The hero's place in one tournament, as its tournament room reports it.
 public class HeroTournamentState
 {
     public int TournamentID;

@@ -1,5 +1,3 @@
-// A tournament as the lobby knows it: built from TournamentConfig (lobby list),
-// completed by TournamentPokerConfig (details).
 public class TournamentData
 {
     public int TournamentID;

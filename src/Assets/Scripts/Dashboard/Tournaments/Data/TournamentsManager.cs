@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-// Holds the lobby's tournaments (by id) and the hero's state in each (from the tournament rooms).
 public class TournamentsManager : Singleton<TournamentsManager>
 {
     public Action<TournamentData> OnTournamentDataAdded;
@@ -103,11 +102,11 @@ public class TournamentsManager : Singleton<TournamentsManager>
             HeroTournamentState state = GetHeroTournamentState(config.TournamentID);
             data.Registered = state != null && state.IsRegistered();
             _tournaments[data.TournamentID] = data;
-            OnTournamentDataAdded?.Invoke(data);
+            if (OnTournamentDataAdded != null) OnTournamentDataAdded(data);
             return;
         }
         data.UpdateFromTournamentConfig(config);
-        OnTournamentDataChanged?.Invoke(data);
+        if (OnTournamentDataChanged != null) OnTournamentDataChanged(data);
     }
 
     public void UpdateFromTournamentConfigServer(int tournamentId, TournamentConfigServer config)
@@ -116,7 +115,7 @@ public class TournamentsManager : Singleton<TournamentsManager>
         if (data != null)
         {
             data.UpdateFromTournamentConfigServer(config);
-            OnTournamentDataChanged?.Invoke(data);
+            if (OnTournamentDataChanged != null) OnTournamentDataChanged(data);
         }
     }
 
@@ -140,7 +139,7 @@ public class TournamentsManager : Singleton<TournamentsManager>
         if (data != null)
         {
             _tournaments.Remove(tournamentId);
-            OnTournamentDataRemoved?.Invoke(data);
+            if (OnTournamentDataRemoved != null) OnTournamentDataRemoved(data);
         }
     }
 
@@ -150,7 +149,7 @@ public class TournamentsManager : Singleton<TournamentsManager>
         if (data != null)
         {
             data.UpdateFromTournamentPokerConfig(config);
-            OnTournamentDataChanged?.Invoke(data);
+            if (OnTournamentDataChanged != null) OnTournamentDataChanged(data);
         }
     }
 
@@ -180,7 +179,7 @@ public class TournamentsManager : Singleton<TournamentsManager>
         {
             _heroTournamentStates.Remove(state.TournamentID);
             SetRegistered(state.TournamentID, false);
-            OnHeroTournamentStateRemoved?.Invoke(state);
+            if (OnHeroTournamentStateRemoved != null) OnHeroTournamentStateRemoved(state);
         }
         NotifyHeroTournamentsChanged();
     }
@@ -192,7 +191,7 @@ public class TournamentsManager : Singleton<TournamentsManager>
         _heroTournamentStates.Clear();
         foreach (HeroTournamentState state in states)
         {
-            OnHeroTournamentStateRemoved?.Invoke(state);
+            if (OnHeroTournamentStateRemoved != null) OnHeroTournamentStateRemoved(state);
         }
         NotifyHeroTournamentsChanged();
     }
@@ -211,7 +210,8 @@ public class TournamentsManager : Singleton<TournamentsManager>
             state.Status = status;
             state.TableNumber = tableNumber;
             SetRegistered(data.TournamentID, state.IsRegistered());
-            (added ? OnHeroTournamentStateAdded : OnHeroTournamentStateChanged)?.Invoke(state);
+            Action<HeroTournamentState> handler = added ? OnHeroTournamentStateAdded : OnHeroTournamentStateChanged;
+            if (handler != null) handler(state);
         }
         NotifyHeroTournamentsChanged();
     }
@@ -222,13 +222,13 @@ public class TournamentsManager : Singleton<TournamentsManager>
         if (data != null && data.Registered != registered)
         {
             data.Registered = registered;
-            OnTournamentDataChanged?.Invoke(data);
+            if (OnTournamentDataChanged != null) OnTournamentDataChanged(data);
         }
     }
 
     private void NotifyHeroTournamentsChanged()
     {
-        OnTournamentsSingedChanged?.Invoke(_tournaments.Values.Where(x => x.Registered).Select(x => x.TournamentID).ToList());
-        OnTournamentsStartedChanged?.Invoke(GetTournamentsReadyToTakeSeat());
+        if (OnTournamentsSingedChanged != null) OnTournamentsSingedChanged(_tournaments.Values.Where(x => x.Registered).Select(x => x.TournamentID).ToList());
+        if (OnTournamentsStartedChanged != null) OnTournamentsStartedChanged(GetTournamentsReadyToTakeSeat());
     }
 }

@@ -1,4 +1,3 @@
-/// Keeps one of its child dashboards (main lobby, game, shop) active.
 public class DashboardViewsManager : Singleton<DashboardViewsManager>
 {
     public void SwitchToView(DashboardViewType type)

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The pots in the middle of the table and each seat's bet in front of it (bet labels by view seat, 0 = the hero's seat).
-/// </summary>
 public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTablePotsModel>>
 {
     [SerializeField]

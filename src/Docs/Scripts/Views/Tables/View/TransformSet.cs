@@ -1,7 +1,5 @@
 using UnityEngine;
 
-/// Prefab of anchor points, one per seat (2, 6 or 10), that table elements are placed on.
-/// When the prefab does not list them, its direct children are the anchors.
 public class TransformSet : MonoBehaviour
 {
     public RectTransform[] Transforms;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The info panel of the current table: its stakes, or the tournament's name, prize and status.
-/// </summary>
 public class TableInfoView : View<TableInfoModel, EmptyController<TableInfoModel>>
 {
     [SerializeField]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// "+N" label of the VIP (bonus) points an item or arena gives.
 public class BonusPoints : MonoBehaviour
 {
     [SerializeField]

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// Daily progressive bonus in the shop's special offers: today's prize of the week, a claim button while
-/// the bonus is ready, else the countdown to it. Claiming sends EUCMD_PROGRESSIVE_DAILY_BONUS_CLAIM.
 public class ProgressiveBonusShopTile : View<ProgressiveBonusModel, EmptyController<ProgressiveBonusModel>>
 {
     [SerializeField]

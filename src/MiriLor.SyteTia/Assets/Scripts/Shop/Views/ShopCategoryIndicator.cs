@@ -1,7 +1,9 @@
 using UnityEngine;
 
-/// Header of one shop category, shown above the panel of tiles it names.
 public class ShopCategoryIndicator : MonoBehaviour
 {
-    public Transform CategoryPanel;
+    [SerializeField]
+    private Transform _categoryPanel;
+
+    public Transform CategoryPanel => _categoryPanel;
 }

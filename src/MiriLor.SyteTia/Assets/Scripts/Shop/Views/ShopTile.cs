@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// One item of the shop: price, amount before and after the bonus, VIP points, "most popular" and
-/// "best value" marks; a click reports the item's id.
 public class ShopTile : MonoBehaviour
 {
     [SerializeField]
@@ -42,7 +40,7 @@ public class ShopTile : MonoBehaviour
 
     protected virtual void Awake()
     {
-        _button.onClick.AddListener(() => OnClick?.Invoke(_id));
+        _button.onClick.AddListener(() => { if (OnClick != null) OnClick(_id); });
     }
 
     public void SetData(string id, int bonusPercent, int vipPoints, string price, long oldValue, long newValue, bool isMostPopular, bool isBestValue, int index)

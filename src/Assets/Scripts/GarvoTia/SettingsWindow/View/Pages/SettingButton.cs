@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// One row of the settings pages: a toggle (a click flips ON/OFF and reports the new value) or a plain
-/// button (a click reports true). DISABLED hides the row's content; a suspended row takes no clicks.
 public class SettingButton : MonoBehaviour
 {
     [SerializeField]
@@ -60,11 +58,11 @@ public class SettingButton : MonoBehaviour
         if (_isToggle)
         {
             SetState(_state == SettingButtonState.ON ? SettingButtonState.OFF : SettingButtonState.ON);
-            _onClick?.Invoke(_state == SettingButtonState.ON);
+            if (_onClick != null) _onClick(_state == SettingButtonState.ON);
         }
         else
         {
-            _onClick?.Invoke(true);
+            if (_onClick != null) _onClick(true);
         }
     }
 

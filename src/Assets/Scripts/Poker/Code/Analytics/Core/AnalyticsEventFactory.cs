@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Base of the EF* factories: keeps the session fields every event of the factory carries.
 public abstract class AnalyticsEventFactory<T> : Singleton<T> where T : MonoBehaviour
 {
     private readonly Dictionary<string, object> _sessionParameters = new Dictionary<string, object>();

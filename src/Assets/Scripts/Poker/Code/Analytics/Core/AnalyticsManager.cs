@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-// Hands every event to each registered tracker, each send running as a coroutine.
 public class AnalyticsManager : Singleton<AnalyticsManager>
 {
     private readonly List<IAnalyticsTracker> _trackers = new List<IAnalyticsTracker>();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-// Game events; keeps, per table, what the hand events report (config, tournament, stack, pot, winnings, rake).
 public class EFGame : AnalyticsEventFactory<EFGame>
 {
     private class TableHandData

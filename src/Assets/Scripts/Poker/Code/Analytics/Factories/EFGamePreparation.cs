@@ -38,8 +38,6 @@ public class EFGamePreparation : AnalyticsEventFactory<EFGamePreparation>
     }
 }
 
-// The bankroll arrives in parts after login (chips, gold, tickets, VIP, free ticket);
-// one "bankroll" event is sent when every part is in.
 public class BankrollEventData
 {
     private bool _gamechipsReady, _goldReady, _ticketsReady, _vipReady, _freeTicketReady, _sent;

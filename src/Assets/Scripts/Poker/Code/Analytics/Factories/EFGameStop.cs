@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-// Events of leaving a game; keeps, per table, the hands played and the stop actions chosen ahead (e.g. sit out next hand).
 public class EFGameStop : AnalyticsEventFactory<EFGameStop>
 {
     private readonly Dictionary<int, int> _handsPlayed = new Dictionary<int, int>();

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Facebook.Unity;
 
-// Logs each event as a Facebook app event named "{category}_{action}" with the event's parameters.
 public class FacebookTracker : IAnalyticsTracker
 {
     // The app's own installs (MobileAppParams leaves the affiliate at 0); partner affiliates are not reported to Facebook.

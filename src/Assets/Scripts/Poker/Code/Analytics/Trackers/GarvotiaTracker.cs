@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-// Posts each event's JSON (AnalyticsEvent.ToJson) to {xmlHost}/xml/analytics.php, Content-Type application/json.
 public class GarvotiaTracker : IAnalyticsTracker
 {
     private const string ANALYTICS_PATH = "/xml/analytics.php";

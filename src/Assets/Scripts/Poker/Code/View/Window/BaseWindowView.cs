@@ -36,7 +36,7 @@ public abstract class BaseWindowView<TModel, TController> : View<TModel, TContro
             return;
         }
         gameObject.SetActive(true);
-        onCompleteFunction?.Invoke();
+        if (onCompleteFunction != null) onCompleteFunction();
     }
 
     public void Hide(Action onCompleteFunction)
@@ -47,7 +47,7 @@ public abstract class BaseWindowView<TModel, TController> : View<TModel, TContro
             return;
         }
         gameObject.SetActive(false);
-        onCompleteFunction?.Invoke();
+        if (onCompleteFunction != null) onCompleteFunction();
     }
 
     public virtual void CloseWindow()

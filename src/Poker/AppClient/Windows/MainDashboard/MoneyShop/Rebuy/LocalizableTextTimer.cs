@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-/// Countdown shown as parameter 0 (whole seconds left) of its LocalizableText; raises OnCountingEndAction at zero.
 [RequireComponent(typeof(LocalizableText))]
 public class LocalizableTextTimer : MonoBehaviour
 {
@@ -30,7 +29,7 @@ public class LocalizableTextTimer : MonoBehaviour
         {
             _counting = false;
             Show(0);
-            OnCountingEndAction?.Invoke();
+            if (OnCountingEndAction != null) OnCountingEndAction();
             return;
         }
         Show(left);

@@ -2,8 +2,6 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 
-/// Timer measured on the real clock, so time spent with the app in the background counts too.
-/// It runs as a tween on this component, so DOKill() stops it.
 public class RunInBackgroundTimer : MonoBehaviour
 {
     public void StartTimer(float seconds, Action<float> onSecondsLeftChanged, Action onEnd)
@@ -14,11 +12,11 @@ public class RunInBackgroundTimer : MonoBehaviour
         tween = DOVirtual.Float(0f, 1f, 1f, _ =>
         {
             float left = Mathf.Max(0f, endTime - Time.realtimeSinceStartup);
-            onSecondsLeftChanged?.Invoke(left);
+            if (onSecondsLeftChanged != null) onSecondsLeftChanged(left);
             if (left <= 0f)
             {
                 tween.Kill();
-                onEnd?.Invoke();
+                if (onEnd != null) onEnd();
             }
         }).SetLoops(-1).SetTarget(this);
     }

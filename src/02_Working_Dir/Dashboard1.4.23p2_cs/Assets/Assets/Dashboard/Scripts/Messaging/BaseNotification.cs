@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// A notification card shown in the notification panel. With a lifetime it closes itself when that
-/// time (server clock) has passed; a click on it runs Action().
 public class BaseNotification : MonoBehaviour
 {
     public string NotificationName;

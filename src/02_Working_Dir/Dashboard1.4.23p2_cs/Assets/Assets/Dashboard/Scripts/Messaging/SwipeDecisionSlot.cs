@@ -3,8 +3,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// Slot holding one notification: dragged sideways past _snapDistance it slides out and runs
-/// SnapLeftAction or SnapRightAction; a shorter drag springs back.
 [RequireComponent(typeof(CanvasGroup))]
 public class SwipeDecisionSlot : MonoBehaviour, IDragHandler, IEndDragHandler
 {
@@ -37,7 +35,7 @@ public class SwipeDecisionSlot : MonoBehaviour, IDragHandler, IEndDragHandler
         CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
         canvasGroup.alpha = 0f;
         gameObject.SetActive(true);
-        canvasGroup.DOFade(1f, _animationTime).OnComplete(() => onComplete?.Invoke());
+        canvasGroup.DOFade(1f, _animationTime).OnComplete(() => { if (onComplete != null) onComplete(); });
     }
 
     public void Destroy()
@@ -64,7 +62,7 @@ public class SwipeDecisionSlot : MonoBehaviour, IDragHandler, IEndDragHandler
         Content.DOLocalMoveX(right ? 2 * _snapDistance : -2 * _snapDistance, _animationTime).OnComplete(() =>
         {
             Action action = right ? SnapRightAction : SnapLeftAction;
-            action?.Invoke();
+            if (action != null) action();
         });
     }
 }

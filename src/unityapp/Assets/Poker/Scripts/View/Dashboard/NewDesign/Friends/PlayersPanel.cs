@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Buddies (or table players) page of Career: one row per player, online players first, the selected player marked;
-/// a player known by ID only gets the nick from PlayerManager. As the table's buddies panel, a row invites that buddy to the current table.
-/// </summary>
 public class PlayersPanel : View<PlayersPanelModel, EmptyController<PlayersPanelModel>>
 {
     [SerializeField]
