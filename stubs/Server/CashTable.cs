@@ -1,3 +1,5 @@
+// Stand-in for the company's cash table server: six-seat no-limit hold'em tables where the player
+// meets the server's bots, the hands dealt and played out here.
 using System;
 using System.Collections.Generic;
 using System.Linq;

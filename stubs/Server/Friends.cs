@@ -1,3 +1,5 @@
+// Stand-in for the company's friends service, as the virtual lobby carries it: friends online, their
+// tables, invitations.
 using System;
 using System.Collections.Generic;
 using System.IO;

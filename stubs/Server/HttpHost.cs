@@ -1,3 +1,5 @@
+// Stand-in for the company's XML host over HTTP: rooms list, GD API feeds, analytics, the shop's item
+// lists and receipts, missions info.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

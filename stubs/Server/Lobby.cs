@@ -1,3 +1,4 @@
+// Stand-in for the company's virtual lobby server, and the socket handshake every room shares.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -12,7 +13,7 @@ using Newtonsoft.Json.Linq;
 
 namespace PokerServer
 {
-    // The handshake every socket room shares (network.md §2): CONNECT_EXTENDED → ACCEPT; CODEOFF;
+    // The handshake every socket room shares: CONNECT_EXTENDED → ACCEPT; CODEOFF;
     // ACCESS (ConnectionConfig, byte 0, TableConfig) → the account checked, or CONNECTION_REJECT(str).
     public abstract class Room
     {

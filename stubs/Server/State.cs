@@ -1,3 +1,4 @@
+// Stand-in for the company's account store: accounts, money and play results, kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;

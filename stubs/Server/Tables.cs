@@ -1,3 +1,4 @@
+// Stand-in for the company's cash table room: the port every cash table is reached on.
 using System;
 using System.Collections.Concurrent;
 using System.IO;

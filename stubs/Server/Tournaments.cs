@@ -1,3 +1,5 @@
+// Stand-in for the company's tournament server: sit-and-gos, the Jackpot Arena's rounds and the
+// scheduled event, each in its tournament room.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

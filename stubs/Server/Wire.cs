@@ -1,3 +1,5 @@
+// Stand-in for the servers' side of the socket protocol: a TCP peer's framing, and writers for the
+// structures the client only reads.
 using System;
 using System.IO;
 using System.Net.Sockets;
