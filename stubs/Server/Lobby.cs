@@ -61,8 +61,7 @@ namespace PokerServer
                         case MessageType.IGM_CODEOFF:
                             break;
                         case MessageType.IGM_ACCESS:
-                            var config = new ConnectionConfig();
-                            config.Deserialize(body);
+                            ConnectionConfig config = body.ReadConnectionConfig();
                             body.ReadByte();
                             var table = new TableConfig();
                             table.Deserialize(body);

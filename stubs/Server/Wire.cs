@@ -78,7 +78,8 @@ namespace PokerServer
     }
 
     // Writers for the client's wire structures that only read themselves; each writes the fields in
-    // the order of the class's own Deserialize (see the layout comment on each client class).
+    // the order of the class's own Deserialize (see the layout comment on each client class). The one
+    // reader, ReadConnectionConfig, reads what the client only writes, in the order of its Serialize.
     public static class Wire
     {
         public static byte[] Frame(MessageType type, Action<BinaryWriter> body)
@@ -157,13 +158,13 @@ namespace PokerServer
 
         public static void WriteBoard(this BinaryWriter w, PokerBoardData b)
         {
-            b.CommunityCards.Serialize(w);
+            w.WriteCards(b.CommunityCards);
             w.Write((byte)(b.IsShowdownAllin ? 1 : 0));
             w.Write(GameInterface.SlotCount);
             for (int i = 0; i < GameInterface.SlotCount; i++)
             {
                 w.Write(b.ShowdownOdds[i]);
-                (b.PlayerCards[i] ?? new CardsLine32()).Serialize(w);
+                w.WriteCards(b.PlayerCards[i] ?? new CardsLine32());
                 w.Write(b.SlotMoney[i]);
                 w.Write(b.BetsHand[i]);
                 w.Write(b.PotHand[i]);
@@ -230,7 +231,7 @@ namespace PokerServer
             w.WriteUTFString(r.DetailsComment);
             w.WriteUTFString(r.DetailsCountry);
             foreach (BitArray128 bits in new[] { r.DetailsChat, r.DetailsAccess, r.DetailsTables, r.DetailsGames, r.DetailsSettings, r.DetailsParams })
-                bits.Serialize(w);
+                w.Write(bits);
             foreach (int n in new[] { r.DetailsChatHoursLimitPlayer, r.DetailsChatHoursLimitVip, r.DetailsChatGamesLimitPlayer, r.DetailsChatGamesLimitVip,
                          r.DetailsAccessLimitGuest, r.DetailsAccessLimitPlayer, r.DetailsAccessLimitVip, r.DetailsAccessLimitAtd, r.DetailsTablesLimitGuest,
                          r.DetailsTablesLimitPlayer, r.DetailsTablesLimitVip, r.DetailsTablesLimitAtd, r.DetailsTablesPreopened, r.DetailsInactiveTime,
@@ -318,6 +319,38 @@ namespace PokerServer
             w.Write(c.TargetID);
             w.Write(c.TargetLeagueNumber);
             w.WriteUTFString(c.TargetNick);
+        }
+
+        public static void WriteCards(this BinaryWriter w, CardsLine32 c)
+        {
+            w.Write(c.Cards.Count);
+            foreach (int card in c.Cards)
+                w.Write(card);
+        }
+
+        public static void Write(this BinaryWriter w, BitArray128 bits)
+        {
+            foreach (uint word in bits.Words)
+                w.Write(word);
+        }
+
+        public static ConnectionConfig ReadConnectionConfig(this BinaryReader r)
+        {
+            return new ConnectionConfig
+            {
+                ServerHostServerAddrConnectedByClient = r.ReadUInt32(),
+                ServerHostServerPortConnectedByClient = r.ReadUInt16(),
+                AccessID = r.ReadInt32(),
+                AccessRID = r.ReadInt32(),
+                AccessOldRID = r.ReadInt32(),
+                AccessSID = r.ReadUTFString(),
+                AccessLogin = r.ReadUTFString(),
+                AccessPassword = r.ReadUTFString(),
+                AccessAffiliateID = r.ReadUTFString(),
+                AccessRoomNumber = r.ReadUInt32(),
+                AccessLID = r.ReadInt32(),
+                AccessLanguage = r.ReadUTFString()
+            };
         }
     }
 }

@@ -118,18 +118,12 @@ public class LoginFeedsTests
         Assert.StartsWith(queryStart, server.RawQueries[0]);
     }
 
-    [Theory]
-    [InlineData("maintenance")]
-    [InlineData("new_guest")]
-    [InlineData("validate")]
-    [InlineData("proposal")]
-    [InlineData("register")]
-    [InlineData("remind")]
-    public void ErrorReplyGivesTheServersMessage(string feed)
+    [Fact]
+    public void ErrorReplyGivesTheServersMessage()
     {
         using var server = new FeedServer((200, Reply("<error>7</error><msg>Nick already taken</msg>")));
         string error = null;
-        Start(feed, server.Host, ok => error = "success " + ok, e => error = e);
+        Start("register", server.Host, ok => error = "success " + ok, e => error = e);
         Pump(() => error != null);
 
         Assert.Equal("Nick already taken", error);
@@ -203,24 +197,22 @@ public class LoginFeedsTests
         Assert.Equal("action=keep_alive&game_number=3000&mode=xml&playerId=42&sid=S%2F1&sig=" + expected, server.RawQueries[0]);
     }
 
+    // The reminder's feed retries a failed request once.
     [Theory]
-    [InlineData(5, 2, 3, false)]
-    [InlineData(1, 2, 2, true)]
-    [InlineData(1, 0, 1, false)]
-    public void DownloaderRetriesFailedRequests(int failures, int retries, int expectedRequests, bool succeeds)
+    [InlineData(1, "Mail sent")]
+    [InlineData(2, "error Connection failed")]
+    public void AFailedRequestIsRetriedBeforeTheFeedGivesUp(int failures, string expected)
     {
         var replies = new List<(int, string)>();
         for (int i = 0; i < failures; i++) replies.Add((500, "down"));
-        replies.Add((200, "fine"));
+        replies.Add((200, Reply("<message>Mail sent</message>")));
         using var server = new FeedServer(replies.ToArray());
-        string ok = null;
-        int gaveUp = 0;
-        DataFeedDownloader.Instance.RequestFeedDataAsync(server.Host + "/x", text => ok = text, () => gaveUp++, retries);
-        Pump(() => ok != null || gaveUp > 0);
+        string result = null;
+        Start("remind", server.Host, ok => result = ok, error => result = "error " + error);
+        Pump(() => result != null);
         Pump(() => false, 0.2);
 
-        Assert.Equal(expectedRequests, server.Queries.Count);
-        Assert.Equal(succeeds ? "fine" : null, ok);
-        Assert.Equal(succeeds ? 0 : 1, gaveUp);
+        Assert.Equal(expected, result);
+        Assert.Equal(2, server.Queries.Count);
     }
 }

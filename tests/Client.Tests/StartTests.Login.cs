@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Xunit;
 
 // Login, registration, the password reminder, Facebook, the guest's transfer, logout and the network, from the start.
@@ -12,8 +11,7 @@ public partial class StartTests
     [Fact]
     public void RegistrationShowsABadFieldsWarningThenReachesTheDashboard()
     {
-        var shows = WithServer(ToRegister + "type email ann@example.com\ntype pass secret1\ntype rePass secret2\nclick register\nwait 1\nshow\n" + Register + "show\nquit\n")
-            .Split("> show").Skip(1).ToArray();
+        var shows = Shows(WithServer(ToRegister + "type email ann@example.com\ntype pass secret1\ntype rePass secret2\nclick register\nwait 1\nshow\n" + Register + "show\nquit\n"));
 
         Assert.Contains("rePassWarning  \"Passwords do not match\"", shows[0]);
         Assert.DoesNotContain("nick  [input", shows[0]);
@@ -38,8 +36,7 @@ public partial class StartTests
         string[] shows;
         try
         {
-            shows = WithServer("wait 3\nclick fbLoginButton\nwait 5\nshow\nclick settingsButton\nwait 1\nclick socialSettingsButton\nwait 1\nclick anchor6/settingButtonPrefab(Clone)/button\nwait 3\nshow\nquit\n")
-                .Split("> show").Skip(1).ToArray();
+            shows = Shows(WithServer("wait 3\nclick fbLoginButton\nwait 5\nshow\nclick settingsButton\nwait 1\nclick socialSettingsButton\nwait 1\nclick anchor6/settingButtonPrefab(Clone)/button\nwait 3\nshow\nquit\n"));
         }
         finally
         {
@@ -57,7 +54,7 @@ public partial class StartTests
     public void AGuestWhoConnectsAnAccountKeepsTheGuestsMoney(string connect)
     {
         // the sit-and-go's entry (1,000) leaves the guest 9,000; a new account would have 10,000
-        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick buttonPrefab(Clone)#3\nwait 1\nclick bigSitAndGoButton\nwait 1\nclick registerButton\nwait 2\n" +
+        string screen = WithServer(Guest + "click buttonPrefab(Clone)#3\nwait 1\nclick bigSitAndGoButton\nwait 1\nclick registerButton\nwait 2\n" +
             "click specialButtonPrefab(Clone)/button\nwait 3\n" + connect + "show\nquit\n", server => server.Settings.SitAndGoStartMs = 600000);
 
         Assert.Contains("gamechipsAnimatedCounter  \"9,000\"", screen);
@@ -67,8 +64,7 @@ public partial class StartTests
     [Fact]
     public void ALostNetworkShowsTheNoNetworkViewUntilItComesBack()
     {
-        var shows = WithServer("wait 3\nclick guestButton\nwait 4\noffline\nwait 3\nclick refresh\nwait 1\nshow\nonline\nclick refresh\nwait 4\nshow\nquit\n")
-            .Split("> show").Skip(1).ToArray();
+        var shows = Shows(WithServer(Guest + "offline\nwait 3\nclick refresh\nwait 1\nshow\nonline\nclick refresh\nwait 4\nshow\nquit\n"));
 
         Assert.Contains("message  \"No internet connection. Check your network and try again.\"", shows[0]);
         Assert.Contains("gamechipsAnimatedCounter  \"10,000\"", shows[1]);

@@ -1,36 +1,21 @@
 using System;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json.Linq;
-using System.Text.RegularExpressions;
-using PokerServer;
 using Xunit;
 
 // Missions, VIP, shop, CRM promotions, the progressive bonus and news, from the start.
 public partial class StartTests
 {
     private const string Account = "wait 2\nclick garvotiaLoginButton\nwait 1\nclick Register(Clone)/login\nwait 1\ntype Login(Clone)/login Tester\ntype Login(Clone)/pass secret\nclick loginButton\nwait 6\n";
-    private const string SitDown = "click quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 3\n";
     private const string FoldAHand = "click actionsPanel/foldButton\nclick checkFoldWindowView(Clone)/foldButton\nwait 1.5\n";
-
-    // The server of the test knows the account "Tester" (password "secret"); each run starts the client against it.
-    private static string[] WithAccount(params string[] runs)
-    {
-        var settings = new Settings { HttpPort = ClosedPort(), LobbyPort = ClosedPort(), TablePort = ClosedPort(), TournamentPort = ClosedPort(), BotDelayMs = 0 };
-        using var server = new GameServer(settings);
-        server.State.Create("Tester", "secret", false);
-        server.Start();
-        return runs.Select(r => Start("http://127.0.0.1:" + settings.HttpPort, r)).ToArray();
-    }
-
-    private static long Gamechips(string show) => long.Parse(Regex.Match(show, "gamechipsAnimatedCounter  \"([\\d,]+)\"").Groups[1].Value.Replace(",", ""));
 
     [Fact]
     public void AMissionProgressedByHandsIsClaimedAndItsSlotWaits()
     {
-        string[] runs = WithAccount(Account + SitDown + FoldAHand + FoldAHand + FoldAHand + FoldAHand + "quit\n",
-            Account + "click missionsButton\nwait 1\nshow\nclick missionCardViewPrefab(Clone)/claimButton\nwait 2\nshow\nquit\n");
-        var shows = runs[1].Split("> show").Skip(1).ToArray();
+        // the server of the test knows the account "Tester" (password "secret")
+        var shows = Shows(WithServer(Account + SitDown + FoldAHand + FoldAHand + FoldAHand + FoldAHand
+            + "click missionsButton\nwait 1\nshow\nclick missionCardViewPrefab(Clone)/claimButton\nwait 2\nshow\nquit\n",
+            server => { server.State.Create("Tester", "secret", false); server.Settings.HandEndMs = 0; }));
 
         Assert.Matches("description  \"Play 3 hands\"\\s+prizeItem\\s+value  \"1,000\"\\s+progressBar\\s+percent  \"3/3\"\\s+claimButton  \\[button\\]", shows[0]);
         Assert.Equal(Gamechips(shows[0]) + 1000, Gamechips(shows[1]));
@@ -41,10 +26,10 @@ public partial class StartTests
     [Fact]
     public void AVipLevelReachedByHandsIsClaimedOnce()
     {
-        string screen = WithServer(Guest + SitDown + FoldAHand + FoldAHand + FoldAHand + FoldAHand
+        string screen = WithServer(Seated + FoldAHand + FoldAHand + FoldAHand + FoldAHand
             + "click heroSlotPrefab(Clone)/slotAvatarButton\nwait 1\nclick vipProgramButton\nwait 2\nshow\nclick claimLevelPrizes\nwait 2\nshow\nquit\n",
             server => server.Settings.HandEndMs = 0);
-        var shows = screen.Split("> show").Skip(1).ToArray();
+        var shows = Shows(screen);
 
         Assert.Matches("Vip\\(Clone\\)\\s+vipLevel  \"2\"\\s+vipPoints  \"[^\"]+\"\\s+claimLevelPrizes  \\[button\\]\\s+levelBonus  \"1,000\"", shows[0]);
         Assert.DoesNotContain("claimLevelPrizes", shows[1]);
@@ -56,7 +41,7 @@ public partial class StartTests
         UnityEngine.Purchasing.UnityPurchasing.PayNextPurchaseForTest();
         string screen = WithServer(Guest + "click shopBigButton\nwait 2\nshow\nclick gamechipsTilePrefab(Clone)/button#1\nwait 3\nshow\n"
             + "click gamechipsTilePrefab(Clone)/button#1\nwait 3\nshow\nquit\n");
-        var shows = screen.Split("> show").Skip(1).ToArray();
+        var shows = Shows(screen);
 
         Assert.Matches("gamechipsTilePrefab\\(Clone\\)\\s+button  \\[button\\]\\s+price  \"\\$0.99\"\\s+newValue  \"20,000\"", shows[0]);
         Assert.Equal(10000, Gamechips(shows[0]));
@@ -80,7 +65,7 @@ public partial class StartTests
                     ""buttons"": [{""label"": ""Shop"", ""color"": ""GOLD"", ""action"": ""shop""}, {""label"": ""IDS_CLOSE"", ""color"": ""GRAY"", ""action"": ""close""}]}"));
                 File.WriteAllText(server.Settings.CrmFile, promotions.ToString());
             });
-        var shows = screen.Split("> show").Skip(1).ToArray();
+        var shows = Shows(screen);
 
         Assert.Matches("crmWindowView\\(Clone\\)\\s+closeButton  \\[button\\]\\s+header  \"Chips sale\"\\s+groups2\\s+shortDescription  \"More chips for your money\"", shows[0]);
         Assert.DoesNotContain("crmWindowView", shows[1]);
@@ -93,7 +78,7 @@ public partial class StartTests
     public void TheProgressiveBonusPaysTheDaysPrizeAndCountsDownToTheNext()
     {
         string screen = WithServer(Guest + "click shopBigButton\nwait 2\nshow\nclick progressiveBonusTilePrefab(Clone)/claimButton\nwait 2\nshow\nquit\n");
-        var shows = screen.Split("> show").Skip(1).ToArray();
+        var shows = Shows(screen);
 
         Assert.Matches("progressiveBonusTilePrefab\\(Clone\\)\\s+claimButton  \\[button\\]\\s+dayText  \"Day 1\"\\s+prizeValue  \"1,000\"", shows[0]);
         Assert.Equal(11000, Gamechips(shows[1]));

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
@@ -23,7 +22,7 @@ public partial class StartTests
     public async Task AFriendOnlineIsInvitedFromTheTablesInviteSlot()
     {
         Task<SeatReservationAttract> invitation = null;
-        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 3\nclick inviteButton\nwait 1\nshow\nclick rowPrefab(Clone)\nwait 2\nquit\n", server =>
+        string screen = WithServer(Seated + "click inviteButton\nwait 1\nshow\nclick rowPrefab(Clone)\nwait 2\nquit\n", server =>
         {
             server.State.Create("bob", "secret1", false);
             invitation = Task.Run(async () =>
@@ -53,7 +52,7 @@ public partial class StartTests
     public async Task AFriendSittingAtACashTableIsANotificationThatJoinsTheTable()
     {
         Task<Peer> seated = null;
-        var shows = WithServer("wait 3\nclick guestButton\nwait 6\nshow\nclick socialNotification(Clone)\nwait 4\nshow\nquit\n", server =>
+        var shows = Shows(WithServer(Guest + "wait 2\nshow\nclick socialNotification(Clone)\nwait 4\nshow\nquit\n", server =>
         {
             server.State.Create("bob", "secret1", false);
             seated = Task.Run(async () =>
@@ -64,7 +63,7 @@ public partial class StartTests
                 bob.Send(ConnectionMessageSerializer.SerializeMessage(MessageType.IGM_BUYIN, new TicketBuyin { MoneyRequested = 5000 }));
                 return bob;
             });
-        }).Split("> show").Skip(1).ToArray();
+        }));
         (await seated).Dispose();
 
         Assert.Contains("bob</color></b> is playing at a <b><color=#D3F8FFFF>50/100</color></b> table.", shows[0]);
@@ -75,8 +74,7 @@ public partial class StartTests
     [Fact]
     public void TheCareerProfileShowsTheStatisticsAfterAHand()
     {
-        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 3\nclick foldButton\nwait 2\n" +
-            "click heroSlotPrefab(Clone)/slotAvatarButton\nwait 1\nshow\nquit\n");
+        string screen = WithServer(Seated + "click foldButton\nwait 2\nclick heroSlotPrefab(Clone)/slotAvatarButton\nwait 1\nshow\nquit\n");
 
         Assert.Matches("handsPlayed  \"[1-9]\"", screen);
         Assert.Contains("biggestBankroll  \"10,000\"", screen);
@@ -87,7 +85,7 @@ public partial class StartTests
     [InlineData("click settingsButton\nwait 1\nclick anchor3/settingButtonPrefab(Clone)/button\nwait 1\n", "")]
     public void TheHerosCardsComeFromTheFourColourDeckWhileTheSettingIsOn(string settings, string suffix)
     {
-        string screen = WithServer("wait 3\nclick guestButton\nwait 4\n" + settings + "click quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 4\nshow\nquit\n");
+        string screen = WithServer(Guest + settings + SitDown + "wait 1\nshow\nquit\n");
 
         Assert.Matches("cardImage  \\[[2-9TJQKA][cdhs]" + suffix + "\\]", screen);
         Assert.Equal(suffix == "", !screen.Contains("_4c]"));
@@ -96,8 +94,8 @@ public partial class StartTests
     [Fact]
     public void TheJackpotArenasMoreInfoOpensTheTutorialWhoseStepsEndInClose()
     {
-        var shows = WithServer("wait 3\nclick guestButton\nwait 5\nclick moreInfoButton\nwait 1\nshow\nclick nextStepButton\nwait 1\nclick nextStepButton\nwait 1\nshow\n" +
-            "click indicatorsNextStepCanvasGroup\nwait 1\nshow\nquit\n").Split("> show").Skip(1).ToArray();
+        var shows = Shows(WithServer(Guest + "wait 1\nclick moreInfoButton\nwait 1\nshow\nclick nextStepButton\nwait 1\nclick nextStepButton\nwait 1\nshow\n" +
+            "click indicatorsNextStepCanvasGroup\nwait 1\nshow\nquit\n"));
 
         Assert.Contains("Step1  \"The Jackpot Arena: win the preliminary round to play for the jackpot.\"", shows[0]);
         Assert.Contains("indicatorsNextStepLocalizableText  \"Next\"", shows[0]);
@@ -108,8 +106,8 @@ public partial class StartTests
     [Fact]
     public void AfterALostNetworkTheServerKeepsTheSeatAndTheClientReconnectsToIt()
     {
-        var shows = WithServer("wait 3\nclick guestButton\nwait 4\nclick quickPlay\nwait 3\nclick maxButton\nclick playButton\nwait 2\noffline\nwait 2\nonline\nclick refresh\nwait 6\nshow\n" +
-            "click tableActionsPanel/backButton\nwait 5\nshow\nquit\n").Split("> show").Skip(1).ToArray();
+        var shows = Shows(WithServer(Seated + "offline\nwait 2\nonline\nclick refresh\nwait 6\nshow\n" +
+            "click tableActionsPanel/backButton\nwait 5\nshow\nquit\n"));
 
         Assert.Contains("heroSlotPrefab(Clone)", shows[0]);
         Assert.Matches("tableActionsPanel\\s*standUpButton  \\[button\\]\\s*backButton  \\[button\\]", shows[0]);
@@ -120,7 +118,7 @@ public partial class StartTests
     [Fact]
     public void ResumingAfterALongPauseReloadsTheSceneAndLogsInAgain()
     {
-        string screen = WithServer("wait 3\nclick guestButton\nwait 4\nclick settingsButton\nwait 1\npause\nwait 21\nresume\nwait 6\nshow\nquit\n");
+        string screen = WithServer(Guest + "click settingsButton\nwait 1\npause\nwait 21\nresume\nwait 6\nshow\nquit\n");
 
         Assert.DoesNotContain("Settings(Clone)", screen);
         Assert.Contains("gamechipsAnimatedCounter  \"10,000\"", screen);

@@ -6,14 +6,6 @@ using Xunit;
 // so on the button in the first hand).
 public partial class StartTests
 {
-    private const string Guest = "wait 3\nclick guestButton\nwait 4\n";
-    private const string Seated = Guest + "click quickPlay\nwait 2\nclick maxButton\nclick playButton\nwait 3\n";
-
-    private static string[] Shows(string screen) => screen.Split("> show").Skip(1).ToArray();
-
-    private static long Chips(string text) =>
-        text.EndsWith("K") ? (long)(double.Parse(text.TrimEnd('K'), System.Globalization.CultureInfo.InvariantCulture) * 1000) : long.Parse(text.Replace(",", ""));
-
     [Fact]
     public void TheDashboardShowsTheTopPanelsCountersAndSwitchesTabs()
     {
@@ -68,7 +60,7 @@ public partial class StartTests
             .Any(seat => seat.Contains("cardsTexasRenderer") && Regex.IsMatch(seat, "cardImage  \\[[2-9TJQKA][shdc](_4c)?\\]")));
         Assert.NotNull(showdown);
         Assert.Contains("mainPotText", string.Concat(shows));
-        Assert.Matches("wins \\d+ from the main pot with (One pair|Two pairs|Three|Straight|Flush|Full|Four|High|Royal)", screen);
+        Assert.Matches("wins \\d+ from the main pot with (Pair of|Two pairs|Three|Straight|Flush|Full|Four|High|Royal)", screen);
     }
 
     [Fact]

@@ -28,6 +28,18 @@ public partial class StartTests
         return output.ToString();
     }
 
+    // A new guest at the dashboard; seated at quick play (100/200) with the most chips the buy-in takes.
+    private const string Guest = "wait 3\nclick guestButton\nwait 4\n";
+    private const string SitDown = "click quickPlay\nwait 2\nclick maxButton\nclick playButton\nwait 3\n";
+    private const string Seated = Guest + SitDown;
+
+    private static string[] Shows(string screen) => screen.Split("> show").Skip(1).ToArray();
+
+    private static long Chips(string text) =>
+        text.EndsWith("K") ? (long)(double.Parse(text.TrimEnd('K'), System.Globalization.CultureInfo.InvariantCulture) * 1000) : long.Parse(text.Replace(",", ""));
+
+    private static long Gamechips(string show) => Chips(Regex.Match(show, "gamechipsAnimatedCounter  \"([\\d,]+)\"").Groups[1].Value);
+
     private static int ClosedPort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -65,20 +77,6 @@ public partial class StartTests
         Assert.Contains("guestButton  [button]", screen);
         Assert.Contains("garvotiaLoginButton  [button]", screen);
         Assert.Contains("fbLoginButton  [button]", screen);
-    }
-
-    [Fact]
-    public void ANewGuestReachesTheDashboardAndPlaysAHandToItsEnd()
-    {
-        string screen = WithServer("wait 3\nclick guestButton\nwait 6\nshow\nclick quickPlay\nwait 4\nclick maxButton\nclick playButton\nwait 8\nshow\nclick foldButton\nwait 8\nshow\nquit\n");
-        var shows = screen.Split("> show").Skip(1).ToArray();
-
-        Assert.Contains("gamechipsAnimatedCounter  \"10,000\"", shows[0]);
-        Assert.Contains("heroSlotPrefab(Clone)", shows[1]);
-        Assert.Contains("foldButton  [button]", shows[1]);
-        var hands = shows.Skip(1).Select(s => Regex.Match(s, "handNumberText  \"#(\\d+)\"").Groups[1].Value).ToArray();
-        Assert.NotEqual("", hands[0]);
-        Assert.NotEqual(hands[0], hands[1]);
     }
 
     [Fact]

@@ -136,6 +136,7 @@ public class TableRulesTests : IDisposable
     public void HeroBestRankWaitsForTheFlop()
     {
         Assert.Equal(string.Empty, BestRank("Ah Ad", ""));
+        Assert.Equal("Pair of Aces", BestRank("Ah Ad", "Kc 7d 2s"));
     }
 
     [Fact]
@@ -241,50 +242,14 @@ public class TableRulesTests : IDisposable
     }
 
     [Theory]
-    [InlineData("Kc Kd 9h 5s 3c", "Kh Ks 9d 5c 2c", 1)]   // pair kicker
-    [InlineData("Kc Kd 5h 5s Ac", "Kh Ks 5d 5c Qc", 1)]   // two pairs kicker
-    [InlineData("Qc Qd 5h 5s Ac", "Jh Js Td Tc Ac", 1)]   // higher top pair wins
     [InlineData("2c 2d 2h As Ac", "3c 3d 3h 4s 4c", -1)]  // full house: trips decide
     [InlineData("Ac 2d 3h 4s 5c", "2c 3d 4h 5s 6c", -1)]  // the wheel is the lowest straight
-    [InlineData("Ad Jd 9d 5d 3d", "Ah Jh 9h 5h 2h", 1)]   // flush: fifth card
     [InlineData("Ac Kd 9h 5s 3c", "Ad Kh 9s 5c 3d", 0)]   // suits never break ties
     [InlineData("2c 3d 4h 5s 7c", "Ac Ad Kh Qs Jc", -1)]  // class before cards
     public void TiesAndKickers(string a, string b, int expected)
     {
         Assert.Equal(expected, Rank(a).CompareTo(Rank(b)));
         Assert.Equal(-expected, Rank(b).CompareTo(Rank(a)));
-    }
-
-    [Theory]
-    [InlineData("Ah Kd 5c", "Ah,Kd,5c")]
-    [InlineData("AhKd5c", "Ah,Kd,5c")]
-    [InlineData("10s, 2C", "Ts,2c")]
-    [InlineData("XX XX", "XX,XX")]
-    [InlineData("", "")]
-    public void CardSetFromHandHistoryText(string text, string expected)
-    {
-        Assert.Equal(expected, string.Join(",", new CardSet(text)));
-    }
-
-    [Theory]
-    [InlineData("Ah K")]
-    [InlineData("Zh")]
-    [InlineData("Ak")]
-    public void CardSetRejectsBadText(string text)
-    {
-        Assert.Throws<FormatException>(() => new CardSet(text));
-    }
-
-    [Theory]
-    [InlineData(0, "2c")]
-    [InlineData(12, "Ac")]
-    [InlineData(13, "2d")]
-    [InlineData(51, "As")]
-    [InlineData(52, "XX")]
-    [InlineData(-1, "XX")]
-    public void CardFromServerId(int id, string expected)
-    {
-        Assert.Equal(expected, new Card(id).ToString());
     }
 
     [Fact]

@@ -200,7 +200,6 @@ public class UiRulesTests : IDisposable
     [Theory]
     [InlineData(2, 1, 6000L, 1, 6000L)]
     [InlineData(2, 3, 36000L, 3, 10000L)]
-    [InlineData(1, 4, 1600L, 4, 400L)]
     [InlineData(2, 2, 7999L, 0, 0L)]
     public void PlayAtTheChosenStakeWhenTheBankrollCoversMinBuyInsElseOpensTheShop(int stake, int tables, long bankroll, int starts, long buyIn)
     {

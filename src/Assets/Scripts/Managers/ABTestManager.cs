@@ -29,12 +29,6 @@ public class ABTestManager : Singleton<ABTestManager>
         }
     }
 
-    public string GetGroup(string testName)
-    {
-        string group;
-        return _groups.TryGetValue(testName, out group) ? group : null;
-    }
-
     private bool Parse(string json)
     {
         JObject tests;

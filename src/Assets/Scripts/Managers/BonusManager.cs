@@ -1,12 +1,9 @@
-using System;
 using System.Collections.Generic;
 
 // Bonuses the server grants (BONUS_RECEIVED → BonusReceivedMessageHandler). Those that arrive before the lobby
 // is ready (Initialize) wait and are handed on, in order, once it is.
 public class BonusManager : Singleton<BonusManager>
 {
-    public Action<BonusInfo> OnBonusReceived;
-
     private readonly Queue<BonusInfo> _pendingBonuses = new Queue<BonusInfo>();
     private bool _initialized;
 
@@ -34,6 +31,5 @@ public class BonusManager : Singleton<BonusManager>
     private void Deliver(BonusInfo bonus)
     {
         Singleton<SoundManager>.Instance.PlaySound(SoundName.chip_splash_2);
-        OnBonusReceived?.Invoke(bonus);
     }
 }

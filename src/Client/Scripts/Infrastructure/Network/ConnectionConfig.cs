@@ -34,20 +34,4 @@ public class ConnectionConfig : NetStructure
 		writer.Write(AccessLID);
 		writer.WriteUTFString(AccessLanguage);
 	}
-
-	public override void Deserialize(BinaryReader reader)
-	{
-		ServerHostServerAddrConnectedByClient = reader.ReadUInt32();
-		ServerHostServerPortConnectedByClient = reader.ReadUInt16();
-		AccessID = reader.ReadInt32();
-		AccessRID = reader.ReadInt32();
-		AccessOldRID = reader.ReadInt32();
-		AccessSID = reader.ReadUTFString();
-		AccessLogin = reader.ReadUTFString();
-		AccessPassword = reader.ReadUTFString();
-		AccessAffiliateID = reader.ReadUTFString();
-		AccessRoomNumber = reader.ReadUInt32();
-		AccessLID = reader.ReadInt32();
-		AccessLanguage = reader.ReadUTFString();
-	}
 }

@@ -15,14 +15,6 @@ public class BitArray128 : NetStructure
 		}
 	}
 
-	public override void Serialize(BinaryWriter writer)
-	{
-		foreach (var word in Words)
-		{
-			writer.Write(word);
-		}
-	}
-
 	public override void Deserialize(BinaryReader reader)
 	{
 		for (int i = 0; i < Words.Length; i++)

@@ -11,11 +11,6 @@ public class BitArray8 : NetStructure
 		set { Value = (byte)(value ? Value | (1 << index) : Value & ~(1 << index)); }
 	}
 
-	public override void Serialize(BinaryWriter writer)
-	{
-		writer.Write(Value);
-	}
-
 	public override void Deserialize(BinaryReader reader)
 	{
 		Value = reader.ReadByte();

@@ -6,15 +6,6 @@ public partial class CardsLine32 : NetStructure
 {
 	public List<int> Cards = new List<int>();
 
-	public override void Serialize(BinaryWriter writer)
-	{
-		writer.Write(Cards.Count);
-		foreach (var card in Cards)
-		{
-			writer.Write(card);
-		}
-	}
-
 	public override void Deserialize(BinaryReader reader)
 	{
 		int count = reader.ReadInt32();

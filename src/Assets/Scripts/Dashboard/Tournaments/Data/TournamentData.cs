@@ -33,7 +33,6 @@ public class TournamentData
     public long EstimatedNextRoundTime;
     public int StackStart;
     public int StackAddon;
-    public TournamentPokerStandings Standings;
     public bool TournamentLeft;
 
     public TournamentData(TournamentConfig config)

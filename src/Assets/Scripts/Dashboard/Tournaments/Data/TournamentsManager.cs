@@ -159,7 +159,6 @@ public class TournamentsManager : Singleton<TournamentsManager>
         TournamentData data = GetTournamentData(tournamentId);
         if (data != null)
         {
-            data.Standings = standings;
             OnTournamentDataChanged?.Invoke(data);
         }
     }
