@@ -1,10 +1,7 @@
-using System;
 using System.Collections.Generic;
 
 public class BonusManager : Singleton<BonusManager>
 {
-    public Action<BonusInfo> OnBonusReceived;
-
     private readonly Queue<BonusInfo> _pendingBonuses = new Queue<BonusInfo>();
     private bool _initialized;
 
@@ -32,6 +29,5 @@ public class BonusManager : Singleton<BonusManager>
     private void Deliver(BonusInfo bonus)
     {
         Singleton<SoundManager>.Instance.PlaySound(SoundName.chip_splash_2);
-        OnBonusReceived?.Invoke(bonus);
     }
 }
