@@ -156,9 +156,9 @@ public class TournamentsManager : Singleton<TournamentsManager>
     public void UpdateFromTournamentPokerStandings(int tournamentId, TournamentPokerStandings standings)
     {
         TournamentData data = GetTournamentData(tournamentId);
-        if (data != null)
+        if (data != null && OnTournamentDataChanged != null)
         {
-            OnTournamentDataChanged?.Invoke(data);
+            OnTournamentDataChanged(data);
         }
     }
 
