@@ -367,10 +367,12 @@ namespace PokerServer
                     SendStats(peer, who, who == a ? "player_stats_poker" : "other_player_stats_poker");
                     break;
                 case "get_mutual_friends_count":
-                    SendGameLogic(peer, "mutual_friends_count", new { playerId = (int?)request["playerId"] ?? 0, mutual_friends_count = 0, common_friends_count = 0 });
+                    // every other account is a friend: the two players share all accounts but their own
+                    int friendOf = (int?)request["playerId"] ?? 0, shared = State.All().Count(x => x.Id != a.Id && x.Id != friendOf);
+                    SendGameLogic(peer, "mutual_friends_count", new { playerId = friendOf, mutual_friends_count = shared, common_friends_count = shared });
                     break;
                 case "get_planned_tournaments":
-                    Server.Tables.SendTournamentTemplate(peer);
+                    Server.Tournaments.SendTemplates(peer);
                     break;
                 case "get_subscribe_offer":
                 case "claim_subscribe_offer_installment":

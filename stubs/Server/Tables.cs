@@ -46,16 +46,6 @@ namespace PokerServer
 
         public int PlayersAt(long lb) => _tables.Values.Where(t => t.Config.MoneyStructureLb == lb).Sum(t => t.SeatedCount);
 
-        public void SendTournamentTemplate(Peer peer)
-        {
-            SendGameLogic(peer, "tournament_template", new
-            {
-                template_id = 1, name = "Sit & Go", buyin = 1000L, players_max = Server.Settings.SitAndGoSize,
-                blinds_structure = new[] { new { level = 1, sb = 50L, lb = 100L, ante = 0L, duration_minutes = 5 } },
-                payout_places = new[] { new { place = 1, money = 1000L * Server.Settings.SitAndGoSize } }
-            });
-        }
-
         protected override bool Accept(Session session, TableConfig requested)
         {
             if (!_tables.TryGetValue(requested.Server.GID ?? string.Empty, out CashTable table))

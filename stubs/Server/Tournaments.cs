@@ -100,7 +100,7 @@ namespace PokerServer
         }
 
         // The prize of a place: the winner's alone.
-        private (TournamentPrizeType type, long value)[] Prize(int place) =>
+        public (TournamentPrizeType type, long value)[] Prize(int place) =>
             place != 1 ? new[] { (TournamentPrizeType.ETP_NONE, 0L), (TournamentPrizeType.ETP_NONE, 0L) }
             : Template.ArenaRound == 0 ? new[] { (TournamentPrizeType.ETP_GAME_CHIPS, Pot), (TournamentPrizeType.ETP_POKER_TICKET_BRONZE_ARENA, 1L) }
             : new[] { (TournamentPrizeType.ETP_GAME_CHIPS, Pot), (TournamentPrizeType.ETP_NONE, 0L) };
@@ -460,6 +460,27 @@ namespace PokerServer
                 .Select(x => new { buyin_type = "gc", buyin_value = x.EntryFee, prizes = x.Prizes, template_id = x.Id });
             SendGameLogic(peer, "jackpot_arena_info", new[] { new { arena = "bronze", is_active = true, start_timestamp = now - 3600, end_timestamp = now + 86400, rounds } });
             SendArenaBonus(peer, a);
+        }
+
+        // get_planned_tournaments: each template as TournamentTemplateConfig reads it, with the blinds and
+        // the prize its tournaments play (a tournament without entrants: the pot of a full table).
+        public void SendTemplates(Peer peer)
+        {
+            foreach (TournamentTemplate template in Templates)
+            {
+                var prize = new Tournament(Server, 0, template, 0).Prize(1).Where(p => p.type != TournamentPrizeType.ETP_NONE);
+                SendGameLogic(peer, "tournament_template", new
+                {
+                    template_id = template.Id, buyin_type = "gc", currency = "GC", entry_fee = template.EntryFee, maintenance_fee = 0L,
+                    guaranteed_prize_pool = 0L, stack_start = Tournament.StartStack,
+                    blinds_structure = Enumerable.Range(0, Tournament.Levels).Select(n => new
+                    {
+                        sb = 10 << n, lb = 20 << n, ante = 0, duration = 5,
+                        type = (n < template.RebuyLevels ? BlindsLevelType.REBUYS : BlindsLevelType.NORMAL).ToString()
+                    }),
+                    payout_places = new[] { new { min_place = 1, max_place = 1, prizes = prize.Select(p => new { type = p.type.ToString(), value = p.value }) } }
+                });
+            }
         }
 
         // The free entry is ready SERVER_ARENA_FREE_ENTRY_S after the first login, and as long after each use.

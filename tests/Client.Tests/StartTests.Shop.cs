@@ -44,6 +44,7 @@ public partial class StartTests
         var shows = Shows(screen);
 
         Assert.Matches("gamechipsTilePrefab\\(Clone\\)\\s+button  \\[button\\]\\s+price  \"\\$0.99\"\\s+newValue  \"20,000\"", shows[0]);
+        Assert.Contains("bonusDescription  \"5,000 chips a day for 7 days\"", shows[0]);
         Assert.Equal(10000, Gamechips(shows[0]));
         Assert.Equal(30000, Gamechips(shows[1]));
         Assert.Equal(30000, Gamechips(shows[2]));
@@ -92,6 +93,6 @@ public partial class StartTests
 
         Assert.Matches("buttonPrefab\\(Clone\\)\\s+localizableText  \"News\"", screen);
         Assert.Matches("News\\(Clone\\)\\s+content\\s+crmView\\(Clone\\)", screen);
-        Assert.Matches("firstTimeOfferView\\(Clone\\)\\s+gamechipsValue  \"120,000\"\\s+goldValue  \"50\"\\s+oldGamechipsView  \"60,000\"\\s+bonusGamechipsValue  \"35,000\"\\s+buyValue  \"\\$19.99\"", screen);
+        Assert.Matches("firstTimeOfferView\\(Clone\\)\\s+gamechipsValue  \"120,000\"\\s+goldValue  \"50\"\\s+oldGamechipsView  \"60,000\"\\s+bonusGamechipsValue  \"35,000\"\\s+bonusDescription  \"5,000 chips every 24 hours, 7 times\"\\s+buyValue  \"\\$19.99\"", screen);
     }
 }

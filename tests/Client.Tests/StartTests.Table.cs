@@ -92,6 +92,7 @@ public partial class StartTests
         Assert.Contains("label  \"Stand up after this hand\"", shows[0]);
         Assert.Contains("label  \"Hand strength meter\"", shows[0]);
         Assert.DoesNotContain("heroSlotPrefab", shows[1]);
+        Assert.DoesNotContain("checkButton", shows[1]);
         Assert.Contains("quickPlay  [button]", shows[1]);
         Assert.Contains("gamechipsAnimatedCounter  \"10,000\"", shows[1]);
     }

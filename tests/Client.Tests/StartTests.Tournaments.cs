@@ -9,12 +9,13 @@ public partial class StartTests
     public void APlainSitAndGoEndsInItsOwnResultsWindow()
     {
         // heads-up, the hero all-in until one of the two is out: the tournament's own window, first place or second
-        string allIn = string.Concat(Enumerable.Repeat("click allinButton\nclick raiseButton\nwait 1\n", 12));
+        string allIn = string.Concat(Enumerable.Repeat("click allinButton\nclick raiseButton\nwait 1\n", 20));
         string screen = WithServer(Guest + "wait 1\nclick buttonPrefab(Clone)#3\nwait 1\nclick bigSitAndGoButton\nwait 1\nclick registerButton\nwait 4\n"
             + allIn + "wait 4\nshow\nquit\n", server => { server.Settings.SitAndGoSize = 2; server.Settings.SitAndGoStartMs = 500; server.Settings.HandEndMs = 0; });
         string shown = Shows(screen)[0];
 
         Assert.Matches("tournamentLoseWindowView\\(Clone\\)[^>]*placementText  \"2\"|tournamentWinFirstPlaceWindowView\\(Clone\\)[^>]*gamechipsPrizeText  \"2,000\"", shown);
+        Assert.DoesNotContain("goldPrizeText", shown);
         Assert.DoesNotContain("jackpotArena", shown);
     }
 
@@ -32,6 +33,14 @@ public partial class StartTests
         Assert.Contains("jackpotArenaPrizeView(Clone)", shows[1]);
         Assert.Contains("maxPrizeText  \"20,000\"", shows[1]);
         Assert.Contains(shows.Skip(2), s => Regex.IsMatch(s, "\n +prizeText  \"" + long.Parse(pot).ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + "\""));
+    }
+
+    [Fact]
+    public void ASignUpToThePreliminaryRoundShowsTheSignedPlayersOnTheArenaCard()
+    {
+        var shows = Shows(WithServer(Guest + "wait 1\nclick arenaButtonPrefab(Clone)/button#1\nwait 1\nclick buttonPreliminary/button\nwait 2\nshow\nquit\n"));
+
+        Assert.Contains("registeredPlayers  \"Registered: 1 / 3\"", shows[0]);
     }
 
     [Fact]

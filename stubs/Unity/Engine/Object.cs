@@ -307,7 +307,11 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
-                throw new InvalidOperationException("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+            {
+                // Unity logs this and hands back no coroutine; the caller goes on
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
             var co = new Coroutine(this, routine);
             _coroutines.Add(co);
             co.Step();
