@@ -48,7 +48,7 @@ public class CrmView : NewsItemView<CrmModel, CrmController>
 		{
 			Destroy(item);
 		}
-		if (_timer != null && _timer.gameObject.activeSelf)
+		if (_timer.gameObject.activeSelf)
 		{
 			_timer.OnEndTime -= PromotionEnd;
 		}

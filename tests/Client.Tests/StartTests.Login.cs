@@ -30,13 +30,14 @@ public partial class StartTests
     [Fact]
     public void FacebookLoginReachesTheDashboardAndLogoutReturnsToTheChoiceWithNoException()
     {
+        // the News tab binds the CRM card there: the first commit's CrmView.OnDestroy throws for a card never shown
         var log = new StringWriter();
         var console = UnityEngine.Debug.Output;
         UnityEngine.Debug.Output = log;
         string[] shows;
         try
         {
-            shows = Shows(WithServer("wait 3\nclick fbLoginButton\nwait 5\nshow\nclick settingsButton\nwait 1\nclick socialSettingsButton\nwait 1\nclick anchor6/settingButtonPrefab(Clone)/button\nwait 3\nshow\nquit\n"));
+            shows = Shows(WithServer("wait 3\nclick fbLoginButton\nwait 5\nshow\nclick buttonPrefab(Clone)#1\nwait 1\nclick settingsButton\nwait 1\nclick socialSettingsButton\nwait 1\nclick anchor6/settingButtonPrefab(Clone)/button\nwait 3\nshow\nquit\n"));
         }
         finally
         {
