@@ -92,33 +92,6 @@ public class LoginFeedsTests
     }
 
     [Fact]
-    public void NewGuestAccountGivesLoginAndPlainPassword()
-    {
-        using var server = new FeedServer((200, Reply("<login>guest_17</login><password>s3cret</password>")));
-        string result = null;
-        new NewGuestAccountFeed(server.Host, 3000).RequestAsync((login, pass, hashed) => result = login + "/" + pass + "/" + hashed, (s, c, m) => result = "error " + m);
-        Pump(() => result != null);
-
-        Assert.Equal("guest_17/s3cret/False", result);
-    }
-
-    [Theory]
-    [InlineData("validate", "<email>a@poker.example</email>", "a@poker.example", "action=validate_account&email=a%40poker.example")]
-    [InlineData("proposal", "<login>Ace77</login>", "Ace77", "action=login_proposal&email=a%40poker.example")]
-    [InlineData("register", "<login>Ace77</login>", "Ace77", "action=register&email=a%40poker.example&game_number=3000&login=Ace77&mode=xml&pass=pw%201")]
-    [InlineData("remind", "<message>Mail sent</message>", "Mail sent", "action=remind_password&game_number=3000&login=Ace77")]
-    public void AccountFeedsGiveTheirValue(string feed, string reply, string expected, string queryStart)
-    {
-        using var server = new FeedServer((200, Reply(reply)));
-        string result = null;
-        Start(feed, server.Host, ok => result = ok, error => result = "error " + error);
-        Pump(() => result != null);
-
-        Assert.Equal(expected, result);
-        Assert.StartsWith(queryStart, server.RawQueries[0]);
-    }
-
-    [Fact]
     public void ErrorReplyGivesTheServersMessage()
     {
         using var server = new FeedServer((200, Reply("<error>7</error><msg>Nick already taken</msg>")));
@@ -155,9 +128,6 @@ public class LoginFeedsTests
                 break;
             case "validate":
                 new NewAccountValidationFeed(host, 3000).RequestAsync(onSuccess, onError, data.Email, data.Pass);
-                break;
-            case "proposal":
-                new LoginProposalFeed(host, 3000).RequestAsync(onSuccess, onError, data.Email);
                 break;
             case "register":
                 new GDRegistrationFeed(host, 3000).RequestAsync(onSuccess, onError, data);

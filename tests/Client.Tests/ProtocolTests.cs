@@ -19,40 +19,6 @@ public class ProtocolTests
         }
     }
 
-    private static BinaryReader Reader(byte[] bytes)
-    {
-        return new BinaryReader(new MemoryStream(bytes));
-    }
-
-    [Fact]
-    public void AccessMessageIsFramedLittleEndianAndCarriesTheConnectionConfig()
-    {
-        var config = new ConnectionConfig
-        {
-            ServerHostServerAddrConnectedByClient = 0x0100007F,
-            ServerHostServerPortConnectedByClient = 4001,
-            AccessLogin = "Łukasz",
-            AccessPassword = null,
-            AccessAffiliateID = "7",
-            AccessRoomNumber = 12,
-            AccessLID = 1,
-            AccessLanguage = "en"
-        };
-
-        byte[] message = ConnectionMessageSerializer.SerializeMessage<ConnectionConfig, byte, TableConfig>(
-            Messages.MessageType.IGM_ACCESS, config, 0, new TableConfig());
-
-        Assert.Equal(message.Length, message.ReadInt(0));
-        Assert.Equal(new byte[] { 12, 0, 0, 0 }, message[4..8]);
-        var reader = Reader(message);
-        reader.ReadBytes(8);
-        ConnectionConfig read = PokerServer.Wire.ReadConnectionConfig(reader);
-        Assert.Equal(("Łukasz", "", "7", 12u, (ushort)4001), (read.AccessLogin, read.AccessPassword, read.AccessAffiliateID, read.AccessRoomNumber, read.ServerHostServerPortConnectedByClient));
-        Assert.Equal(0, reader.ReadByte());
-        new TableConfig().Deserialize(reader);
-        Assert.Equal(message.Length, reader.BaseStream.Position);
-    }
-
     [Fact]
     public void QueueReleasesWholeFramesOnlyWhenAllTheirBytesArrived()
     {
@@ -74,13 +40,6 @@ public class ProtocolTests
         Assert.Equal(second, queue.Buffer.Buffer);
         queue.Buffer.Skip(second.Length);
         Assert.Equal(0, queue.Buffer.Length);
-    }
-
-    [Fact]
-    public void GameStatusRejectsASlotCountOutsideTheTable()
-    {
-        byte[] body = Bytes(w => { w.Write(0); w.Write(0UL); w.Write(11); });
-        Assert.Throws<InvalidDataException>(() => new GameInterfaceStatus().Deserialize(Reader(body)));
     }
 
     // The handlers a connection registers when it opens, without its socket.

@@ -21,12 +21,4 @@ public class GameInterface : NetStructure
 		Query.Deserialize(reader);
 		Status.Deserialize(reader);
 	}
-
-	public static int ReadSlotCount(BinaryReader reader)
-	{
-		int count = reader.ReadInt32();
-		if (count < 0 || count > SlotCount)
-			throw new InvalidDataException("Invalid slot count: " + count);
-		return count;
-	}
 }

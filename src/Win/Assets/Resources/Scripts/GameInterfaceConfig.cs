@@ -25,7 +25,7 @@ public class GameInterfaceConfig : NetStructure
 		GameMode = (GameInterface.GameModeType)reader.ReadInt32();
 		Players.Deserialize(reader);
 		PlayersTakePartInGame.Deserialize(reader);
-		int count = GameInterface.ReadSlotCount(reader);
+		int count = reader.ReadInt32();
 		for (int i = 0; i < count; i++)
 		{
 			Slots[i].Deserialize(reader);

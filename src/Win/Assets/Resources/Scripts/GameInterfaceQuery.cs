@@ -17,7 +17,7 @@ public class GameInterfaceQuery : NetStructure
 	public override void Deserialize(BinaryReader reader)
 	{
 		MiscButtons.Deserialize(reader);
-		int count = GameInterface.ReadSlotCount(reader);
+		int count = reader.ReadInt32();
 		for (int i = 0; i < count; i++)
 		{
 			PlayersButtons[i].Deserialize(reader);

@@ -13,7 +13,7 @@ public class GameInterfaceStatus : NetStructure
 	{
 		SideToMove = reader.ReadInt32();
 		LastMoveStartTime = reader.ReadUInt64();
-		int count = GameInterface.ReadSlotCount(reader);
+		int count = reader.ReadInt32();
 		for (int i = 0; i < count; i++)
 		{
 			Money[i] = reader.ReadInt64();

@@ -15,7 +15,7 @@ public class MoneyMoveData : NetStructure
 		animation = reader.ReadInt32();
 		moneyInPot = reader.ReadInt64();
 		potNumber = reader.ReadInt32();
-		int count = GameInterface.ReadSlotCount(reader);
+		int count = reader.ReadInt32();
 		for (int i = 0; i < count; i++)
 		{
 			playersMoney[i] = reader.ReadInt64();
