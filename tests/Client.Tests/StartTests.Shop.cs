@@ -72,6 +72,7 @@ public partial class StartTests
         Assert.Contains("Shop(Clone)", shows[1]);
         Assert.Matches("crmView\\(Clone\\)\\s+groups0\\s+shortDescription  \"A welcome gift\"", shows[2]);
         Assert.Equal(15000, Gamechips(shows[2]));
+        Assert.Matches("firstTimeOfferView\\(Clone\\)\\s+gamechipsValue  \"120,000\"\\s+goldValue  \"50\"\\s+oldGamechipsView  \"60,000\"\\s+bonusGamechipsValue  \"35,000\"\\s+buyValue  \"\\$19.99\"", shows[2]);
     }
 
     [Fact]
@@ -83,15 +84,5 @@ public partial class StartTests
         Assert.Matches("progressiveBonusTilePrefab\\(Clone\\)\\s+claimButton  \\[button\\]\\s+dayText  \"Day 1\"\\s+prizeValue  \"1,000\"", shows[0]);
         Assert.Equal(11000, Gamechips(shows[1]));
         Assert.Matches("dayText  \"Day 2\"\\s+prizeValue  \"2,000\"\\s+countdownGroup\\s+countdown  \"Next bonus in 23h 59m\"", shows[1]);
-    }
-
-    [Fact]
-    public void TheNewsTabShowsTheCrmCardAndTheFirstTimeOffer()
-    {
-        string screen = WithServer(Guest + "click buttonPrefab(Clone)#1\nwait 2\nshow\nquit\n");
-
-        Assert.Matches("buttonPrefab\\(Clone\\)\\s+localizableText  \"News\"", screen);
-        Assert.Matches("News\\(Clone\\)\\s+content\\s+crmView\\(Clone\\)", screen);
-        Assert.Matches("firstTimeOfferView\\(Clone\\)\\s+gamechipsValue  \"120,000\"\\s+goldValue  \"50\"\\s+oldGamechipsView  \"60,000\"\\s+bonusGamechipsValue  \"35,000\"\\s+buyValue  \"\\$19.99\"", screen);
     }
 }

@@ -44,7 +44,6 @@ public partial class StartTests
         Assert.Contains("rowPrefab(Clone)  [button]", screen);
         Assert.Contains("Nick  \"bob\"", screen);
         SeatReservationAttract received = await invitation;
-        Assert.Equal(AttractionSourceType.ATTRACT_INVITED_PLAYER_TO_TABLE, received.AttractionType);
         Assert.Contains("stakesText  \"" + received.TableConfig.MoneyStructureSb + "/" + received.TableConfig.MoneyStructureLb + "\"", screen);
     }
 

@@ -50,16 +50,24 @@ public partial class StartTests
         Assert.Contains("checkButton  [button]", shows[1]);
     }
 
+    // The server's shuffle drawing max * 2 / 3 deals: UTG 6c7c folds, the hero (button, 2c3c) calls, SB 6s4c folds,
+    // BB 5cKs checks to the showdown on 4s8c9cKhTc.
+    private sealed class FixedShuffle : System.Random
+    {
+        public override int Next(int maxValue) => maxValue * 2 / 3;
+    }
+
     [Fact]
     public void AHandPlayedToTheShowdownShowsTheHandsThePotAndTheWinner()
     {
-        string screen = WithServer(Seated + string.Concat(Enumerable.Repeat("click foldButton\nwait 1\nshow\n", 12)) + "quit\n");
+        string screen = WithServer(Seated + "click checkButton\nwait 1\nshow\n" + string.Concat(Enumerable.Repeat("click checkButton\nwait 1\n", 3)) + "show\nquit\n",
+            server => typeof(PokerServer.State).GetField("_random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(server.State, new FixedShuffle()));
         var shows = Shows(screen);
 
+        Assert.Contains("mainPotText  \"500\"", shows[0]);
         var showdown = shows.FirstOrDefault(s => s.Split("\n                Seat").Skip(2)
             .Any(seat => seat.Contains("cardsTexasRenderer") && Regex.IsMatch(seat, "cardImage  \\[[2-9TJQKA][shdc](_4c)?\\]")));
         Assert.NotNull(showdown);
-        Assert.Contains("mainPotText", string.Concat(shows));
         Assert.Matches("wins \\d+ from the main pot with (Pair of|Two pairs|Three|Straight|Flush|Full|Four|High|Royal)", screen);
     }
 
