@@ -32,7 +32,6 @@ namespace PokerServer
         private readonly GameServer _server;
         private readonly HttpListener _listener = new HttpListener();
         private readonly HashSet<string> _orders = new HashSet<string>();
-        public readonly List<string> AnalyticsEvents = new List<string>();
 
         public HttpHost(GameServer server)
         {
@@ -75,7 +74,7 @@ namespace PokerServer
                 string path = context.Request.Url.AbsolutePath;
                 if (path.EndsWith("/rooms.php")) reply = Rooms();
                 else if (path.EndsWith("/gdapi.php")) reply = GdApi(query);
-                else if (path.EndsWith("/analytics.php")) reply = Analytics(body);
+                else if (path.EndsWith("/analytics.php")) reply = "ok";
                 else if (path.EndsWith("_def.php")) reply = Shop();
                 else if (path.EndsWith("_cb.php")) reply = Receipt(query, form);
                 else if (path.EndsWith("/missions/info")) reply = Missions(body);
@@ -220,12 +219,6 @@ namespace PokerServer
             }
             account.Guest = false;
             return JsonConvert.SerializeObject(new { playerId = account.Id });
-        }
-
-        private string Analytics(string body)
-        {
-            lock (AnalyticsEvents) AnalyticsEvents.Add(body);
-            return "ok";
         }
 
         private string Shop()

@@ -1,6 +1,6 @@
 // Stand-in for the Google Sign-In plug-in's managed half (Google namespace), compiled into the
 // client beside the plug-in's files in src/external-libraries/Google: a sign-in stand-in for one
-// local test user, whose id token is GOOGLE_TEST_TOKEN or "google-test-user".
+// local test user, whose id token is "google-test-user".
 using System;
 using System.Threading.Tasks;
 
@@ -73,7 +73,7 @@ namespace Google
             public Future<GoogleSignInUser> SignIn()
             {
                 if (Configuration != null && Configuration.RequestIdToken)
-                    _user = new GoogleSignInUser { IdToken = Environment.GetEnvironmentVariable("GOOGLE_TEST_TOKEN") ?? "google-test-user" };
+                    _user = new GoogleSignInUser { IdToken = "google-test-user" };
                 return new Future<GoogleSignInUser>(this);
             }
 

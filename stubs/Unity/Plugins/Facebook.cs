@@ -1,7 +1,6 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): a sign-in stand-in for one local test user.
-// The login succeeds with that user's token, FACEBOOK_TEST_TOKEN or "fb-test-user"; the server
+// The login succeeds with that user's token, "fb-test-user"; the server
 // stand-in accepts it for its test user.
-using System;
 using System.Collections.Generic;
 
 namespace Facebook.Unity
@@ -58,7 +57,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            var token = new AccessToken(Environment.GetEnvironmentVariable("FACEBOOK_TEST_TOKEN") ?? "fb-test-user");
+            var token = new AccessToken("fb-test-user");
             AccessToken.CurrentAccessToken = token;
             UnityEngine.EngineLoop.RunOnMainThread(() => callback?.Invoke(new LoginResult { AccessToken = token }));
         }

@@ -1,7 +1,6 @@
-// Stand-in for the Pushwoosh plug-in: keeps the scheduled local notifications in a list and writes
-// each to the log (no device here shows them); registration answers with a local token.
+// Stand-in for the Pushwoosh plug-in: writes each scheduled local notification to the log (no device
+// here shows them); registration answers with a local token.
 using System;
-using System.Collections.Generic;
 
 public class Pushwoosh
 {
@@ -19,9 +18,6 @@ public class Pushwoosh
 
     public event Action<string> OnPushNotificationsReceived;
 
-    /// <summary>The local notifications waiting: message and seconds from when they were scheduled.</summary>
-    public List<KeyValuePair<string, int>> ScheduledLocalNotifications { get; } = new List<KeyValuePair<string, int>>();
-
     public void RegisterForPushNotifications()
     {
         if (string.IsNullOrEmpty(ApplicationCode)) OnFailedToRegisteredForPushNotifications?.Invoke("No application code");
@@ -30,11 +26,10 @@ public class Pushwoosh
 
     public void ScheduleLocalNotification(string text, int seconds)
     {
-        ScheduledLocalNotifications.Add(new KeyValuePair<string, int>(text, seconds));
         UnityEngine.Debug.Log("Pushwoosh: local notification in " + seconds + " s: " + text);
     }
 
-    public void ClearLocalNotifications() => ScheduledLocalNotifications.Clear();
+    public void ClearLocalNotifications() { }
 
     public void ClearNotificationCenter() { }
 }
