@@ -4,7 +4,7 @@ public static class PlayArenaUtilities
 {
     private static readonly string[] DEFAULT_ARENAS = { "bronze", "silver", "golden" };
 
-    /// The arena shown at a position of the Play tab: the known arena types in order, else the default names.
+    /// <summary>The arena shown at a position of the Play tab: the known arena types in order, else the default names.</summary>
     public static string DefaultArena(int index)
     {
         List<string> types = Singleton<DashboardModelsContainer>.Instance.JackpotArenaModel.JackpotArenaTypes;
@@ -13,7 +13,7 @@ public static class PlayArenaUtilities
         return DEFAULT_ARENAS[index < 0 ? 0 : System.Math.Min(index, DEFAULT_ARENAS.Length - 1)];
     }
 
-    /// Fills ChooseArenaModel with the arena's rounds (preliminary, arena) and opens the Choose Arena sub-view.
+    /// <summary>Fills ChooseArenaModel with the arena's rounds (preliminary, arena) and opens the Choose Arena sub-view.</summary>
     public static void PlayArena(string arena)
     {
         DashboardModelsContainer models = Singleton<DashboardModelsContainer>.Instance;

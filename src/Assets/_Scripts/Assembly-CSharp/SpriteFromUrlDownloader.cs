@@ -15,7 +15,7 @@ public class SpriteFromUrlDownloader : Image
     private Coroutine _download;
     private bool _nativeSize;
 
-    /// Sizes the image to each sprite it gets, as SetNativeSize() does once.
+    /// <summary>Sizes the image to each sprite it gets, as SetNativeSize() does once.</summary>
     public void SetNativeSize(bool nativeSize)
     {
         _nativeSize = nativeSize;
