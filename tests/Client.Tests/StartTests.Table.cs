@@ -60,12 +60,15 @@ public partial class StartTests
     [Fact]
     public void AHandPlayedToTheShowdownShowsTheHandsThePotAndTheWinner()
     {
-        string screen = WithServer(Seated + "click checkButton\nwait 1\nshow\n" + string.Concat(Enumerable.Repeat("click checkButton\nwait 1\n", 3)) + "show\nquit\n",
-            server => typeof(PokerServer.State).GetField("_random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(server.State, new FixedShuffle()));
+        string screen = WithServer(Seated + "click checkButton\nwait 1.5\nshow\n" + string.Concat(Enumerable.Repeat("click checkButton\nwait 1.5\n", 3)) + "show\nquit\n", server =>
+        {
+            typeof(PokerServer.State).GetField("_random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(server.State, new FixedShuffle());
+            server.Settings.HandEndMs = 6000;
+        });
         var shows = Shows(screen);
 
         Assert.Contains("mainPotText  \"500\"", shows[0]);
-        var showdown = shows.FirstOrDefault(s => s.Split("\n                Seat").Skip(2)
+        var showdown = shows.FirstOrDefault(s => Regex.Split(s, "\n +Seat").Skip(2)
             .Any(seat => seat.Contains("cardsTexasRenderer") && Regex.IsMatch(seat, "cardImage  \\[[2-9TJQKA][shdc](_4c)?\\]")));
         Assert.NotNull(showdown);
         Assert.Matches("wins \\d+ from the main pot with (Pair of|Two pairs|Three|Straight|Flush|Full|Four|High|Royal)", screen);
