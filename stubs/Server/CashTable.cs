@@ -557,7 +557,7 @@ namespace PokerServer
                             bot.Stack = Lb * 100;
                         if (Tournament != null && Tournament.Begin())
                             SendAll(MessageType.IGM_TOURNAMENT, w => w.WriteTournament(Tournament.Config()));
-                        if (Tournament != null && ++_hands % 5 == 0)
+                        if (Tournament != null && ++_hands % Tournament.HandsPerLevel == 0)
                         {
                             Config.MoneyStructureSb *= 2;
                             Config.MoneyStructureLb *= 2;

@@ -36,6 +36,7 @@ namespace PokerServer
     {
         public const long StartStack = 1500;
         public const int Levels = 8;
+        public const int HandsPerLevel = 5;
         public readonly int Id;
         public readonly TournamentTemplate Template;
         public readonly int Room;
@@ -192,6 +193,10 @@ namespace PokerServer
             });
         }
 
+        // A blinds level: 10/20 doubling every HandsPerLevel hands, the template's rebuy levels first.
+        public static (BlindsLevelType type, long sb, long lb) Blinds(TournamentTemplate template, int level) =>
+            (level < template.RebuyLevels ? BlindsLevelType.REBUYS : BlindsLevelType.NORMAL, 10L << level, 20L << level);
+
         // TOURNAMENT_POKER_CONFIG (in the order of TournamentPokerConfig.Deserialize): the prize list, the
         // blinds levels (doubling every five hands; the rebuy levels first), the clock and the stacks.
         public void WritePokerConfig(BinaryWriter w)
@@ -216,11 +221,12 @@ namespace PokerServer
             w.Write(Levels);
             for (int n = 0; n < Levels; n++)
             {
-                w.Write((int)(n < Template.RebuyLevels ? BlindsLevelType.REBUYS : BlindsLevelType.NORMAL));
+                var (type, sb, lb) = Blinds(Template, n);
+                w.Write((int)type);
                 w.Write(n + 1);
                 w.WriteUTFString("Level " + (n + 1));
-                w.Write(10L << n);
-                w.Write(20L << n);
+                w.Write(sb);
+                w.Write(lb);
                 w.Write(0L);
                 w.Write(0);
                 w.Write(0UL);
@@ -473,11 +479,8 @@ namespace PokerServer
                 {
                     template_id = template.Id, buyin_type = "gc", currency = "GC", entry_fee = template.EntryFee, maintenance_fee = 0L,
                     guaranteed_prize_pool = 0L, stack_start = Tournament.StartStack,
-                    blinds_structure = Enumerable.Range(0, Tournament.Levels).Select(n => new
-                    {
-                        sb = 10 << n, lb = 20 << n, ante = 0, duration = 5,
-                        type = (n < template.RebuyLevels ? BlindsLevelType.REBUYS : BlindsLevelType.NORMAL).ToString()
-                    }),
+                    blinds_structure = Enumerable.Range(0, Tournament.Levels).Select(n => Tournament.Blinds(template, n))
+                        .Select(b => new { b.sb, b.lb, ante = 0, duration = Tournament.HandsPerLevel, type = b.type.ToString() }),
                     payout_places = new[] { new { min_place = 1, max_place = 1, prizes = prize.Select(p => new { type = p.type.ToString(), value = p.value }) } }
                 });
             }
