@@ -421,7 +421,7 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
     {
         if (_betUpdateFromSlider)
         {
-            _betMoneyCount = (long)Mathf.Min(Mathf.RoundToInt(raiseValue / Model.BigBlind) * Model.BigBlind, Model.RaiseMax);
+            _betMoneyCount = (long)Mathf.Max(Mathf.Min(Mathf.RoundToInt(raiseValue / Model.BigBlind) * Model.BigBlind, Model.RaiseMax), Model.RaiseMin);
         }
         else
         {
