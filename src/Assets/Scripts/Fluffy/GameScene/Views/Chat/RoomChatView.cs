@@ -64,7 +64,7 @@ public class RoomChatView : ChatView
 
     private bool IsContentActive()
     {
-        if (TableManager.Instance != null)
+        if (TableManager.Instance != null && Model != null)
         {
             GameTableLogic     tableLogic  = TableManager.Instance.GetGameTableLogic(Model.TableGID.Value);
             if (tableLogic != null)
@@ -80,7 +80,7 @@ public class RoomChatView : ChatView
 
     private bool IsDummyActive()
     {
-        if (TableManager.Instance != null)
+        if (TableManager.Instance != null && Model != null)
         {
             return TableManager.Instance.GetGameTableLogic(Model.TableGID.Value) != null && 
                    !TableManager.Instance.GetGameTableLogic(Model.TableGID.Value).IsTournamentTable;
