@@ -100,7 +100,7 @@ public class GameTableHoleCardsView : View<GameTableHoleCardsModel, EmptyControl
         if (GetActiveCard() != null && Model.HeroHoleCards.Value != true)
         {
             GameTableView       tableView               = TableManager.Instance.GetGameTableView(Model.TableGID);
-            RectTransform       buttonTransform         = tableView.GetDealerButtonPosition(tableView.AbsoluteToRelativePosition(Model.DealerPosition));
+            RectTransform       buttonTransform         = tableView != null ? tableView.GetDealerButtonPosition(tableView.AbsoluteToRelativePosition(Model.DealerPosition)) : null;
             
             if (buttonTransform != null && TableManager.Instance.GetGameTableLogic(Model.TableGID).GetPlayerSlotLogic(Model.SlotID).SlotState != SlotState.SHOW_CARDS)
             {
