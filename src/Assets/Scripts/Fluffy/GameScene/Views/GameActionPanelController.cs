@@ -86,7 +86,7 @@ public class GameActionPanelController<TModel> : Controller<TModel> where TModel
                 )
             );
             
-            OnActionButtonClick(PokerQueryType.CALL, Model.Step, (PokerAnswerCategory)Model.PokerAnswerCategory.Value, Model.TableGID, Model.TotalPot); 
+            OnActionButtonClick(PokerQueryType.CALL, Model.Step, (PokerAnswerCategory)Model.PokerAnswerCategory.Value, Model.TableGID, Model.CallCost); 
         }
         else
         {
