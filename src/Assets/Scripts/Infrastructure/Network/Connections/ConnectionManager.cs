@@ -87,6 +87,8 @@ internal class ConnectionManager : Singleton<ConnectionManager>
         LobbyProperties lobbyProperties = _virtualLobbyRoom == 0
             ? FindLobby(LobbyProperties.LobbyFlag.VIRTUAL_LOBBY)
             : GetLobbyProperties(_virtualLobbyRoom);
+        if (lobbyProperties == null)
+            return;
 
         _virtualLobbyRoom = lobbyProperties.RoomNumber;
 
@@ -107,6 +109,8 @@ internal class ConnectionManager : Singleton<ConnectionManager>
         LobbyProperties lobbyProperties = _virtualLobbyRoom == 0
             ? FindLobby(LobbyProperties.LobbyFlag.VIRTUAL_LOBBY)
             : GetLobbyProperties(_virtualLobbyRoom);
+        if (lobbyProperties == null)
+            return;
 
         _virtualLobbyRoom = lobbyProperties.RoomNumber;
 
