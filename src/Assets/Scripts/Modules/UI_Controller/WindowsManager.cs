@@ -113,11 +113,21 @@ public class WindowsManager : Singleton<WindowsManager>
 	{
 		if (_localWindowsList.ContainsKey(contextID))
 		{
+			bool removedCurrent = false;
 			foreach (IWindow window in _localWindowsList[contextID])
 			{
+				if (window == _currentWindow)
+				{
+					removedCurrent = true;
+				}
 				window.Destroy();
 			}
 			_localWindowsList.Remove(contextID);
+			if (removedCurrent)
+			{
+				_windowIsAnimate = true;
+				ShowTopWindow();
+			}
 		}
 	}
 
