@@ -15,6 +15,8 @@ public class SocketDataStream : DataStream
     private readonly ushort _port;
     private Socket _socket;
     private volatile bool _isConnected;
+    private volatile bool _remoteClosed;
+    private bool _remoteCloseSeen;
     private string _error;
     private bool _pendingClosing;
     private bool _shutdown;
@@ -138,6 +140,14 @@ public class SocketDataStream : DataStream
             if (_queue.Count > 0)
                 return _queue.Dequeue();
         }
+
+        // the server closed the connection: closed once the data that came before it were read, a poll later
+        if (_remoteClosed)
+        {
+            if (_remoteCloseSeen)
+                Close();
+            _remoteCloseSeen = true;
+        }
         return null;
     }
 
@@ -190,17 +200,24 @@ public class SocketDataStream : DataStream
 
     private void ConnectCallback(IAsyncResult ar)
     {
-        _socket = (Socket)ar.AsyncState;
-        _socket.LingerState = new LingerOption(true, LINGER_STATE_TIMEOUT);
-        _socket.EndConnect(ar);
-        _isConnected = true;
+        try
+        {
+            _socket = (Socket)ar.AsyncState;
+            _socket.LingerState = new LingerOption(true, LINGER_STATE_TIMEOUT);
+            _socket.EndConnect(ar);
+            _isConnected = true;
+        }
+        catch (Exception exception)
+        {
+            OnException(exception);
+        }
     }
 
     private IEnumerator Poll()
     {
         while (true)
         {
-	        if(_socket == null || _pendingClosing)
+	        if(_socket == null || _pendingClosing || _remoteClosed)
 				break;
 
             _receiveDone.Reset();
@@ -244,6 +261,7 @@ public class SocketDataStream : DataStream
             }
             else
             {
+                _remoteClosed = true;
                 _receiveDone.Set();
             }
         }
