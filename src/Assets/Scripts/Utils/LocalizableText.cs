@@ -24,7 +24,7 @@ public class LocalizableText : MonoBehaviour
             if (_upperCase != value)
             {
                 _upperCase = value;
-                IDS = _ids;
+                Translate();
             }
         }
     }
@@ -93,6 +93,7 @@ public class LocalizableText : MonoBehaviour
                 _text.text = string.Empty;
             }
 
+            var ids = _ids;
             var prefix = GetPrefix();
             var sufix = GetSufix();
             var translatedString = LocalizationManager.GetText(_ids); 
@@ -115,6 +116,8 @@ public class LocalizableText : MonoBehaviour
             {
                 _text.text = _text.text.ToUpper();
             }
+
+            _ids = ids;
 
             if (!string.IsNullOrEmpty(prefix))
             {
