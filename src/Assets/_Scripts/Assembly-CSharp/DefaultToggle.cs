@@ -68,6 +68,7 @@ public class DefaultToggle : MonoBehaviour
 		_toggle.isOn = _isOn;
 		_toggle.onValueChanged.AddListener(delegate(bool value)
 		{
+			_isOn = value;
 			if (onChange != null)
 			{
 				onChange(value);
