@@ -29,7 +29,10 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject { get; set; }
     }
 
-    public class UIBehaviour : MonoBehaviour { }
+    public class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void OnDisable() { }
+    }
 
     public class EventSystem : UIBehaviour
     {

@@ -73,6 +73,17 @@ public class SpriteFromUrlDownloader : Image
         }
     }
 
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        if (_download != null)
+        {
+            StopCoroutine(_download);
+            _download = null;
+            _pending = true;
+        }
+    }
+
     private IEnumerator Download(string url)
     {
         using (UnityWebRequest request = UnityWebRequest.Get(url))
