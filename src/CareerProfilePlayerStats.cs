@@ -66,6 +66,16 @@ public class CareerProfilePlayerStats : MonoBehaviour
         UpdateProfileData();
     }
 
+    private void OnDisable()
+    {
+        _texasHeaderButton.onClick.RemoveAllListeners();
+        _omahaHeaderButton.onClick.RemoveAllListeners();
+        if (Singleton<VIPManager>.Instance != null)
+        {
+            Singleton<VIPManager>.Instance.OnVIPStatusUpdate -= OnVipStatusUpdate;
+        }
+    }
+
     private void OnDestroy()
     {
         if (Singleton<VIPManager>.Instance != null)
