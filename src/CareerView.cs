@@ -52,6 +52,7 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 
         _profileButton.onValueChanged.AddListener((bool value) =>
         {
+            if (!value) return;
             Model.SelectedPage = 0;
             UpdateButtons(Model.SelectedPage);
             SelectPage(Model.SelectedPage, true);
@@ -59,6 +60,7 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 
         _collectionsButton.onValueChanged.AddListener((bool value) =>
         {
+            if (!value) return;
             Model.SelectedPage = 1;
             UpdateButtons(Model.SelectedPage);
             SelectPage(Model.SelectedPage, true);
@@ -66,6 +68,7 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 
         _vipProgramButton.onValueChanged.AddListener((bool value) =>
         {
+            if (!value) return;
             Model.SelectedPage = 2;
             UpdateButtons(Model.SelectedPage);
             SelectPage(Model.SelectedPage, true);
@@ -73,6 +76,7 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 
         _buddiesButton.onValueChanged.AddListener((bool value) =>
         {
+            if (!value) return;
             Model.SelectedPage = 3;
             UpdateButtons(Model.SelectedPage);
             SelectPage(Model.SelectedPage, true);
