@@ -160,7 +160,7 @@ public class CashGrindCard : CashGrindItem
         _cardImage.color = _claimed ? Color.white : _inactiveColor;
         _line.SetActive(_active);
         _prizePanel.SetActive(_active);
-        _vipPoints.gameObject.SetActive(_active);
+        _vipPoints.gameObject.SetActive(_active && _prizes != null && _prizes.Exists(x => x.type == "vip_points" && x.value > 0));
         _padlock.gameObject.SetActive(_locked);
         _grindProgressBar.gameObject.SetActive(_active);
         _grindProgressBar.SetLevelAndProgress(_progress);
