@@ -107,6 +107,10 @@ public class CashGrindCollectionView : View<CashGrindCollectionModel, CashGrindC
     private void UpdateView(int value)
     {
         _currentMilestone = value;
+        Singleton<GrindManager>.Instance.OnCashGrindChanged -= UpdateMilestoneData;
+        Singleton<GrindManager>.Instance.OnCashGrindChanged += UpdateMilestoneData;
+        Singleton<GrindManager>.Instance.OnCashGrindMilestoneClaimChanged -= OnMilestoneClaimed;
+        Singleton<GrindManager>.Instance.OnCashGrindMilestoneClaimChanged += OnMilestoneClaimed;
         _cardsCount = Singleton<GrindManager>.Instance.CashGrind.collection[_currentMilestone].levels_count;
         _isClaimedCollection = Singleton<GrindManager>.Instance.CashGrind.collection[_currentMilestone].claimed;
 
