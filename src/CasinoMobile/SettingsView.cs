@@ -41,6 +41,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 
       _mainSettingsButton.onValueChanged.AddListener(value => 
          {
+            if (!value) return;
             Model.SelectedPage = 0;
             UpdateButtons(Model.SelectedPage);
             SelectPage(Model.SelectedPage, true);
@@ -48,6 +49,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 
       _notificationsSettingsButton.onValueChanged.AddListener(value => 
          {
+            if (!value) return;
             Model.SelectedPage = 1;
             UpdateButtons(Model.SelectedPage);
             SelectPage(Model.SelectedPage, true);
@@ -55,6 +57,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 
       _socialSettingsButton.onValueChanged.AddListener(value => 
          {
+            if (!value) return;
             Model.SelectedPage = 2;
             UpdateButtons(Model.SelectedPage);
             SelectPage(Model.SelectedPage, true);
@@ -62,6 +65,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 
       _gameSettingsButton.onValueChanged.AddListener(value => 
          {
+            if (!value) return;
             Model.SelectedPage = 3;
             UpdateButtons(Model.SelectedPage);
             SelectPage(Model.SelectedPage, true);
