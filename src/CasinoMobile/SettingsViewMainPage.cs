@@ -39,12 +39,12 @@ public class SettingsViewMainPageController<TModel> : Controller<TModel> where T
    public void On4ColorDeckClick(bool active)
    {
       Singleton<ClientSettingsService>.Instance.Deck4Color.Value = active;
-      Singleton<AnalyticsManager>.Instance.Send(Singleton<EFSettings>.Instance.CreateSettingChangeEvent("4_color_deck", !Singleton<ClientSettingsService>.Instance.Deck4Color.Value));
+      Singleton<AnalyticsManager>.Instance.Send(Singleton<EFSettings>.Instance.CreateSettingChangeEvent("4_color_deck", Singleton<ClientSettingsService>.Instance.Deck4Color.Value));
    }
 
    public void OnAutoSwitchClick(bool active)
    {
       Singleton<ClientSettingsService>.Instance.AutoSwitch.Value = active;
-      Singleton<AnalyticsManager>.Instance.Send(Singleton<EFSettings>.Instance.CreateSettingChangeEvent("auto_switch", !Singleton<ClientSettingsService>.Instance.AutoSwitch.Value));
+      Singleton<AnalyticsManager>.Instance.Send(Singleton<EFSettings>.Instance.CreateSettingChangeEvent("auto_switch", Singleton<ClientSettingsService>.Instance.AutoSwitch.Value));
    }
 }
