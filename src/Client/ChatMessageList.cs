@@ -15,7 +15,7 @@ public class ChatMessageList : InfiniteList<ChatItemModel, ChatItemView, ChatIte
             ChatItemModel item = Items[0];
             if (item.Texts.Count > 1)
             {
-                item.Texts.RemoveAt(item.Texts.Count - 1);
+                item.Texts.RemoveAt(0);
             }
             else
             {
