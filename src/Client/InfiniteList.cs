@@ -33,6 +33,7 @@ public class InfiniteList<TItemModel, TItemView, TItemController> : MonoBehaviou
     protected CanvasScaler _canvasScaler;
 
     private int _maxVisibleItems;
+    private bool _scrollInitialized;
     public int Count
     {
         get
@@ -146,10 +147,14 @@ public class InfiniteList<TItemModel, TItemView, TItemController> : MonoBehaviou
             _scroll.direction = Scrollbar.Direction.RightToLeft;
         }
 
-        _scroll.onValueChanged.AddListener(OnScrollValueChanged);
-        _scroll.gameObject.AddComponent<CursorHandler>().SetCursorStyle(CursorStyle.POINTER);
+        if (!_scrollInitialized)
+        {
+            _scrollInitialized = true;
+            _scroll.onValueChanged.AddListener(OnScrollValueChanged);
+            _scroll.gameObject.AddComponent<CursorHandler>().SetCursorStyle(CursorStyle.POINTER);
 
-        MoveScrollToAutoPosition();
+            MoveScrollToAutoPosition();
+        }
     }
 
     public virtual void AddItem(TItemModel item)
