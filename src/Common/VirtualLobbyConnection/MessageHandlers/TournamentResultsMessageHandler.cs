@@ -24,7 +24,7 @@ internal class TournamentResultsMessageHandler : TableConnectionMessageHandler
 		if (jackpotArenaConfig == null)
 		{
 			TournamentResults tournamentResults2 = list.Find((TournamentResults x) => x.PlayerInfo.ID == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
-			long v = tournamentResults2.GetPrize(TournamentPrizeType.ETP_BUYIN);
+			long v = (tournamentResults2 != null) ? tournamentResults2.GetPrize(TournamentPrizeType.ETP_BUYIN) : 0L;
 			if (v > 0)
 			{
 				TournamentsViewListItemModel tournamentsViewListItemModel = new TournamentsViewListItemModel();
@@ -39,7 +39,10 @@ internal class TournamentResultsMessageHandler : TableConnectionMessageHandler
 					Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreateTournamentEvent("join", tournamentsViewListItemModel, "satelite"));
 				}
 			}
-			Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGameStop>.Instance.CreateTournamentEndEvent(tournamentResults2, GameTableLogic.TournamentTemplateId, GameTableLogic.TournamentID));
+			if (tournamentResults2 != null)
+			{
+				Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGameStop>.Instance.CreateTournamentEndEvent(tournamentResults2, GameTableLogic.TournamentTemplateId, GameTableLogic.TournamentID));
+			}
 			IWindow window = Singleton<WindowViewFactory>.Instance.CreateTournamentResultWindow(list, tableGID);
 			if (window != null)
 			{
