@@ -128,6 +128,8 @@ public class TopPanel : MonoBehaviour
         Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.ItemAdded += OnMissionAdded;
         Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.ItemUpdated += OnMissionUpdated;
         Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.ItemRemoved += OnMissionRemoved;
+        UpdateMissions();
+        ActiveMissionButton();
         
         Singleton<ShopService>.Instance.OnShopReady += OnShopReady;
         OnShopReady();
