@@ -61,7 +61,7 @@ public class CrmWindowView : BaseWindowView<CrmWindowModel, CrmWindowController<
         CreateButtons(currentGroup);
     }
     
-    protected void OnDestroy() {
+    protected override void OnDestroy() {
         foreach (var itItem in _buttons)
         {
             Object.Destroy(itItem);
@@ -71,6 +71,7 @@ public class CrmWindowView : BaseWindowView<CrmWindowModel, CrmWindowController<
         {
             _timer.OnEndTime -= CloseWindow;
         }
+        base.OnDestroy();
     }
 
     private void CreateButtons(CrmWindowGroup layoutGroup)
