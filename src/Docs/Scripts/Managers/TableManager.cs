@@ -205,6 +205,12 @@ public class TableManager : Singleton<TableManager>
             GameTablesModel.Tables.Remove(gameTableModel);
         }
 
+        GameTableModel waitingTableModel = GameTablesModel.TablesWaitingToOpen.Find(x => x.TableGID.Value == tableGID);
+        if (waitingTableModel != null)
+        {
+            GameTablesModel.TablesWaitingToOpen.Remove(waitingTableModel);
+        }
+
         // Close event
         var miniGameTableModel = MultitablingPreviewModel.MiniTables.Find(x => x.TableGID == tableGID);
         if (miniGameTableModel != null)
