@@ -63,7 +63,7 @@ public class InviteSlotLogic
 
         BuddyGame buddyGame = buddy.Games.Find(x => x.TableGid == inviteSlotModel.TableGID);
 
-        if (buddyGame != null)
+        if (buddyGame != null || !buddy.Online)
         {
             inviteSlotModel.FilteredOnlineFriends.Remove(buddy.ID);
             if (inviteSlotModel.FilteredOnlineFriends.Count > 0)
