@@ -37,8 +37,8 @@ public static class GameLogicPlayerStatsCommand
             if (stats != null)
             {
                 moneyWon += stats.cash_games_money_won;
-                biggestPotWon += stats.cash_games_biggest_pot_won;
-                Singleton<PlayerManager>.Instance.PlayerStats.CashGamesPlayedMap[stats.game_type] = stats.cash_games_played;
+                biggestPotWon = stats.cash_games_biggest_pot_won > biggestPotWon ? stats.cash_games_biggest_pot_won : biggestPotWon;
+                playerStats.CashGamesPlayedMap[stats.game_type] = stats.cash_games_played;
                 biggestBankroll = stats.biggest_bankroll > biggestBankroll ? stats.biggest_bankroll : biggestBankroll;
                 biggestStakeBB = stats.cash_games_biggest_stake_bb > biggestStakeBB ? stats.cash_games_biggest_stake_bb : biggestStakeBB;
                 GameType gameType = (GameType)stats.game_type;
@@ -49,7 +49,7 @@ public static class GameLogicPlayerStatsCommand
                 playerStats.SetLifetimeGameTypeStatistics(gameType, PlayerStatsToGameStats(stats));
             }
         }
-        foreach (KeyValuePair<int, int> played in Singleton<PlayerManager>.Instance.PlayerStats.CashGamesPlayedMap)
+        foreach (KeyValuePair<int, int> played in playerStats.CashGamesPlayedMap)
         {
             gamesPlayed += played.Value;
         }
