@@ -34,18 +34,18 @@ public class TicketsPanel : MonoBehaviour
 	private void OnBronzeTicketValueChange(int value)
 	{
 		_playerBronzeTickets.text = value.ToString();
-		OnTicketCountChange.Invoke();
+		OnTicketCountChange?.Invoke();
 	}
 
 	private void OnSilverTicketValueChange(int value)
 	{
 		_playerSilverTickets.text = value.ToString();
-		OnTicketCountChange.Invoke();
+		OnTicketCountChange?.Invoke();
 	}
 
 	private void OnGoldTicketValueChange(int value)
 	{
 		_playerGoldTickets.text = value.ToString();
-		OnTicketCountChange.Invoke();
+		OnTicketCountChange?.Invoke();
 	}
 }
