@@ -217,7 +217,7 @@ public class LoginManager : Singleton<LoginManager>
         if (data.LoginType == LoginType.GarvoTia)
         {
             Singleton<LocalClientSettingsService>.Instance.GarvotiaLogin = data.Login;
-            Singleton<LocalClientSettingsService>.Instance.GarvotiaPass = data.Password;
+            Singleton<LocalClientSettingsService>.Instance.GarvotiaPass = Crypto.GetMD5String(data.Password);
             LogIn(data.Login, data.Password, false);
         }
         else
