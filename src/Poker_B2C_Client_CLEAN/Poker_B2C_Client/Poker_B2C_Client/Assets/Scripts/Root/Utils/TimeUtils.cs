@@ -139,15 +139,15 @@ public class TimeUtils
   public static string GetDayMonthDate(DateTime date)
   {
     CultureInfo culture = Utilities.GetCultureInfo();
-    var regex = new Regex("[^dM/ -]");
+    var regex = new Regex("[^dM/. -]");
     var datePattern = culture.DateTimeFormat.ShortDatePattern;
     datePattern = regex.Replace(input: datePattern, replacement: string.Empty);
-    if (datePattern.StartsWith("/") || datePattern.StartsWith("-"))
+    if (datePattern.StartsWith("/") || datePattern.StartsWith("-") || datePattern.StartsWith("."))
     {
       datePattern = datePattern.Substring(1, datePattern.Length - 1);
     }
 
-    if (datePattern.EndsWith("/") || datePattern.EndsWith("-"))
+    if (datePattern.EndsWith("/") || datePattern.EndsWith("-") || datePattern.EndsWith("."))
     {
       datePattern = datePattern.Substring(0, datePattern.Length - 1);
     }
