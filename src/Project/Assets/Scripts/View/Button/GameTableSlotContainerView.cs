@@ -149,6 +149,15 @@ public class GameTableSlotContainerView : View<GameTableSlotContainerModel, Empt
     /// </summary>
     private void OnSlotsChange(){
         int slotCount = (int)Model.SlotCount.Value;
+        if (slotCount > _playerSlots.Count)
+        {
+            _currentTransformSet = GameTableViewUtilities.CreateSlotTransforms(_currentTransformSet, Model.SlotCount.Value,
+                _2SlotTransformSetPrefab, _6SlotTransformSetPrefab, _10SlotTransformSetPrefab, _slotTransformsParent);
+            for (int i = _playerSlots.Count; i < slotCount; ++i)
+            {
+                _playerSlots.Add(CreatePlayerSlot(i, Model.SlotCount.Value, GetSlotTransform(i), _playerSlotPrefab));
+            }
+        }
         for (int viewSlotIndex = 0; viewSlotIndex < slotCount; ++viewSlotIndex)
         {
             int modelSlotIndex = GameTableViewUtilities.BoardIndexToModelIndexTransform(viewSlotIndex, Model.SlotSeatOffset.Value, slotCount);
