@@ -76,7 +76,7 @@ public class SoundManager : Singleton<SoundManager>
         if (clip != null)
         {
             AudioSource audioSource = CreateAudioSource();
-            _contextForegroundAudioSources.Add(contextID, audioSource);
+            _contextForegroundAudioSources[contextID] = audioSource;
             audioSource.volume = SFX_VOLUME;
             audioSource.clip = clip;
             audioSource.loop = false;
@@ -158,7 +158,7 @@ public class SoundManager : Singleton<SoundManager>
 
     private void FadeContext(string contextID, bool toBackground = false)
     {
-        if (_currentContextID == "CONTEXT_GLOBAL")
+        if (contextID == "CONTEXT_GLOBAL")
         {
             return;
         }
