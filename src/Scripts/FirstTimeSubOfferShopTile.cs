@@ -17,6 +17,7 @@ public class FirstTimeSubOfferShopTile : MonoBehaviour
 		Singleton<TimerService>.Instance.Subscribe(new Action<long>(this.UpdateTimers), false);
 		this.UpdateIcons();
 		this._button.interactable = (Singleton<SpecialOfferManager>.Instance.IsFirstTimeSubOfferActiveReadyToCollect() || Singleton<DashboardModelsContainer>.Instance.FirstTimeOfferModel.FirstTimeOfferData.status == "finished");
+		this._button.onClick.RemoveListener(new UnityAction(this.OnButtonClick));
 		this._button.onClick.AddListener(new UnityAction(this.OnButtonClick));
 	}
 
