@@ -59,6 +59,10 @@ public class MissionCardView : View<MissionModel, MissionController<MissionModel
         base.Unbind();
         _abortButton.onClick.RemoveAllListeners();
         _claimButton.onClick.RemoveAllListeners();
+        if (TimerService.Instance != null)
+        {
+            TimerService.Instance.Unsubscribe(UpdateTimers);
+        }
     }
 
     private Tween RotateCard()
