@@ -34,7 +34,7 @@ public class RestApiRequest : Singleton<RestApiRequest>
         {
             var headers = new Dictionary<string, string>();
             headers.Add("Content-Type", "application/json");
-            WWW www = new WWW(url, Encoding.ASCII.GetBytes(payloadJson), headers);
+            WWW www = new WWW(url, Encoding.UTF8.GetBytes(payloadJson), headers);
             yield return www;
 
             bool retry = true;
