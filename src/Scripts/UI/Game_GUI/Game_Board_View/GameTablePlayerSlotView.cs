@@ -575,7 +575,7 @@ public class GameTablePlayerSlotView :
 	{
 		ulong nts = (ulong)((DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds);
 		int ticksPassed = (int)Model.TimeSlots;
-		ticksPassed += (int)(nts - Model.LastMoveStartTime);
+		ticksPassed += (int)((long)nts - (long)Model.LastMoveStartTime) * 1000;
 		int time = Model.MaxTimeToMove * 1000 - ticksPassed;
 
 		time += 999;
