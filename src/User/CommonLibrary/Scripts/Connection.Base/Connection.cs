@@ -84,6 +84,7 @@ public class Connection
             return;
         }
 
+        _messageHandlers.Clear();
         InitializeMessageHandlers();
 
         _messageQueue = new MessageQueue();
