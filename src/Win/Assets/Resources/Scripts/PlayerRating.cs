@@ -18,6 +18,7 @@ public class PlayerRating : NetStructure
 	public override void Deserialize(BinaryReader reader)
 	{
 		Rating = reader.ReadSingle();
+		RatingOld = reader.ReadSingle();
 		Special = reader.ReadInt32();
 	}
 }
