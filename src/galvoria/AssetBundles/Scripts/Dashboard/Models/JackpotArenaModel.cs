@@ -80,6 +80,11 @@ public class JackpotArenaModel : Model
                 continue;
             }
 
+            if (currentConfig.Round >= arenaConfig.Count)
+            {
+                continue;
+            }
+
             var config = arenaConfig[currentConfig.Round];
 
             if (config.BuyinType == "gc" && 
