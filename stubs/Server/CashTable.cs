@@ -406,7 +406,7 @@ namespace PokerServer
         {
             // no one to act: seat 10, none at the table (as the client's hidden dealer button); Money counts the
             // hand's bets, which the client subtracts (BOARD_DATA BetsHand)
-            var status = new GameInterfaceStatus { SideToMove = _toAct >= 0 ? _toAct : GameInterface.SlotCount, LastMoveStartTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
+            var status = new GameInterfaceStatus { SideToMove = _toAct >= 0 ? _toAct : GameInterface.SlotCount, LastMoveStartTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
             for (int i = 0; i < Seats; i++)
                 status.Money[i] = _seats[i] == null ? 0 : _seats[i].Stack + _seats[i].Committed;
             return status;
