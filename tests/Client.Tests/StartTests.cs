@@ -5,6 +5,7 @@ using PokerServer;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Xunit;
 
 // The program started as the README starts it: host's Program.Run loads "GameMobile" and takes commands.
@@ -57,6 +58,16 @@ public partial class StartTests
         Assert.Contains("ConnectionError(Clone)", screen);
         Assert.Contains("refresh  [button]", screen);
         Assert.DoesNotContain("ChooseLogin(Clone)", screen);
+    }
+
+    [Fact]
+    public void WhenTheServerGoesAwayTheDashboardGivesWayToTheConnectionError()
+    {
+        var shows = Shows(WithServer(Guest + "show\nwait 12\nshow\nquit\n", server => Task.Delay(12000).ContinueWith(_ => server.Dispose())));
+
+        Assert.Contains("quickPlay  [button]", shows[0]);
+        Assert.Contains("ConnectionError(Clone)", shows[1]);
+        Assert.DoesNotContain("quickPlay", shows[1]);
     }
 
     private static string WithServer(string commands, Action<GameServer> prepare = null)
