@@ -27,10 +27,9 @@ public class ChooseArenaController : Controller<ChooseArenaModel>
             Type = "gc",
             Value = jackpotArenaConfig.GetMaxPrize()
         });
-        TournamentPayoutLine[] array = prizesList;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < prizesList.Length; i++)
         {
-            TournamentPayoutLine tournamentPayoutLine = array[i];
+            TournamentPayoutLine tournamentPayoutLine = prizesList[i];
             for (int j = 0; j < tournamentPayoutLine.PrizeValue.Length; j++)
             {
                 switch (tournamentPayoutLine.PrizeType[j])

@@ -84,8 +84,7 @@ public class ContextualOffer : MonoBehaviour
 						VipBundle bundle = Singleton<ShopService>.Instance.GetBundle(iapitemDetails.Value, (iapitemDetails.Type != IAPItem.ItemType.GAME_CHIPS) ? "gift_points" : "gc");
 						if (this._offerCategory == ShopModel.ShopCategory.GAMECHIPS)
 						{
-							bool flag = bundle.prizes != null && bundle.prizes.Count > 0;
-							if (flag)
+							if (bundle.prizes != null && bundle.prizes.Count > 0)
 							{
 								this._bundleTile.gameObject.SetActive(true);
 								this._bundleTile.SetData(iapitemDetails.ID, iapitemDetails.BonusPercent, bundle.vip_points, iapitemDetails.Price, iapitemDetails.ValueWithoutBonus, iapitemDetails.ValueWithBonus, bundle.prizes.FindAll((VipPrize x) => x.type == "gift_points").Sum((VipPrize x) => x.value), false, false, 0);
