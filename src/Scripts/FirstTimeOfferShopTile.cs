@@ -16,9 +16,9 @@ public class FirstTimeOfferShopTile : MonoBehaviour
 		this._bonusDescription.SetParameter(0, Utilities.FormatMoneyDelimiter(firstTimeOfferModel.FirstTimeOfferData.installment_amount, "undefined"));
 		this._bonusDescription.SetParameter(1, firstTimeOfferModel.FirstTimeOfferData.installment_count.ToString());
 		this._vipPoint.text = "+" + firstTimeOfferModel.VipBundle.vip_points;
-		long num = firstTimeOfferModel.FirstTimeOfferData.installment_amount * (long)firstTimeOfferModel.FirstTimeOfferData.installment_count + firstTimeOfferModel.ShopItemDetails.ValueWithBonus;
-		int num2 = (int)(((float)num / (float)firstTimeOfferModel.ShopItemDetails.ValueWithoutBonus - 1f) * 100f);
-		this._bonus.text = "+" + num2 + "%";
+		long totalChips = firstTimeOfferModel.FirstTimeOfferData.installment_amount * (long)firstTimeOfferModel.FirstTimeOfferData.installment_count + firstTimeOfferModel.ShopItemDetails.ValueWithBonus;
+		int bonusPercent = (int)(((float)totalChips / (float)firstTimeOfferModel.ShopItemDetails.ValueWithoutBonus - 1f) * 100f);
+		this._bonus.text = "+" + bonusPercent + "%";
 		this._button.onClick.AddListener(new UnityAction(this.OnButtonClick));
 	}
 

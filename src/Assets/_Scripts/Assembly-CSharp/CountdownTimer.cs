@@ -55,8 +55,8 @@ public class CountdownTimer : MonoBehaviour
 	{
 		if (_startTimestamp > 0 && secondLeft > 0.0)
 		{
-			long num = _endTimestamp - _startTimestamp;
-			_timerAnimation.fillAmount = Mathf.Min((float)secondLeft / num);
+			long duration = _endTimestamp - _startTimestamp;
+			_timerAnimation.fillAmount = Mathf.Min((float)secondLeft / duration);
 		}
 	}
 

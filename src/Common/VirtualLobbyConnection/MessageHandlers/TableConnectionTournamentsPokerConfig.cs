@@ -10,8 +10,8 @@ public class TableConnectionTournamentsPokerConfig : TableConnectionMessageHandl
 	protected override void HandleInternal(BinaryReader reader)
 	{
 		base.HandleInternal(reader);
-		int num = reader.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = reader.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			TournamentPokerConfig tournamentPokerConfig = new TournamentPokerConfig();
 			tournamentPokerConfig.Deserialize(reader);

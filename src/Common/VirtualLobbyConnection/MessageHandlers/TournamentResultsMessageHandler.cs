@@ -12,23 +12,23 @@ internal class TournamentResultsMessageHandler : TableConnectionMessageHandler
 	{
 		base.HandleInternal(reader);
 		string tableGID = GameTableLogic.TableGID;
-		int num = reader.ReadInt32();
-		List<TournamentResults> list = new List<TournamentResults>();
-		for (int i = 0; i < num; i++)
+		int count = reader.ReadInt32();
+		List<TournamentResults> resultsList = new List<TournamentResults>();
+		for (int i = 0; i < count; i++)
 		{
 			TournamentResults tournamentResults = new TournamentResults();
 			tournamentResults.Deserialize(reader);
-			list.Add(tournamentResults);
+			resultsList.Add(tournamentResults);
 		}
 		JackpotArenaConfig jackpotArenaConfig = Singleton<DashboardModelsContainer>.Instance.JackpotArenaModel.GetJackpotArenaConfig(GameTableLogic.TournamentTemplateId);
 		if (jackpotArenaConfig == null)
 		{
-			TournamentResults tournamentResults2 = list.Find((TournamentResults x) => x.PlayerInfo.ID == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
-			long v = (tournamentResults2 != null) ? tournamentResults2.GetPrize(TournamentPrizeType.ETP_BUYIN) : 0L;
-			if (v > 0)
+			TournamentResults ourResults = resultsList.Find((TournamentResults x) => x.PlayerInfo.ID == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
+			long prizeTournamentID = (ourResults != null) ? ourResults.GetPrize(TournamentPrizeType.ETP_BUYIN) : 0L;
+			if (prizeTournamentID > 0)
 			{
 				TournamentsViewListItemModel tournamentsViewListItemModel = new TournamentsViewListItemModel();
-				TournamentData tournamentData = Singleton<TournamentsManager>.Instance.GetTournamentData((int)v);
+				TournamentData tournamentData = Singleton<TournamentsManager>.Instance.GetTournamentData((int)prizeTournamentID);
 				if (tournamentData != null)
 				{
 					tournamentsViewListItemModel.BuyIn = tournamentData.BuyIn;
@@ -39,11 +39,11 @@ internal class TournamentResultsMessageHandler : TableConnectionMessageHandler
 					Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreateTournamentEvent("join", tournamentsViewListItemModel, "satelite"));
 				}
 			}
-			if (tournamentResults2 != null)
+			if (ourResults != null)
 			{
-				Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGameStop>.Instance.CreateTournamentEndEvent(tournamentResults2, GameTableLogic.TournamentTemplateId, GameTableLogic.TournamentID));
+				Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGameStop>.Instance.CreateTournamentEndEvent(ourResults, GameTableLogic.TournamentTemplateId, GameTableLogic.TournamentID));
 			}
-			IWindow window = Singleton<WindowViewFactory>.Instance.CreateTournamentResultWindow(list, tableGID);
+			IWindow window = Singleton<WindowViewFactory>.Instance.CreateTournamentResultWindow(resultsList, tableGID);
 			if (window != null)
 			{
 				Singleton<WindowsManager>.Instance.ShowWindow(window, tableGID);
@@ -51,11 +51,11 @@ internal class TournamentResultsMessageHandler : TableConnectionMessageHandler
 		}
 		else
 		{
-			Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGameStop>.Instance.CreateJackpotArenaEndEvent(jackpotArenaConfig, OurPlayerWinPrize(list)));
-			IWindow window2 = Singleton<WindowViewFactory>.Instance.CreateJackpotArenaResultsWindow(list, tableGID, jackpotArenaConfig);
-			if (window2 != null)
+			Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGameStop>.Instance.CreateJackpotArenaEndEvent(jackpotArenaConfig, OurPlayerWinPrize(resultsList)));
+			IWindow arenaWindow = Singleton<WindowViewFactory>.Instance.CreateJackpotArenaResultsWindow(resultsList, tableGID, jackpotArenaConfig);
+			if (arenaWindow != null)
 			{
-				Singleton<WindowsManager>.Instance.ShowWindow(window2, tableGID);
+				Singleton<WindowsManager>.Instance.ShowWindow(arenaWindow, tableGID);
 			}
 		}
 	}

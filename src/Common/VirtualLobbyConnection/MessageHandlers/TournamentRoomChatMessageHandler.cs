@@ -21,11 +21,11 @@ public class TournamentRoomChatMessageHandler : TournamentRoomConnectionMessageH
 		}
 		foreach (GameTableLogic gameTableLogic in GameTableLogics)
 		{
-			string text2 = "<color=#afafaf" + "ff>" + ((ticketChat.SourceID != Singleton<PlayerManager>.Instance.OurPlayerID.Value) ? (ticketChat.SourceNick + ": ") : string.Empty) + text + "</color>";
+			string chatMessage = "<color=#afafaf" + "ff>" + ((ticketChat.SourceID != Singleton<PlayerManager>.Instance.OurPlayerID.Value) ? (ticketChat.SourceNick + ": ") : string.Empty) + text + "</color>";
 			gameTableLogic.AddChatMessage(ticketChat.SourceID, ticketChat.TargetID, new ChatItemData
 			{
 				PlayerID = ticketChat.SourceID,
-				ChatMessage = text2
+				ChatMessage = chatMessage
 			});
 		}
 	}

@@ -10,8 +10,8 @@ internal class TournamentRoomTournamentPlayerRemoveMessageHandler : TournamentRo
 	protected override void HandleInternal(BinaryReader reader)
 	{
 		base.HandleInternal(reader);
-		int num = reader.ReadInt32();
-		if (num == Singleton<PlayerManager>.Instance.OurPlayerID.Value)
+		int playerID = reader.ReadInt32();
+		if (playerID == Singleton<PlayerManager>.Instance.OurPlayerID.Value)
 		{
 			Singleton<TournamentsManager>.Instance.RemoveHeroTournamentState(RoomNumber);
 		}

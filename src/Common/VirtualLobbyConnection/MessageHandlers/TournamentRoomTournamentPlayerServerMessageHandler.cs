@@ -10,10 +10,10 @@ internal class TournamentRoomTournamentPlayerServerMessageHandler : TournamentRo
 	protected override void HandleInternal(BinaryReader reader)
 	{
 		base.HandleInternal(reader);
-		int num = reader.ReadInt32();
+		int playerID = reader.ReadInt32();
 		TournamentPlayer tournamentPlayer = new TournamentPlayer();
 		tournamentPlayer.DeserializeServer(reader);
-		if (num == Singleton<PlayerManager>.Instance.OurPlayerID.Value)
+		if (playerID == Singleton<PlayerManager>.Instance.OurPlayerID.Value)
 		{
 			Singleton<TournamentsManager>.Instance.UpdateFromTournamentPlayerServer(RoomNumber, tournamentPlayer);
 		}

@@ -11,8 +11,8 @@ public class TournamentRoomTournamentPlayersMessageHandler : TournamentRoomConne
 	{
 		base.HandleInternal(reader);
 		Singleton<TournamentsManager>.Instance.ClearHeroTournamentStates();
-		int num = reader.ReadInt32();
-		for (int i = 0; i < num; i++)
+		int count = reader.ReadInt32();
+		for (int i = 0; i < count; i++)
 		{
 			TournamentPlayer tournamentPlayer = new TournamentPlayer();
 			tournamentPlayer.Deserialize(reader);

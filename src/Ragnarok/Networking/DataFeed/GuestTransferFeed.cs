@@ -54,17 +54,17 @@ public class GuestTransferFeed : GDAPIDataFeed
 			JArray jArray = value as JArray;
 			for (int i = 0; i < jArray.Count; i++)
 			{
-				JObject jObject2 = jArray[i] as JObject;
-				int num = jObject2.Value<int>("error");
-				switch (num)
+				JObject errorObject = jArray[i] as JObject;
+				int errorCode = errorObject.Value<int>("error");
+				switch (errorCode)
 				{
 				case 1003:
-					onError(num, "Account already exists for that social login type");
+					onError(errorCode, "Account already exists for that social login type");
 					return;
 				default:
-					if (TransferData.LoginType == LoginType.GarvoTia && num < 1000)
+					if (TransferData.LoginType == LoginType.GarvoTia && errorCode < 1000)
 					{
-						onError(num, "Transfer failed - Garvotia error: " + jObject2.Value<string>("msg"));
+						onError(errorCode, "Transfer failed - Garvotia error: " + errorObject.Value<string>("msg"));
 						return;
 					}
 					break;

@@ -370,15 +370,15 @@ internal class ConnectionManager : Singleton<ConnectionManager>
 
         for (int i = 0; i < xmlData.Count; i++)
         {
-            var obj = xmlData[i] as SecurityElement;
+            var roomElement = xmlData[i] as SecurityElement;
 
             var lobbyProperties = new LobbyProperties();
-            lobbyProperties.Host = obj.Attribute("host");
-            lobbyProperties.HostURL = obj.Attribute("host_url");
-            lobbyProperties.RoomNumber = uint.Parse(obj.Attribute("number"));
-            lobbyProperties.Ports = obj.Attribute("port").Split(',');
-            lobbyProperties.Players = int.Parse(obj.Attribute("players"));
-            lobbyProperties.Flags = uint.Parse(obj.Attribute("flags"));
+            lobbyProperties.Host = roomElement.Attribute("host");
+            lobbyProperties.HostURL = roomElement.Attribute("host_url");
+            lobbyProperties.RoomNumber = uint.Parse(roomElement.Attribute("number"));
+            lobbyProperties.Ports = roomElement.Attribute("port").Split(',');
+            lobbyProperties.Players = int.Parse(roomElement.Attribute("players"));
+            lobbyProperties.Flags = uint.Parse(roomElement.Attribute("flags"));
 
             uint ipv4Address = ParseIPv4Address(lobbyProperties.Host);
 

@@ -75,9 +75,9 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
                 GameTableLogic gameTableLogic = Singleton<TableManager>.Instance.GetGameTableLogic(Model.TableGID);
                 PlayerSlotLogic heroSlotLogic = gameTableLogic.GetHeroSlotLogic();
                 long betsHand = heroSlotLogic.BetsHand;
-                long num = _currentValue - Model.MoneyOnTable.Value + betsHand;
-                Controller.SendBuyInMessage(num, Model.TableGID);
-                Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGame>.Instance.CreateRebuyEvent(Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), num, gameTableLogic.SmallBlind));
+                long buyInAmount = _currentValue - Model.MoneyOnTable.Value + betsHand;
+                Controller.SendBuyInMessage(buyInAmount, Model.TableGID);
+                Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGame>.Instance.CreateRebuyEvent(Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), buyInAmount, gameTableLogic.SmallBlind));
             }
             else
             {
@@ -207,8 +207,8 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
     
     private long GetCalculatedMaxValue()
     {
-        long num = Model.MaxValue.Value + Model.MoneyOnTable.Value;
-        return (Model.Bankroll.Value >= GetCalculatedMinValue()) ? Math.Min(Model.Bankroll.Value, num) : num;
+        long maxWithMoneyOnTable = Model.MaxValue.Value + Model.MoneyOnTable.Value;
+        return (Model.Bankroll.Value >= GetCalculatedMinValue()) ? Math.Min(Model.Bankroll.Value, maxWithMoneyOnTable) : maxWithMoneyOnTable;
     }
     
     private void UpdateMoney()
@@ -269,18 +269,18 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
     
     private void ParseRaiseValue(string raiseValue, bool changeTextField)
     {
-        long num;
-        if (long.TryParse(raiseValue, out num))
+        long parsedValue;
+        if (long.TryParse(raiseValue, out parsedValue))
         {
-            if (num < GetCalculatedMinValue())
+            if (parsedValue < GetCalculatedMinValue())
             {
-                num = GetCalculatedMinValue();
+                parsedValue = GetCalculatedMinValue();
             }
-            else if (num > GetCalculatedMaxValue())
+            else if (parsedValue > GetCalculatedMaxValue())
             {
-                num = GetCalculatedMaxValue();
+                parsedValue = GetCalculatedMaxValue();
             }
-            SetCurrentValue(num, changeTextField);
+            SetCurrentValue(parsedValue, changeTextField);
         }
     }
     
@@ -300,8 +300,8 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
         {
             return _gamechipsSprites[_gamechipsSprites.Length - 1];
         }
-        float num = (float)(_currentValue - Model.MinValue.Value) / (float)(Model.MaxValue.Value - Model.MinValue.Value);
-        return _gamechipsSprites[Mathf.Min(Mathf.FloorToInt((float)_gamechipsSprites.Length * num), _gamechipsSprites.Length - 1)];
+        float fraction = (float)(_currentValue - Model.MinValue.Value) / (float)(Model.MaxValue.Value - Model.MinValue.Value);
+        return _gamechipsSprites[Mathf.Min(Mathf.FloorToInt((float)_gamechipsSprites.Length * fraction), _gamechipsSprites.Length - 1)];
     }
     
     private void SwapSprites()

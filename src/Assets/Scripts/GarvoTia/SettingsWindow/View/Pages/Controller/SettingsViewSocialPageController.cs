@@ -25,9 +25,9 @@ public class SettingsViewSocialPageController<TModel> : Controller<TModel> where
 
 	public void OnSupportClick(bool active)
 	{
-		string str = "mobile@gamesite.example";
-		string text = Uri.EscapeDataString(Application.productName);
-		string text2 = Uri.EscapeDataString(string.Concat(new object[]
+		string address = "mobile@gamesite.example";
+		string subject = Uri.EscapeDataString(Application.productName);
+		string body = Uri.EscapeDataString(string.Concat(new object[]
 		{
 			SystemInfo.deviceType,
 			" | ",
@@ -50,11 +50,11 @@ public class SettingsViewSocialPageController<TModel> : Controller<TModel> where
 		Application.OpenURL(string.Concat(new string[]
 		{
 			"mailto:",
-			str,
+			address,
 			"?subject=",
-			text,
+			subject,
 			"&body=",
-			text2
+			body
 		}));
 	}
 

@@ -20,7 +20,7 @@ public class CardGrindProgressBar : MonoBehaviour
     
     private string GetTextWithColor(string text, Color color)
     {
-        string text2 = ColorUtility.ToHtmlStringRGBA(color);
-        return "<color=#" + text2 + ">" + text + "</color>";
+        string colorHex = ColorUtility.ToHtmlStringRGBA(color);
+        return "<color=#" + colorHex + ">" + text + "</color>";
     }
 }

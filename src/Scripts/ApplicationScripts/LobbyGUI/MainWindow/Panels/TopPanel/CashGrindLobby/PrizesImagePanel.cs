@@ -33,21 +33,21 @@ public class PrizesImagePanel : MonoBehaviour
     public void UpdatePrizesImage(List<CashGrindPrize> prizes)
     {
         ResetPrizesImage();
-        bool flag = prizes.FindIndex((CashGrindPrize x) => x.type == "gift_points") > -1;
-        bool flag2 = prizes.FindIndex((CashGrindPrize x) => x.type == "gc") > -1;
-        bool flag3 = prizes.FindIndex((CashGrindPrize x) => x.type == "bronze_ticket") > -1;
-        bool flag4 = prizes.FindIndex((CashGrindPrize x) => x.type == "silver_ticket") > -1;
-        bool flag5 = prizes.FindIndex((CashGrindPrize x) => x.type == "golden_ticket") > -1;
-        bool flag6 = flag2 && flag;
-        _gamechipsImage.SetActive(flag2 && !flag);
-        _goldImage.SetActive(flag && !flag2);
-        _gamechipsGoldImage.SetActive(flag6);
-        _bronzeTicketImage.SetActive(flag3 && !flag6);
-        _silverTicketImage.SetActive(flag4 && !flag6);
-        _goldenTicketImage.SetActive(flag5 && !flag6);
-        _andBronzeTicketImage.SetActive(flag3 && flag6);
-        _andSilverTicketImage.SetActive(flag4 && flag6);
-        _andGoldenTicketImage.SetActive(flag5 && flag6);
+        bool hasGold = prizes.FindIndex((CashGrindPrize x) => x.type == "gift_points") > -1;
+        bool hasGamechips = prizes.FindIndex((CashGrindPrize x) => x.type == "gc") > -1;
+        bool hasBronzeTicket = prizes.FindIndex((CashGrindPrize x) => x.type == "bronze_ticket") > -1;
+        bool hasSilverTicket = prizes.FindIndex((CashGrindPrize x) => x.type == "silver_ticket") > -1;
+        bool hasGoldenTicket = prizes.FindIndex((CashGrindPrize x) => x.type == "golden_ticket") > -1;
+        bool hasGamechipsAndGold = hasGamechips && hasGold;
+        _gamechipsImage.SetActive(hasGamechips && !hasGold);
+        _goldImage.SetActive(hasGold && !hasGamechips);
+        _gamechipsGoldImage.SetActive(hasGamechipsAndGold);
+        _bronzeTicketImage.SetActive(hasBronzeTicket && !hasGamechipsAndGold);
+        _silverTicketImage.SetActive(hasSilverTicket && !hasGamechipsAndGold);
+        _goldenTicketImage.SetActive(hasGoldenTicket && !hasGamechipsAndGold);
+        _andBronzeTicketImage.SetActive(hasBronzeTicket && hasGamechipsAndGold);
+        _andSilverTicketImage.SetActive(hasSilverTicket && hasGamechipsAndGold);
+        _andGoldenTicketImage.SetActive(hasGoldenTicket && hasGamechipsAndGold);
     }
     
     private void ResetPrizesImage()
