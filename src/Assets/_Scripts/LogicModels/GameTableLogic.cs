@@ -272,9 +272,9 @@ public class GameTableLogic
 		this._gameTableModel.GameActionPanelContainerModel.ActiveRebuyButton.ForceValue = (tableActionButtons[8] || tableActionButtons[9] || tableActionButtons[11] || tableActionButtons[10]);
 		string rebuyButtonLabelIDS = (!tableActionButtons[11]) ? ((!tableActionButtons[10]) ? "IDS_BOARD_ACTION_REBUY" : "IDS_BOARD_ACTION_ADDON") : "IDS_BOARD_ACTION_REBUY_ADDON";
 		this._gameTableModel.GameActionPanelContainerModel.RebuyButtonLabelIDS.ForceValue = ((!tableActionButtons[7]) ? rebuyButtonLabelIDS : "IDS_BOARD_ACTION_REBUY");
-		bool flag = tableActionButtons[12] && this.CanJoinToWaitingList();
-		bool flag2 = tableActionButtons[13] && this.CanLeaveWaitingList();
-		this._gameTableModel.GameActionPanelContainerModel.ActiveWaitingButton.ForceValue = (!this.IsTournamentTable && (flag || flag2));
+		bool canJoinWaitingList = tableActionButtons[12] && this.CanJoinToWaitingList();
+		bool canLeaveWaitingList = tableActionButtons[13] && this.CanLeaveWaitingList();
+		this._gameTableModel.GameActionPanelContainerModel.ActiveWaitingButton.ForceValue = (!this.IsTournamentTable && (canJoinWaitingList || canLeaveWaitingList));
 		this._gameTableModel.GameActionPanelContainerModel.ActiveRestButton.ForceValue = tableActionButtons[4];
 		if (tableActionButtons[29])
 		{
@@ -297,8 +297,8 @@ public class GameTableLogic
 		PlayerSlotLogic heroSlotLogic = this.GetHeroSlotLogic();
 		if (heroSlotLogic != null)
 		{
-			bool flag3 = !this.IsTournamentTable && tableActionButtons[27];
-			if (!flag3)
+			bool hsmAvailable = !this.IsTournamentTable && tableActionButtons[27];
+			if (!hsmAvailable)
 			{
 				heroSlotLogic.HSMState = HandStrengthMeterStateType.DISABLED;
 			}
@@ -320,16 +320,16 @@ public class GameTableLogic
 				playerSlotLogic.UpdateFromGameInterfaceStatus(status);
 			}
 		}
-		PlayerSlotLogic playerSlotLogic2 = this.GetPlayerSlotLogic(status.SideToMove);
+		PlayerSlotLogic sideToMoveSlot = this.GetPlayerSlotLogic(status.SideToMove);
 		HandHistoryElement handHistoryElement = this.LastElementTypeInHandHistory(HandHistoryElementType.ROUND);
-		bool flag = handHistoryElement == null || ((RoundElement)handHistoryElement).RoundType != RoundType.SHOWDOWN;
-		if (playerSlotLogic2 != null && flag)
+		bool notAtShowdown = handHistoryElement == null || ((RoundElement)handHistoryElement).RoundType != RoundType.SHOWDOWN;
+		if (sideToMoveSlot != null && notAtShowdown)
 		{
-			playerSlotLogic2.SetState(SlotState.TIMER, true);
+			sideToMoveSlot.SetState(SlotState.TIMER, true);
 		}
 		this.UpdateAutoActionsPanel();
 		PlayerSlotLogic heroSlotLogic = this.GetHeroSlotLogic();
-		if (heroSlotLogic != null && playerSlotLogic2 != null && playerSlotLogic2.PlayerID == heroSlotLogic.PlayerID && flag && !this._gameTableModel.AnswerBlinds)
+		if (heroSlotLogic != null && sideToMoveSlot != null && sideToMoveSlot.PlayerID == heroSlotLogic.PlayerID && notAtShowdown && !this._gameTableModel.AnswerBlinds)
 		{
 			Singleton<TableManager>.Instance.AddTableEvent(this._gameTableModel.TableGID.Value, heroSlotLogic.MaxTimeToMove);
 		}
@@ -422,26 +422,26 @@ public class GameTableLogic
 		else if (this._gameTableModel != null && this._miniGameTableModel != null && !this._gameTableModel.TableGID.Value.Equals(this._miniGameTableModel.TableGID))
 		{
 			string tableGID = this._miniGameTableModel.TableGID;
-			string value = this._gameTableModel.TableGID.Value;
-			this._miniGameTableModel.TableGID = value;
-			this._gameTableModel.GameActionPanelContainerModel.TableGID = value;
-			this._gameTableModel.ChatModel.TableGID.Value = value;
-			this._gameTableModel.RoomChatModel.TableGID.Value = value;
+			string newTableGID = this._gameTableModel.TableGID.Value;
+			this._miniGameTableModel.TableGID = newTableGID;
+			this._gameTableModel.GameActionPanelContainerModel.TableGID = newTableGID;
+			this._gameTableModel.ChatModel.TableGID.Value = newTableGID;
+			this._gameTableModel.RoomChatModel.TableGID.Value = newTableGID;
 			if (Singleton<TableManager>.Instance.CurrentTableGID == tableGID)
 			{
-				Singleton<TableManager>.Instance.CurrentTableGID = value;
+				Singleton<TableManager>.Instance.CurrentTableGID = newTableGID;
 			}
 		}
 		Singleton<TableManager>.Instance.UpdateFromGameInterfaceConfig(this._gameTableModel, config);
-		int num = Array.FindIndex(config.Slots, (PlayerInfoMini x) => x.ID == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
-		bool flag = num >= 0;
-		if (num < 0)
+		int heroSeat = Array.FindIndex(config.Slots, (PlayerInfoMini x) => x.ID == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
+		bool heroOnTable = heroSeat >= 0;
+		if (heroSeat < 0)
 		{
-			num = 0;
+			heroSeat = 0;
 		}
-		foreach (PlayerSlotLogic playerSlotLogic2 in this._playerSlotLogics)
+		foreach (PlayerSlotLogic playerSlotLogic in this._playerSlotLogics)
 		{
-			playerSlotLogic2.UpdateFromGameInterfaceConfig(config);
+			playerSlotLogic.UpdateFromGameInterfaceConfig(config);
 		}
 		this.UpdatePlayersHeroSlotCards();
 		if (config.PlayersTakePartInGame.GetSetBitCount() > 1)
@@ -456,13 +456,13 @@ public class GameTableLogic
 			}
 		}
 		this._gameTableModel.GameTableSlotsContainerModel.IsTournamentTable = this.IsTournamentTable;
-		this._gameTableModel.GameTableSlotsContainerModel.SlotSeatOffset.Value = num;
-		this._gameTableModel.GameTableSlotsContainerModel.IsHeroOnTable.Value = flag;
-		this._gameTableModel.GameTableDealerButtonContainerModel.SlotSeatOffset.Value = num;
-		this._gameTableModel.GameTablePotsModel.SlotSeatOffset.Value = num;
-		this._gameTableModel.GameTableHoleCardsContainerModel.SlotSeatOffset.Value = num;
-		this._gameTableModel.GameActionPanelContainerModel.HeroSlotPosition = num;
-		this.SetEmptySlotToState((!flag && !this.IsTournamentTable) ? SlotState.SIT_DOWN : SlotState.EMPTY);
+		this._gameTableModel.GameTableSlotsContainerModel.SlotSeatOffset.Value = heroSeat;
+		this._gameTableModel.GameTableSlotsContainerModel.IsHeroOnTable.Value = heroOnTable;
+		this._gameTableModel.GameTableDealerButtonContainerModel.SlotSeatOffset.Value = heroSeat;
+		this._gameTableModel.GameTablePotsModel.SlotSeatOffset.Value = heroSeat;
+		this._gameTableModel.GameTableHoleCardsContainerModel.SlotSeatOffset.Value = heroSeat;
+		this._gameTableModel.GameActionPanelContainerModel.HeroSlotPosition = heroSeat;
+		this.SetEmptySlotToState((!heroOnTable && !this.IsTournamentTable) ? SlotState.SIT_DOWN : SlotState.EMPTY);
 		this.InviteSlotLogic.UpdateInviteSlot(this.TableID, this.TableGID);
 		if (this._gameTableModel != null)
 		{
@@ -479,8 +479,8 @@ public class GameTableLogic
 	{
 		this._gameTableModel.GameActionPanelContainerModel.PlayerIsWaiting.Value = (tableConfigServer.WaitingID.Find((int x) => x == Singleton<PlayerManager>.Instance.OurPlayerID.Value) != 0);
 		bool heroOnTable = false;
-		int num = tableConfigServer.PlayersID.Find((int x) => x == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
-		if (num > 0)
+		int heroPlayerId = tableConfigServer.PlayersID.Find((int x) => x == Singleton<PlayerManager>.Instance.OurPlayerID.Value);
+		if (heroPlayerId > 0)
 		{
 			heroOnTable = true;
 		}
@@ -714,28 +714,28 @@ public class GameTableLogic
 		{
 			return;
 		}
-		string text = pokerHandHistoryElement.Text;
-		if (text.Contains("</hand>"))
+		string handText = pokerHandHistoryElement.Text;
+		if (handText.Contains("</hand>"))
 		{
 			Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGame>.Instance.CreateHandEndedEvent(this));
 			this.ClearHandHistory();
 		}
 		else
 		{
-			if (text.StartsWith("<hand"))
+			if (handText.StartsWith("<hand"))
 			{
-				if (!text.EndsWith("/>"))
+				if (!handText.EndsWith("/>"))
 				{
-					text = text.Substring(0, text.Length - 1) + "/>";
+					handText = handText.Substring(0, handText.Length - 1) + "/>";
 				}
-				this._handHistory.Deserialize(text);
+				this._handHistory.Deserialize(handText);
 				this.SetGameDetailsFromHandsHistory();
 				this.HandNumber.ForceValue = ((this._handHistory != null) ? this._handHistory.ID : string.Empty);
 				Singleton<EFGame>.Instance.StartNewHand(this, this._handHistory);
 				Singleton<EFGameStop>.Instance.StartNewHand(this._gameTableModel.TableID.Value);
 				return;
 			}
-			HandHistoryElement historyElement = HandHistoryElement.Parse(text);
+			HandHistoryElement historyElement = HandHistoryElement.Parse(handText);
 			if (historyElement == null)
 			{
 				return;
@@ -845,8 +845,8 @@ public class GameTableLogic
 	private void SetActionPanelButtons(GameTableModel tableModel, PokerBoardData pokerBoardData)
 	{
 		GameActionPanelModel gameActionPanelContainerModel = tableModel.GameActionPanelContainerModel;
-		bool value = pokerBoardData.ActionsPossible[6] || pokerBoardData.ActionsPossible[11];
-		gameActionPanelContainerModel.ActiveRaiseButtonInteractable.Value = value;
+		bool canRaise = pokerBoardData.ActionsPossible[6] || pokerBoardData.ActionsPossible[11];
+		gameActionPanelContainerModel.ActiveRaiseButtonInteractable.Value = canRaise;
 		gameActionPanelContainerModel.RaiseBetButtonLabel.Value = pokerBoardData.ActionsPossible[16];
 		gameActionPanelContainerModel.ActiveFoldButtonInteractable.Value = pokerBoardData.ActionsPossible[1];
 		gameActionPanelContainerModel.ActiveCheckButtonInteractable.Value = (pokerBoardData.ActionsPossible[2] || pokerBoardData.ActionsPossible[4]);
@@ -983,7 +983,7 @@ public class GameTableLogic
 		if (winElement.Seat >= 0 && winElement.Seat < 10)
 		{
 			PlayerSlotLogic playerSlotLogic = this.GetPlayerSlotLogic(winElement.Seat);
-			string arg = (winElement.Pot == 0L) ? LocalizationManager.GetText("IDS_RESULT_MAIN_POT_FULL") : string.Format(LocalizationManager.GetText("IDS_RESULT_SIDE_POT_FULL"), new object[]
+			string potText = (winElement.Pot == 0L) ? LocalizationManager.GetText("IDS_RESULT_MAIN_POT_FULL") : string.Format(LocalizationManager.GetText("IDS_RESULT_SIDE_POT_FULL"), new object[]
 			{
 				winElement.Pot
 			});
@@ -996,7 +996,7 @@ public class GameTableLogic
 				{
 					"<color=#8bc34a>#" + this.HandNumber.Value + "</color>",
 					playerSlotLogic.PlayerNick,
-					arg,
+					potText,
 					winElement.Amount,
 					handRankCardMessage
 				});
@@ -1007,7 +1007,7 @@ public class GameTableLogic
 				{
 					"<color=#8bc34a>#" + this.HandNumber.Value + "</color>",
 					playerSlotLogic.PlayerNick,
-					arg,
+					potText,
 					winElement.Amount
 				});
 			}
@@ -1103,25 +1103,25 @@ public class GameTableLogic
 
 	private void UpdateTotalPot(PokerBoardData pokerBoardData)
 	{
-		long num = 0L;
+		long totalPot = 0L;
 		for (int i = 0; i < 10; i++)
 		{
-			num += pokerBoardData.PotHand[i];
+			totalPot += pokerBoardData.PotHand[i];
 			if (pokerBoardData.SlotMoney[i] > 0L)
 			{
-				num += pokerBoardData.SlotMoney[i];
+				totalPot += pokerBoardData.SlotMoney[i];
 			}
 			else
 			{
 				for (int j = 0; j < 4; j++)
 				{
-					num += pokerBoardData.BetsStreetStacks[i, j];
+					totalPot += pokerBoardData.BetsStreetStacks[i, j];
 				}
 			}
 		}
-		num += pokerBoardData.PotDead;
-		this._gameTableModel.GameActionPanelContainerModel.TotalPot = num;
-		this._gameTableModel.GameTablePotsModel.TotalPot.Value = num;
+		totalPot += pokerBoardData.PotDead;
+		this._gameTableModel.GameActionPanelContainerModel.TotalPot = totalPot;
+		this._gameTableModel.GameTablePotsModel.TotalPot.Value = totalPot;
 	}
 
 	private void UpdateActionPanelData(PokerBoardData boardData)
@@ -1146,8 +1146,8 @@ public class GameTableLogic
 
 	private void UpdateBetsAndPots(PokerBoardData pokerBoardData)
 	{
-		int value = (int)this._gameTableModel.GameTablePotsModel.SlotCount.Value;
-		for (int i = 0; i < value; i++)
+		int slotCount = (int)this._gameTableModel.GameTablePotsModel.SlotCount.Value;
+		for (int i = 0; i < slotCount; i++)
 		{
 			if (pokerBoardData.SlotMoney[i] > 0L)
 			{
@@ -1155,15 +1155,15 @@ public class GameTableLogic
 			}
 			else
 			{
-				long num = 0L;
+				long betsStreetSum = 0L;
 				for (int j = 0; j < 4; j++)
 				{
-					num += pokerBoardData.BetsStreetStacks[i, j];
+					betsStreetSum += pokerBoardData.BetsStreetStacks[i, j];
 				}
-				this._gameTableModel.GameTablePotsModel.PlayerBets.Update(i, num);
+				this._gameTableModel.GameTablePotsModel.PlayerBets.Update(i, betsStreetSum);
 				if (i == this._gameTableModel.GameActionPanelContainerModel.HeroSlotPosition)
 				{
-					this._gameTableModel.GameActionPanelContainerModel.BetsStreetSum = num;
+					this._gameTableModel.GameActionPanelContainerModel.BetsStreetSum = betsStreetSum;
 				}
 			}
 		}
@@ -1188,18 +1188,18 @@ public class GameTableLogic
 		}
 		for (int j = 0; j < pokerBoardData.ShowdownOdds.Length; j++)
 		{
-			PlayerSlotLogic playerSlotLogic2 = this.GetPlayerSlotLogic(j);
-			if (playerSlotLogic2 != null)
+			PlayerSlotLogic playerSlotLogic = this.GetPlayerSlotLogic(j);
+			if (playerSlotLogic != null)
 			{
-				playerSlotLogic2.SetWinPercent(pokerBoardData.ShowdownOdds[j]);
+				playerSlotLogic.SetWinPercent(pokerBoardData.ShowdownOdds[j]);
 			}
 		}
 		if (pokerBoardData.IsShowdownAllin)
 		{
-			foreach (PlayerSlotLogic playerSlotLogic3 in playersInGame)
+			foreach (PlayerSlotLogic playerSlotLogic in playersInGame)
 			{
-				playerSlotLogic3.SetOddsVisible(!playerSlotLogic3.FoldCards);
-				playerSlotLogic3.SetState(SlotState.SHOW_CARDS, true);
+				playerSlotLogic.SetOddsVisible(!playerSlotLogic.FoldCards);
+				playerSlotLogic.SetState(SlotState.SHOW_CARDS, true);
 			}
 		}
 	}
@@ -1215,41 +1215,41 @@ public class GameTableLogic
 
 	private void UpdateSlots(PokerBoardData pokerBoardData, List<PlayerSlotLogic> playersInGame)
 	{
-		int num = pokerBoardData.Dealer + 1 >= 10 ? 0 : (pokerBoardData.Dealer + 1);
-		int num2 = 0;
-		for (int i = num; i < pokerBoardData.PlayerCards.Length + num; i++)
+		int firstSeat = pokerBoardData.Dealer + 1 >= 10 ? 0 : (pokerBoardData.Dealer + 1);
+		int dealtCount = 0;
+		for (int i = firstSeat; i < pokerBoardData.PlayerCards.Length + firstSeat; i++)
 		{
-			int num3 = i % pokerBoardData.PlayerCards.Length;
-			if (num3 < this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList.Count)
+			int slotId = i % pokerBoardData.PlayerCards.Length;
+			if (slotId < this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList.Count)
 			{
-				if (pokerBoardData.PlayerCards[num3].ToCardSet().Count > 1)
+				if (pokerBoardData.PlayerCards[slotId].ToCardSet().Count > 1)
 				{
-					CardsLine32 cardsLine = pokerBoardData.PlayerCards[num3];
-					if (this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[num3].HeroHoleCards.Value)
+					CardsLine32 cardsLine = pokerBoardData.PlayerCards[slotId];
+					if (this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[slotId].HeroHoleCards.Value)
 					{
 						if (this.IsHeroOnTable())
 						{
 							PlayerSlotLogic heroSlotLogic = this.GetHeroSlotLogic();
-							heroSlotLogic.SetAnimationDelayCount(num2);
+							heroSlotLogic.SetAnimationDelayCount(dealtCount);
 							heroSlotLogic.SetWithAnimation(pokerBoardData.CommunityCards.Cards.Count == 0);
 							heroSlotLogic.SetPlayersInGame(playersInGame.Count);
 							heroSlotLogic.SetDealCards(cardsLine.ToCardSet().Count > 1);
-							this.SetPlayerCards(num3, cardsLine.ToCardSet());
+							this.SetPlayerCards(slotId, cardsLine.ToCardSet());
 						}
 					}
 					else
 					{
-						this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[num3].AnimationDelayCount = num2;
-						this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[num3].WithAnimation = (pokerBoardData.CommunityCards.Cards.Count == 0);
-						this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[num3].PlayersInGame = playersInGame.Count;
-						this.SetPlayerCards(num3, cardsLine.ToCardSet());
+						this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[slotId].AnimationDelayCount = dealtCount;
+						this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[slotId].WithAnimation = (pokerBoardData.CommunityCards.Cards.Count == 0);
+						this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[slotId].PlayersInGame = playersInGame.Count;
+						this.SetPlayerCards(slotId, cardsLine.ToCardSet());
 					}
 					if (cardsLine.ToCardSet().Count > 1)
 					{
-						num2++;
+						dealtCount++;
 					}
 				}
-				else if (this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[num3].HeroHoleCards.Value)
+				else if (this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[slotId].HeroHoleCards.Value)
 				{
 					if (this.IsHeroOnTable())
 					{
@@ -1258,7 +1258,7 @@ public class GameTableLogic
 				}
 				else
 				{
-					this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[num3].Visibility.Value = false;
+					this._gameTableModel.GameTableHoleCardsContainerModel.HoleCardsModelList[slotId].Visibility.Value = false;
 				}
 			}
 		}
