@@ -1,7 +1,13 @@
+using DG.Tweening;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 
-public class JackpotArenaDashboardModel : Model
+public class JackpotArenaDashboardController<TModel> : Controller<TModel>
+    where TModel : Model
 {
-	public ObservableField<string> CurrentArenaType = new ObservableField<string>(string.Empty);
+    public void GetMoreInfo()
+    {
+        global::TutorialWindowModel tutorialWindowModel = Singleton<TutorialsFactory>.Instance.CreateJackpotArenaTutorial();
+        Singleton<WindowsManager>.Instance.ShowWindow(Singleton<WindowViewFactory>.Instance.CreateTutorialWindow(tutorialWindowModel), "CONTEXT_DASHBOARD");
+    }
 }
