@@ -1215,7 +1215,7 @@ public class GameTableLogic
 
 	private void UpdateSlots(PokerBoardData pokerBoardData, List<PlayerSlotLogic> playersInGame)
 	{
-		int firstSeat = pokerBoardData.Dealer + 1 >= 10 ? 0 : (pokerBoardData.Dealer + 1);
+		int firstSeat = pokerBoardData.Dealer + 1 >= GameInterface.SlotCount ? 0 : (pokerBoardData.Dealer + 1);
 		int dealtCount = 0;
 		for (int i = firstSeat; i < pokerBoardData.PlayerCards.Length + firstSeat; i++)
 		{
