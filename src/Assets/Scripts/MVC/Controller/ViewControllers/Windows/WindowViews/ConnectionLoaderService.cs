@@ -10,10 +10,10 @@ public class ConnectionLoaderService : Singleton<ConnectionLoaderService>
     public static void ShowConnectionLoader()
     {
         _viewCounter++;
+        Singleton<ConnectionLoaderService>.Instance.StopAllCoroutines();
 
         if (!_connectionLoaderVisible)
         {
-            Singleton<ConnectionLoaderService>.Instance.StopAllCoroutines();
             _view = Singleton<WindowViewFactory>.Instance.CreateConnectionLoader() as ConnectionLoaderView;
             Singleton<WindowsManager>.Instance.ShowWindow(_view);
             _connectionLoaderVisible = true;
