@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 internal class JackpotArenaRoundWinWindowView : BaseWindowView<JackpotArenaRoundWinWindowModel,
-    JackpotArenaTournamentWinWindowController<JackpotArenaRoundWinWindowModel>>
+    JackpotArenaRoundWinWindowController<JackpotArenaRoundWinWindowModel>>
 {
     [SerializeField]
     private Button _closeButton;
